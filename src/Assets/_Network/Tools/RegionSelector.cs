@@ -1,0 +1,104 @@
+using Assets._Debug;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using System.Net;
+using System.Diagnostics;
+using System.Linq;
+
+namespace Assets._Network.Tools
+{
+    /// <summary>
+    /// Probes each matchmaking region in parallel and picks the one with the fastest HTTP response.
+    /// </summary>
+    public class RegionSelector : Singleton<RegionSelector>
+    {
+        public class RegionInfo
+        {
+            public string TestUrl;
+            public System.Threading.Thread TestThread;
+            public Regions Region;
+            public double RequestTime = double.MaxValue;
+
+            public RegionInfo(Regions regionEnum, string url)
+                : base()
+            {
+                Region = regionEnum;
+                TestUrl = url;
+                // The initial value of 0 overrides the MaxValue field default, so a probe still
+                // running after the join timeout looks fastest.
+                RequestTime = 0;
+                TestThread = null;
+            }
+        }
+        RegionInfo selectedRegion;
+
+        public Action<RegionInfo> onRegionDetermined;
+
+        private object region_lock = new object();
+        private RegionInfo TestRegions()
+        {
+            List<RegionInfo> regions = new List<RegionInfo> {
+                new RegionInfo(Regions.US, "http://static-useast2.matchmaking.example/status/matchmaking"),
+                new RegionInfo(Regions.EU, "http://static-euwest.matchmaking.example/status/matchmaking")
+
+            };
+            foreach (var item in regions)
+            {
+                RegionInfo currentItem = item;
+
+                // currentItem is copied per iteration so each thread captures its own region.
+                currentItem.TestThread = new System.Threading.Thread(() =>
+                {
+                    currentItem.RequestTime = TestSpeed(currentItem.TestUrl);
+                });
+                currentItem.TestThread.IsBackground = true;
+                currentItem.TestThread.Start();
+            }
+
+            foreach (var item in regions)
+            {
+                RegionInfo currentItem = item;
+                // Waits up to 10 s per thread, one after another, so the worst case is 10 s times
+                // the number of regions.
+                currentItem.TestThread.Join(10000);
+            }
+
+            RegionInfo result = null;
+            foreach (var item in regions)
+            {
+                RegionInfo currentItem = item;
+                if (result == null || currentItem.RequestTime < result.RequestTime)
+                {
+                    result = currentItem;
+                }
+            }
+            // The fallback only applies if the list is empty.
+            return result ?? regions.First();
+
+        }
+
+        /// <summary>
+        /// Makes up to 4 attempts with a 2 s timeout each. The time of the first success is
+        /// returned; if all fail the result is MaxValue, which ranks last.
+        /// </summary>
+        private static double TestSpeed(string url)
+        {
+            for (int i = 0; i < 4; ++i)
+                try
+                {
+                    var timer = Stopwatch.StartNew();
+                    var request = (HttpWebRequest)HttpWebRequest.Create(url);
+                    request.Timeout = 2000;
+                    var response = (HttpWebResponse)request.GetResponse();
+                    timer.Stop();
+                    return timer.Elapsed.TotalMilliseconds;
+                }
+                catch (Exception e)
+                {
+                }
+
+            return double.MaxValue;
+        }
+    }
+}

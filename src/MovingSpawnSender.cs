@@ -1,0 +1,42 @@
+using Assets._Network.Codes;
+using ExitGames.Client.Photon;
+
+/// <summary>
+/// Same spawn properties as AttackingSpawnSender, but built on the mover sender.
+/// </summary>
+public class MovingSpawnSender : Assets._Network.Sender.BasicEntity.MoverSender
+{
+    private readonly MovingSpawn spawn;
+
+    public MovingSpawnSender(MovingSpawn spawn) : base(spawn)
+    {
+        this.spawn = spawn;
+        SendInitValues();
+    }
+
+    private void SendInitValues()
+    {
+        // An owner id of -1 means the spawn has no owner.
+        OnPropertyChanged((EntityProperty) 35, spawn.SpawnOwner != null ? spawn.SpawnOwner.Id : -1, true);
+        OnPropertyChanged(EntityProperty.Scale, spawn.transform.localScale, true);
+        OnPropertyChanged(EntityProperty.Commands, spawn.Commands, true);
+        OnPropertyChanged(EntityProperty.LookAtPosition, spawn.LookAtPosition, true);
+    }
+
+    public override void Reactivate()
+    {
+        // Reactivation queues the init values again, because a reused entity needs them resent.
+        base.Reactivate();
+        SendInitValues();
+    }
+
+    public override void GetAllProperties(Hashtable toSendHashtable)
+    {
+        base.GetAllProperties(toSendHashtable);
+        // The cast to object lets the branch pick between the owner id and -1 as one boxed value.
+        toSendHashtable[EntityProperty.OwnerID] = spawn.SpawnOwner != null ? (object)spawn.SpawnOwner.Id : -1;
+        toSendHashtable[EntityProperty.Scale] = spawn.transform.localScale;
+        toSendHashtable[EntityProperty.Commands] = spawn.Commands;
+        toSendHashtable[EntityProperty.LookAtPosition] = spawn.LookAtPosition;
+    }
+}
