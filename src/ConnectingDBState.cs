@@ -1,0 +1,88 @@
+using _GUI._Daikon.Popup;
+using Galmetec.ServerEngine.Client.Model;
+using Galmetec.ServerEngine.Client.Threading;
+using UnityEngine;
+
+/// <summary>
+/// Logs the account in on the game's server: without a player name the login screen is shown;
+/// with one, the server finds or creates the user and answers its profile, then the main menu
+/// follows.
+/// </summary>
+public class ConnectingDBState : GameState
+{
+    public static ConnectingDBState instance;
+
+    public ConnectingDBState() : base(GameStateType.ConnectingDB)
+    {
+        instance = this;
+    }
+
+    public override void Enter()
+    {
+        if (!PlayerAccount.IsLoggedIn)
+        {
+            GameStateManager.GoToState(GameStateType.Login);
+            return;
+        }
+        LoginByDeviceUUID();
+    }
+
+    public void LoginByDeviceUUID()
+    {
+        if (UIPopup.instance != null)
+        {
+            UIPopup.instance.Show(UIPopup.PopupType.CONNECTING_DB);
+        }
+        string name = PlayerAccount.PlayerName;
+        string uuid = PlayerAccount.PlayerUUID;
+        Call(() => PersistentSingleton<ServiceManager>.instance.UserService.LoginByDeviceId(uuid, name), OnUserRecieve);
+    }
+
+    private static void Call(System.Func<object> method, System.Action<object, AsyncTask> callback)
+    {
+        AsyncTask task = new AsyncTask();
+        task.TaskMethod = method;
+        task.Callback = callback;
+        PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
+    }
+
+    private void OnUserRecieve(object result, AsyncTask task)
+    {
+        User user = result as User;
+        if (user == null)
+        {
+            ConnectionFailed();
+            return;
+        }
+        ServiceManager.User = user;
+        Call(() => PersistentSingleton<ServiceManager>.instance.UserService.GetUserProfile(user.UserId), OnUserProfileRecieve);
+    }
+
+    private void OnUserProfileRecieve(object result, AsyncTask task)
+    {
+        UserProfile profile = result as UserProfile;
+        if (profile == null)
+        {
+            ConnectionFailed();
+            return;
+        }
+        PersistentSingleton<ServiceManager>.instance.SetUserProfile(profile);
+        if (UIPopup.instance != null)
+        {
+            UIPopup.instance.Hide();
+        }
+        Debug.Log("Logged in as " + profile.Username);
+        GameStateManager.GoToState(GameStateType.MainMenu);
+    }
+
+    /// <summary>The server could not be reached or refused: back to the login screen.</summary>
+    public void ConnectionFailed()
+    {
+        Debug.LogError("Couldn't log in to the game server");
+        if (UIPopup.instance != null)
+        {
+            UIPopup.instance.Hide();
+        }
+        GameStateManager.GoToState(GameStateType.Login);
+    }
+}

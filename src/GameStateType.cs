@@ -1,0 +1,9 @@
+public enum GameStateType
+{
+    None,
+    ConnectingDB,
+    Login,
+    MainMenu,
+    LoadingGame,
+    PlayingGame
+}

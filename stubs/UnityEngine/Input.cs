@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine: Input and KeyCode. The host presses keys with SetKeyDown and sets
+// mousePosition; a key pressed is "down" during the next EngineLoop.Frame and cleared after it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27,
+        Space = 32
+    }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition { get; set; }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return _down.Contains(key);
+        }
+
+        public static void SetKeyDown(KeyCode key)
+        {
+            _down.Add(key);
+        }
+
+        internal static void EndFrame()
+        {
+            _down.Clear();
+        }
+
+        internal static void Reset()
+        {
+            _down.Clear();
+            mousePosition = Vector3.zero;
+        }
+    }
+}
