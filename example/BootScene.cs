@@ -23,7 +23,7 @@ namespace Example
             var scene = new BootScene();
             scene.Root = new GameObject("Scene");
             scene.Root.SetActive(false);
-            foreach (var manager in new[] { typeof(GameStateManager), typeof(ServiceManager), typeof(GUIManager), typeof(UIMenuManager) })
+            foreach (var manager in new[] { typeof(InitDataManager), typeof(GameStateManager), typeof(ServiceManager), typeof(GUIManager), typeof(UIMenuManager) })
             {
                 Child(scene.Root, manager.Name).AddComponent(manager);
             }

@@ -1,0 +1,34 @@
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+
+/// <summary>
+/// The game's definitions, read at start from the data files under Resources/Data.
+/// </summary>
+public class InitDataManager : PersistentSingleton<InitDataManager>
+{
+    public SkillData[] Skills = new SkillData[0];
+
+    public HeroInitValues[] Heroes = new HeroInitValues[0];
+
+    public bool DataLoaded { get; private set; }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        Skills = Load<SkillData>("Data/Skills");
+        Heroes = Load<HeroInitValues>("Data/Heroes");
+        DataLoaded = true;
+    }
+
+    private static T[] Load<T>(string path)
+    {
+        TextAsset file = Resources.Load<TextAsset>(path);
+        return file == null ? new T[0] : JsonConvert.DeserializeObject<T[]>(file.text);
+    }
+
+    public SkillData GetSkillByName(string skillName)
+    {
+        return Skills.FirstOrDefault(skill => skill.skillName == skillName);
+    }
+}
