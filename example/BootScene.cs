@@ -2,17 +2,20 @@ using _GUI._Daikon.Core;
 using _GUI._Daikon.Layout;
 using _GUI._Daikon.Menu;
 using _GUI._Daikon.Popup;
+using Assets._Manager;
 using UnityEngine;
 
 namespace Example
 {
     /// <summary>
-    /// The boot scene as the engine would load it: the managers, the menu layout with its
-    /// screens, and the common popups, with their serialized fields set before they wake.
+    /// The boot scene as the engine would load it: the managers (the updater loads the language),
+    /// the menu layout with its screens and language manager, and the common popups, with their
+    /// serialized fields set before they wake.
     /// </summary>
     public class BootScene
     {
         public GameObject Root;
+        public LanguageManager Language;
         public UIMenuLayout MenuLayout;
         public UILogin Login;
         public UIPopup Popup;
@@ -23,13 +26,17 @@ namespace Example
             var scene = new BootScene();
             scene.Root = new GameObject("Scene");
             scene.Root.SetActive(false);
-            foreach (var manager in new[] { typeof(InitDataManager), typeof(GameStateManager), typeof(ServiceManager), typeof(GUIManager), typeof(UIMenuManager) })
+            foreach (var manager in new[] { typeof(InitDataManager), typeof(GameStateManager), typeof(ServiceManager), typeof(GUIManager), typeof(UIMenuManager), typeof(LanguageManager), typeof(UpdateManager) })
             {
                 Child(scene.Root, manager.Name).AddComponent(manager);
             }
 
+            scene.Language = scene.Root.GetComponentInChildren<LanguageManager>(true);
+            scene.Language.LoadLanguages = true;
+
             GameObject layout = Child(scene.Root, "MenuLayout");
             scene.MenuLayout = layout.AddComponent<UIMenuLayout>();
+            layout.AddComponent<dfLanguageManager>();
             scene.Root.GetComponentInChildren<GUIManager>(true).MenuLayout = scene.MenuLayout;
 
             scene.Login = Menu<UILogin>(scene, UIMenuType.Login, GameStateType.Login);

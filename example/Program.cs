@@ -1,4 +1,5 @@
 using System;
+using Assets._Manager;
 using Galmetec.ServerEngine.Client.Model;
 using UnityEngine;
 
@@ -14,6 +15,7 @@ namespace Example
         {
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.1f);
+            Console.WriteLine("Language: " + scene.Language.LanguageCode + " (available: " + string.Join(", ", scene.Language.availableLanguages) + ")");
             Console.WriteLine("Screen: " + scene.Describe());
             Console.WriteLine("Suggested name: " + scene.Login.textFieldUsernameMobile.Text);
 
@@ -23,6 +25,7 @@ namespace Example
             }
             Console.WriteLine("Name typed: \"" + scene.Login.textFieldUsernameMobile.Text + "\"; clicking OK");
             scene.Login.buttonOK.DoClick();
+            Console.WriteLine("Screen: " + scene.Describe());
 
             for (int frame = 0; frame < 300 && GameStateManager.Current.Type != GameStateType.MainMenu; frame++)
             {

@@ -15,4 +15,8 @@ public class HeroInitValues
     public string skill3;
 
     public string skill4;
+
+    public string LocalizedEntityName;
+
+    public string LocalizedDescription;
 }

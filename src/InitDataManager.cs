@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets._Manager;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -30,5 +31,14 @@ public class InitDataManager : PersistentSingleton<InitDataManager>
     public SkillData GetSkillByName(string skillName)
     {
         return Skills.FirstOrDefault(skill => skill.skillName == skillName);
+    }
+
+    /// <summary>Puts the heroes' and their skills' texts in the loaded language.</summary>
+    public void LoadLocalizationData()
+    {
+        foreach (HeroInitValues hero in Heroes)
+        {
+            LanguageManager.LocalizeHeroInitValues(hero);
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Namespaces that the files import and that hold none of their types yet.
 namespace Assets { }
-namespace Assets._Manager { }
+namespace Client.Inventory { }
+namespace ExitGames.Client.Photon { }
 namespace Assets._OutGame { }
 namespace Assets._GUI._Daikon.Popup { }
 namespace Assets.Scripts._Debug { }

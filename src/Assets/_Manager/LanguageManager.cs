@@ -574,11 +574,11 @@ namespace Assets._Manager
 		}
 
 		/// <summary>
-		/// Returns true only when the character and item flags are set.
+		/// Returns true once the language, character and item flags are set.
 		/// </summary>
 		public static bool IsFilesLoaded()
 		{
-			return _isCharactersLanguageFileLoaded && _isCharactersLanguageFileLoaded && _isItemsLnaguageFileLoaded;
+			return _isLanguageFileLoaded && _isCharactersLanguageFileLoaded && _isItemsLnaguageFileLoaded;
 		}
 
 		public static bool IsLanguageFileLoaded
@@ -731,8 +731,7 @@ namespace Assets._Manager
 						Debug.LogWarning("Downloaded common localization file:\n" + www.text);
 					}
 
-					_commonlocalizationText = www.text;
-					_isLanguageFileLoaded = true;
+					AllFilesLoaded();
 				}
 			}
 			else
@@ -750,7 +749,7 @@ namespace Assets._Manager
 		{
 			if (OnFileDownload(url, www, LanguageFileName))
 			{
-				if (www.text != null && www.text.Length > 90000)
+				if (_commonlocalizationText != null && _commonlocalizationText.Length > 90000)
 				{
 					if (www.text.Length > 300)
 					{
@@ -761,7 +760,6 @@ namespace Assets._Manager
 						Debug.LogWarning("Downloaded common localization file:\n" + www.text);
 					}
 					
-					_commonlocalizationText = www.text;
 					_isLanguageFileLoaded = true;
 					// The list of managers is kept so that OnLanguageLoadedToDfLanguageManager can
 					// tell when the last one has finished.
@@ -810,7 +808,8 @@ namespace Assets._Manager
 		}
 
 		/// <summary>
-		/// Returns true when usable text exists. On success the text is cached under prefKey. On
+		/// Returns true when usable text exists. On success the text becomes the common text and is
+		/// cached under prefKey. On
 		/// failure, a cached copy becomes the common text. With no cache, the language code is
 		/// reset to None and false is returned, which makes the callers retry.
 		/// </summary>
@@ -818,6 +817,7 @@ namespace Assets._Manager
 		{
 			if (www.error.IsEmptyOrNull())
 			{
+				_commonlocalizationText = www.text;
 				GalmetecPrefs.SetString(prefKey, www.text);
 				GalmetecPrefs.Save();
 			}

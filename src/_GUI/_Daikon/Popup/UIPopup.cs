@@ -1,7 +1,11 @@
+using System;
+using Assets._Manager;
+
 namespace _GUI._Daikon.Popup
 {
     /// <summary>
-    /// The predefined popups: a popup type gives the text; the buttons given are shown, one each.
+    /// The predefined popups: a popup type gives the text (its POPUP_ key in the loaded language);
+    /// the buttons given are shown, one each.
     /// </summary>
     public class UIPopup : UIDialog
     {
@@ -38,7 +42,17 @@ namespace _GUI._Daikon.Popup
         public void Show(PopupType type, OnButtonClick[] buttons, OnButtonClick onClose, bool closeOnBack, bool closeOnClick)
         {
             CurrentPopupType = type;
-            Open(type.ToString(), buttons, buttons != null ? buttons.Length : 0, onClose);
+            Open(LanguageManager.GetLocalizedString(TextKey(type)), buttons, buttons != null ? buttons.Length : 0, onClose);
+        }
+
+        private static LocalizationKey TextKey(PopupType type)
+        {
+            switch (type)
+            {
+                case PopupType.CONNECTING_DB: return LocalizationKey.POPUP_CONNECTING;
+                case PopupType.DO_YOU_WANT_TO_GO_TO_SHOP: return LocalizationKey.POPUP_GO_TO_SHOP;
+                default: return (LocalizationKey)Enum.Parse(typeof(LocalizationKey), "POPUP_" + type);
+            }
         }
     }
 }

@@ -1,0 +1,10 @@
+using System;
+
+namespace Assets.ResourceObjects
+{
+	/// <summary>A hero's translated description texts.</summary>
+	[Serializable]
+	public class HeroTranslation : DescriptionList
+	{
+	}
+}
