@@ -12,7 +12,7 @@ namespace Example
     /// the menu layout with its screens and language manager, and the common popups, with their
     /// serialized fields set before they wake.
     /// </summary>
-    public class BootScene
+    public partial class BootScene
     {
         public GameObject Root;
         public LanguageManager Language;
