@@ -12,4 +12,9 @@ public static class GameObjectExtensions {
 		
 		return component;
 	}
+
+	public static T GetOrAddComponent<T>(this Component component) where T : Component
+	{
+		return component.gameObject.GetOrAddComponent<T>();
+	}
 }

@@ -42,6 +42,8 @@ public class GameStateManager : PersistentSingleton<GameStateManager>
                 case GameStateType.ConnectingDB: state = new ConnectingDBState(); break;
                 case GameStateType.Login: state = new LoginState(); break;
                 case GameStateType.MainMenu: state = new MainMenuState(); break;
+                case GameStateType.LoadingGame: state = new LoadingGameState(); break;
+                case GameStateType.PlayingGame: state = new PlayingGameState(); break;
                 default: state = new GameState(type); break;
             }
             _states[type] = state;

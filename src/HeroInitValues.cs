@@ -15,4 +15,25 @@ public class HeroInitValues
     public string skill3;
 
     public string skill4;
+
+    /// <summary>Skills after the four, in the slots from 4 on.</summary>
+    public string[] passives = new string[0];
+
+    public float life;
+
+    public float mana;
+
+    public float damage;
+
+    public float armor;
+
+    public float magicResistance;
+
+    public float moveSpeed;
+
+    public float attackRange;
+
+    public float attackInterval;
+
+    public float abilityPower;
 }

@@ -1,6 +1,5 @@
 // Namespaces that the files import and that hold none of their types yet.
 namespace Assets { }
-namespace Assets._Manager { }
 namespace Assets._OutGame { }
 namespace Assets._GUI._Daikon.Popup { }
 namespace Assets.Scripts._Debug { }
@@ -9,3 +8,15 @@ namespace Matchmaking { }
 namespace LinqTools { }
 namespace _UI { }
 namespace _GUI._Daikon.Menu.MainMenu { }
+namespace Assets._Handlers { }
+namespace Assets._HUD.Hud { }
+namespace Assets._HUD.RoomManager { }
+namespace Assets._HeroDataManager { }
+namespace Assets._Controllable.Effect { }
+namespace Assets._Controllable.Projectiles { }
+namespace Assets._Controllable.Skills { }
+namespace Assets._Communication { }
+namespace Assets._EntityLogic.ScriptableValues { }
+namespace Assets._Effects { }
+namespace Assets._Server.Data { }
+namespace Matrix { }

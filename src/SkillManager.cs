@@ -73,6 +73,7 @@ public class SkillManager : Singleton<SkillManager>
         if (!Singleton<SkillManager>.instance.skillsData.TryGetValue(skillName, out skillData))
         {
             Debug.LogError("Unable to get skill data for: \"" + skillName + "\"");
+            Destroy(skillInstance.gameObject);
             return null;
         }
 
@@ -80,9 +81,10 @@ public class SkillManager : Singleton<SkillManager>
 
         if (owner.Controller.IsEntityMaster)
         {
-            // Only the entity's master numbers the skill, pre-incrementing so ids start at 1;
-            // other peers register the id through SetupSkillForGlobalId.
+            // Only the entity's master numbers the skill, pre-incrementing so ids start at 1, and
+            // registers it under that id; other peers register the id through SetupSkillForGlobalId.
             skillInstance.GlobalId = ++skillCounter;
+            Singleton<SkillManager>.instance.SetupSkillForGlobalId(skillInstance.GlobalId, skillInstance);
         }
 
         return skillInstance;

@@ -1,0 +1,9 @@
+namespace Assets._Client
+{
+    public enum Team
+    {
+        None,
+        West,
+        East
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using Assets._Client;
+using Assets._Common;
+using Assets._Controllable._EntityPreferences;
+using UnityEngine;
+
+namespace Assets._Controllable.BasicEntity
+{
+    /// <summary>
+    /// An entity of the match: its life, armor and resistance, the boosts it holds and its state.
+    /// Its controller applies the hits, heals, boosts and forced moves it receives.
+    /// </summary>
+    public class Entity : MonoBehaviour, IEntityControllable
+    {
+        public string entityName;
+        public EType entityType;
+        public Team team;
+        public float maxLife = 100f;
+        public float lifeRegen;
+        public float armor;
+        public float magicResistance;
+        public float radius = 0.5f;
+        public bool isTargetable = true;
+        /// <summary>Seconds a dead entity other than a hero stays before it is removed.</summary>
+        public float deadHidingStart = 2f;
+        public Vector3 SpawnPoint;
+
+        private readonly List<EntityBoost> _boosts = new List<EntityBoost>();
+        private EntityState _state;
+
+        public event Action<EntityState, EntityState, IEntityControllable> onStateChanged;
+
+        public event Action<IEntityControllable> onDeath;
+
+        public int Id { get; private set; }
+        public EntityController Controller { get; private set; }
+        public string EntityName => entityName;
+        public Team EntityTeam => team;
+        public EType EntityType => entityType;
+        public bool IsMover => this is IMoverControllable;
+        public bool IsBuilding => entityType == EType.Tower;
+        public bool IsHero => entityType == EType.Hero;
+        public Quaternion Rotation => transform.rotation;
+        public Transform Trans => transform;
+        public float Radius => radius;
+        public float LostLife { get; set; }
+        public float Life => MaxLife - LostLife;
+        public float MaxLife => maxLife;
+        public float MaxBaseLife => maxLife;
+        public float ArmorBase => armor;
+        public float Armor => armor + BoostSum(BoostType.Armor);
+        public float MagicResistanceBase => magicResistance;
+        public float MagicResistance => magicResistance + BoostSum(BoostType.MagicResist);
+        public MainRendererComponent MainRendererComponent => GetComponentInChildren<MainRendererComponent>();
+        public Renderer MainRenderer => MainRendererComponent != null ? MainRendererComponent.mainRenderer : null;
+        public List<EntityBoost> NonEffectBoosts => GetBoosts(BoostType.None);
+        public List<EntityBoost> ArmorBoosts => GetBoosts(BoostType.Armor);
+        public Vector2 QuadTreePosition { get; private set; }
+        public Entity LocalEntity => this;
+        public IEntityControllable IEntity => this;
+        public bool IsManualRespawning { get; set; }
+        public bool IsStunned => HasBoost(BoostType.Stunned);
+        public bool IsSilenced => HasBoost(BoostType.Silenced);
+        public bool IsNegativeSilenced => _boosts.Exists(b => b.type == BoostType.Silenced && !b.isPositive);
+        public bool IsWorldBaned => HasBoost(BoostType.WorldBane);
+        public bool IsForcedToMove => Controller.IsForcedToMove;
+        public bool IsCastingBlockedByBoostsOrDeath => _state == EntityState.Dead || IsStunned || IsSilenced;
+
+        public EntityState State
+        {
+            get { return _state; }
+            set
+            {
+                EntityState before = _state;
+                _state = value;
+                if (before != value && onStateChanged != null)
+                {
+                    onStateChanged(before, value, this);
+                }
+            }
+        }
+
+        /// <summary>A dead or banished entity can't be targeted.</summary>
+        public bool IsTargetable
+        {
+            get { return isTargetable && _state != EntityState.Dead && !IsWorldBaned; }
+            set { isTargetable = value; }
+        }
+
+        public Vector3 Position
+        {
+            get { return transform.position; }
+            set { transform.position = value; }
+        }
+
+        protected virtual void Awake()
+        {
+            Id = Singleton<EntityManager>.instance.Register(this);
+            Controller = CreateController();
+            UpdateQTree(true);
+        }
+
+        protected virtual EntityController CreateController()
+        {
+            return new EntityController(this);
+        }
+
+        protected virtual void Update()
+        {
+            Controller.Update();
+            UpdateQTree(false);
+        }
+
+        public virtual void SetInitValues(HeroInitValues values)
+        {
+            entityName = values.entityName;
+            maxLife = values.life;
+            armor = values.armor;
+            magicResistance = values.magicResistance;
+        }
+
+        public void UpdateQTree(bool force)
+        {
+            QuadTreePosition = Position.ToVec2XZ();
+        }
+
+        public bool HasInRange(IEntityControllable other, float range)
+        {
+            return (other.Position.ToVec2XZ() - Position.ToVec2XZ()).sqrMagnitude <= range * range;
+        }
+
+        /// <summary>
+        /// The life a hit takes: skills are resisted by magic resistance, attacks by armor; 100
+        /// points halve a hit.
+        /// </summary>
+        public float CalculateHit(float dmg, IAttackerControllable attacker, Skill skill)
+        {
+            float resistance = skill != null ? MagicResistance : Armor;
+            return dmg * 100f / (100f + Mathf.Max(0f, resistance));
+        }
+
+        public bool HasBoost(BoostType type)
+        {
+            return _boosts.Exists(b => b.type == type);
+        }
+
+        public float BoostSum(BoostType type)
+        {
+            float sum = 0f;
+            foreach (EntityBoost boost in _boosts)
+            {
+                if (boost.type == type)
+                {
+                    sum += boost.val;
+                }
+            }
+            return sum;
+        }
+
+        public List<EntityBoost> GetBoosts(BoostType type)
+        {
+            return _boosts.FindAll(b => b.type == type);
+        }
+
+        public EntityBoost GetBoost(string boostName)
+        {
+            return _boosts.FindLast(b => b.name == boostName);
+        }
+
+        internal void AddBoost(EntityBoost boost)
+        {
+            List<EntityBoost> stacks = _boosts.FindAll(b => b.IsCopyOf(boost));
+            if (stacks.Count >= Mathf.Max(1, boost.maxStacks))
+            {
+                _boosts.Remove(stacks[0]);
+            }
+            _boosts.Add(boost.Apply());
+        }
+
+        internal void RemoveBoost(EntityBoost boost)
+        {
+            _boosts.RemoveAll(b => b.IsCopyOf(boost));
+        }
+
+        internal void RemoveBoosts(bool expiredOnly)
+        {
+            _boosts.RemoveAll(b => !expiredOnly || b.EndTime <= Time.time);
+        }
+
+        internal virtual void OnDeath()
+        {
+            if (onDeath != null)
+            {
+                onDeath(this);
+            }
+        }
+
+        internal virtual void OnRespawn()
+        {
+        }
+    }
+}

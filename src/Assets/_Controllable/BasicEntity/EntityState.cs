@@ -1,0 +1,11 @@
+namespace Assets._Controllable.BasicEntity
+{
+    public enum EntityState
+    {
+        Idle,
+        Run,
+        Attack,
+        Cast,
+        Dead
+    }
+}

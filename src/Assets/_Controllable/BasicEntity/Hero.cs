@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets._Controllable._EntityPreferences;
+using UnityEngine;
+
+namespace Assets._Controllable.BasicEntity
+{
+    public delegate void OnStanceChange(IHeroControllable sender, int before, int after);
+
+    /// <summary>
+    /// A hero: mana and ability power, its skills by slot (the four of its data, then its passives),
+    /// gold and item slots, its score, and respawn at its spawn point RespawnInterval seconds after
+    /// death.
+    /// </summary>
+    public class Hero : Mover, IHeroControllable
+    {
+        public float maxMana = 100f;
+        public float manaRegen = 1f;
+        public float abilityPower;
+        public string[] skillNames = new string[0];
+        public int SkillPoints;
+        public float Gold;
+        public readonly string[] Items = new string[6];
+        public readonly List<Skill> Skills = new List<Skill>();
+
+        private int _stance;
+        private float _deathTime;
+        private int _animationState;
+        private float _animationEnd;
+
+        public event OnStanceChange onStanceChange;
+
+        public float AbilityPower => abilityPower + BoostSum(BoostType.AbilityPower);
+        public float MaxMana => maxMana;
+        public float LostMana { get; set; }
+        public float Mana => MaxMana - LostMana;
+        public Score Score { get; } = new Score();
+        public System.Random RandomGenerator { get; private set; }
+        public float RespawnInterval { get; set; } = 5f;
+        public float TimeLeftToRespawn => State == EntityState.Dead ? Mathf.Max(0f, _deathTime + RespawnInterval - Time.time) : 0f;
+        public Vector3 ShootStartPosition => Position + Vector3.up;
+        public bool CanTeleport => !IsCastingBlockedByBoostsOrDeath;
+        public int AnimationState => Time.time < _animationEnd ? _animationState : 0;
+
+        public Vector3 FixedPosition
+        {
+            get { return Position; }
+            set { Position = value; }
+        }
+
+        public int Stance
+        {
+            get { return _stance; }
+            set
+            {
+                int before = _stance;
+                _stance = value;
+                if (before != value && onStanceChange != null)
+                {
+                    onStanceChange(this, before, value);
+                }
+            }
+        }
+
+        /// <summary>The skills are made once all of them can be found by slot, then post-initialized.</summary>
+        protected override void Awake()
+        {
+            entityType = EType.Hero;
+            base.Awake();
+            RandomGenerator = new System.Random(Id);
+            foreach (string skillName in skillNames)
+            {
+                Skill skill = string.IsNullOrEmpty(skillName) ? null : SkillManager.CreateSkill(skillName, this);
+                if (skill != null)
+                {
+                    skill.transform.parent = transform;
+                }
+                Skills.Add(skill);
+            }
+            foreach (Skill skill in Skills.Where(s => s != null))
+            {
+                skill.PostInitialize();
+            }
+        }
+
+        protected override EntityController CreateController()
+        {
+            return new HeroMasterController(this);
+        }
+
+        public override void SetInitValues(HeroInitValues values)
+        {
+            base.SetInitValues(values);
+            maxMana = values.mana;
+            abilityPower = values.abilityPower;
+            skillNames = new[] { values.skill1, values.skill2, values.skill3, values.skill4 }.Concat(values.passives ?? new string[0]).ToArray();
+        }
+
+        protected override void Update()
+        {
+            base.Update();
+            if (State != EntityState.Dead)
+            {
+                LostMana = Mathf.Clamp(LostMana - (manaRegen + BoostSum(BoostType.ManaRegen)) * Time.deltaTime, 0f, MaxMana);
+            }
+            else if (Controller.IsEntityMaster && !IsManualRespawning && TimeLeftToRespawn <= 0f)
+            {
+                Controller.Respawn(SpawnPoint);
+            }
+        }
+
+        public Skill GetSkill(int slot)
+        {
+            return slot >= 0 && slot < Skills.Count ? Skills[slot] : null;
+        }
+
+        /// <summary>Plays an animation (by id) instead of the state's own for duration seconds.</summary>
+        public void SetTemporaryAnimationState(int animId, float speed, float duration)
+        {
+            _animationState = animId;
+            _animationEnd = Time.time + duration;
+        }
+
+        internal override void OnDeath()
+        {
+            _deathTime = Time.time;
+            base.OnDeath();
+        }
+
+        internal override void OnRespawn()
+        {
+            base.OnRespawn();
+            LostMana = 0f;
+            foreach (Skill skill in Skills.Where(s => s != null))
+            {
+                skill.OnEnableSkill();
+            }
+        }
+    }
+}

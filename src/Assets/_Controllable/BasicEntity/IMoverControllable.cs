@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Assets._Controllable.BasicEntity
+{
+    public interface IMoverControllable : IEntityControllable
+    {
+        float MoveSpeedBaseValue { get; }
+        Vector3 MoveTargetPosition { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Assets._Controllable.BasicEntity
+{
+    public interface IMovingSpawnControllable : ISpawnControllable, IMoverControllable, IAttackerControllable
+    {
+    }
+}

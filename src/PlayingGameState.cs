@@ -1,0 +1,14 @@
+using Assets.game;
+
+/// <summary>The match is on: its heroes are on the map.</summary>
+public class PlayingGameState : GameState
+{
+    public PlayingGameState() : base(GameStateType.PlayingGame)
+    {
+    }
+
+    public override void Enter()
+    {
+        Singleton<GameManager>.instance.StartGame();
+    }
+}

@@ -1,0 +1,7 @@
+public enum SkillAudioEventCode
+{
+    ThornsAppear,
+    TrollEarthquke,
+    EyeOTSExplosion,
+    HailstormColdExplosion
+}
