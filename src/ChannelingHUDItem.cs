@@ -73,7 +73,6 @@ public class ChannelingHUDItem : MonoBehaviour
 
 	public void StopChanneling()
 	{
-		_calculateProgress = false;
 		_channelingTime = 0f;
 		_forcedProgress = 0f;
 		ProgressBar.Value = 0;

@@ -148,11 +148,9 @@ namespace Assets._Controllable.BasicEntity
         public void MoveInDirection(Vector3 direction)
         {
             Hero.DirectionOfJoy = direction;
-            if (direction != Vector3.zero)
-            {
-                Hero.AttackTarget = null;
-                Hero.FollowTarget = null;
-            }
+            Hero.AttackTarget = null;
+            Hero.FollowTarget = null;
+            Hero.MoveTargetPosition = Hero.Position;
         }
 
         private void CastQueuedSkills()

@@ -40,7 +40,6 @@ namespace Assets._Controllable.BasicEntity
             if (DirectionOfJoy != Vector3.zero)
             {
                 goal = Position + DirectionOfJoy.normalized * MoveSpeed;
-                MoveTargetPosition = Position;
             }
             else if (AttackTarget != null)
             {
