@@ -19,4 +19,24 @@ public class HeroInitValues
     public string LocalizedEntityName;
 
     public string LocalizedDescription;
+    /// <summary>Skills after the four, in the slots from 4 on.</summary>
+    public string[] passives = new string[0];
+
+    public float life;
+
+    public float mana;
+
+    public float damage;
+
+    public float armor;
+
+    public float magicResistance;
+
+    public float moveSpeed;
+
+    public float attackRange;
+
+    public float attackInterval;
+
+    public float abilityPower;
 }

@@ -2,4 +2,7 @@
 public class NetworkManager : Singleton<NetworkManager>
 {
     public static bool isOfflineMode;
+
+    /// <summary>The game master runs the match for all players: offline, this program.</summary>
+    public static bool IsGameMaster => isOfflineMode;
 }
