@@ -50,6 +50,7 @@ namespace Example
             scene.Channeling.TimeLabel = BootScene.Child(bar, "Time").AddComponent<dfLabel>();
             scene.Channeling.SkillTextureSprite = BootScene.Child(bar, "Icon").AddComponent<dfTextureSprite>();
             layout.AddComponent<UIGameLayout>().ChannelingHUDItem = scene.Channeling;
+            BootScene.Child(layout, "HUDToggleCamera").AddComponent<_GUI._Daikon.HUD.HUDToggleCamera>();
 
             scene.Root.SetActive(true);
             return scene;

@@ -89,6 +89,7 @@ namespace ScriptableSkills
 				// Slows the victim by half of base move speed for 3 s.
 				cripple.val = -0.5f * victim.MoveSpeedBaseValue;
 				victim.Controller.HandleEntityBoost(cripple);
+				victim.Controller.HandleEntityBoost(armorReduce);
 				// The victim can be pulled-out-struck only within 5 s of the hit.
 				checkEndTime = Time.time + 5f;
 

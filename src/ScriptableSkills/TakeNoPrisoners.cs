@@ -90,8 +90,8 @@ namespace ScriptableSkills
 				victim.Controller.HandleHit ( victim.MaxLife, hero, skillParent );
 			}
 			else {
-				// Deals hero damage minus the scaled value, then schedules the next strike.
-				victim.Controller.HandleHit ( hero.Damage - dmg, hero, skillParent );
+				// Deals hero damage plus the scaled value, then schedules the next strike.
+				victim.Controller.HandleHit ( hero.Damage + dmg, hero, skillParent );
 				skillParent.RunFunAfterTime ( new Skill.AfterTimeRunFun ( Hit ), strikeInterval );
 			}
 			

@@ -1,0 +1,13 @@
+using Assets._Controllable.BasicEntity;
+
+/// <summary>A spawn that walks and attacks for its owner (a hero's summoned fighters).</summary>
+public class MovingSpawn : Mover, IMovingSpawnControllable
+{
+    public IEntityControllable SpawnOwner { get; set; }
+
+    protected override void Awake()
+    {
+        entityType = EType.Spawn;
+        base.Awake();
+    }
+}
