@@ -10,7 +10,8 @@ namespace Example
     /// <summary>
     /// The match scene as the engine would load it: the match's managers (the skill manager with
     /// its skill prefab, the game manager with the bases' spawn points), the west base's vendor
-    /// and the HUD's channeling bar, with their serialized fields set before they wake.
+    /// and the HUD's channeling bar and camera toggle, with their serialized fields set before
+    /// they wake.
     /// </summary>
     public class MatchScene
     {
