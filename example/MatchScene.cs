@@ -27,7 +27,7 @@ namespace Example
             var scene = new MatchScene();
             scene.Root = new GameObject("Match");
             scene.Root.SetActive(false);
-            foreach (var manager in new[] { typeof(EntityManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager) })
+            foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager) })
             {
                 BootScene.Child(scene.Root, manager.Name).AddComponent(manager);
             }

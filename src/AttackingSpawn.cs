@@ -7,6 +7,11 @@ public class AttackingSpawn : Attacker, IAttackingSpawnControllable
 
     public IEntityControllable SpawnOwner { get; set; }
 
+    /// <summary>The script commands of the skill that put it on the map.</summary>
+    public string[] Commands { get; set; }
+
+    public UnityEngine.Vector3 LookAtPosition { get; set; }
+
     public Skill Skill { get; private set; }
 
     protected override void Awake()

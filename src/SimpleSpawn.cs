@@ -5,6 +5,11 @@ public class SimpleSpawn : Entity, ISpawnControllable
 {
     public IEntityControllable SpawnOwner { get; set; }
 
+    /// <summary>The script commands of the skill that put it on the map.</summary>
+    public string[] Commands { get; set; }
+
+    public UnityEngine.Vector3 LookAtPosition { get; set; }
+
     protected override void Awake()
     {
         entityType = EType.Spawn;

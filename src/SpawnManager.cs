@@ -37,11 +37,15 @@ public class SpawnManager : Singleton<SpawnManager>
         {
             spawn = go.AddComponent<SimpleSpawn>();
             ((SimpleSpawn)spawn).SpawnOwner = skill.TrueSender;
+            ((SimpleSpawn)spawn).Commands = skill.Data.commands;
+            ((SimpleSpawn)spawn).LookAtPosition = lookAt;
         }
         else
         {
             spawn = go.AddComponent<AttackingSpawn>();
             ((AttackingSpawn)spawn).SpawnOwner = skill.TrueSender;
+            ((AttackingSpawn)spawn).Commands = skill.Data.commands;
+            ((AttackingSpawn)spawn).LookAtPosition = lookAt;
         }
         spawn.team = skill.Sender.EntityTeam;
         spawn.SetInitValues(values);

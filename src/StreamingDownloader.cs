@@ -7,13 +7,12 @@ using System.Threading;
 using System.IO;
 
 /// <summary>
-/// Downloads over a raw socket: it sends an HTTP/1.1 GET on port 80 and leaves the body unread for
-/// the caller through Reader.
+/// Downloads over a raw socket: it sends an HTTP/1.1 GET (on port 80 unless the host names one)
+/// and leaves the body unread for the caller through Reader.
 /// </summary>
 public class StreamingDownloader : IDisposable
 {
     private uint contentLength;
-    private int n;
     private int read;
     private NetworkStream networkStream;
     private Socket client;
@@ -51,15 +50,17 @@ public class StreamingDownloader : IDisposable
 
         client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
 
+        // The host may carry a port (host:port); port 80 otherwise.
+        Uri address = new Uri("http://" + host);
         IPAddress ipAddress;
         // A host name resolves to the first address returned; an IPv6-only result will not match
         // the InterNetwork socket.
-        if (!IPAddress.TryParse(host, out ipAddress))
+        if (!IPAddress.TryParse(address.Host, out ipAddress))
         {
-            ipAddress = Dns.GetHostAddresses(host)[0];
+            ipAddress = Dns.GetHostAddresses(address.Host)[0];
         }
 
-        EndPoint remoteEP = new IPEndPoint(ipAddress, 80);
+        EndPoint remoteEP = new IPEndPoint(ipAddress, address.Port);
         SocketAsyncEventArgs args = new SocketAsyncEventArgs();
         args.RemoteEndPoint = remoteEP;
         args.Completed += SocketEventArgOnCompleted;
@@ -131,7 +132,7 @@ public class StreamingDownloader : IDisposable
 
     public bool FileDownloadComplete
     {
-        get { return n == contentLength; }
+        get { return Reader.Read == contentLength; }
     }
 
     public long AvailableBytes

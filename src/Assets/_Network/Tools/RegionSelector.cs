@@ -1,5 +1,6 @@
 using Assets._Debug;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Net;
@@ -25,9 +26,6 @@ namespace Assets._Network.Tools
             {
                 Region = regionEnum;
                 TestUrl = url;
-                // The initial value of 0 overrides the MaxValue field default, so a probe still
-                // running after the join timeout looks fastest.
-                RequestTime = 0;
                 TestThread = null;
             }
         }
@@ -35,12 +33,30 @@ namespace Assets._Network.Tools
 
         public Action<RegionInfo> onRegionDetermined;
 
+        // The regions' status pages: the settings REGION_US_URL and REGION_EU_URL.
+        public string usStatusUrl = Environment.GetEnvironmentVariable("REGION_US_URL");
+        public string euStatusUrl = Environment.GetEnvironmentVariable("REGION_EU_URL");
+
+        private IEnumerator Start()
+        {
+            var probe = new System.Threading.Thread(() => selectedRegion = TestRegions()) { IsBackground = true };
+            probe.Start();
+            while (probe.IsAlive)
+            {
+                yield return null;
+            }
+            if (onRegionDetermined != null)
+            {
+                onRegionDetermined(selectedRegion);
+            }
+        }
+
         private object region_lock = new object();
         private RegionInfo TestRegions()
         {
             List<RegionInfo> regions = new List<RegionInfo> {
-                new RegionInfo(Regions.US, "http://static-useast2.matchmaking.example/status/matchmaking"),
-                new RegionInfo(Regions.EU, "http://static-euwest.matchmaking.example/status/matchmaking")
+                new RegionInfo(Regions.US, usStatusUrl),
+                new RegionInfo(Regions.EU, euStatusUrl)
 
             };
             foreach (var item in regions)

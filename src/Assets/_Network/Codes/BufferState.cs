@@ -1,0 +1,7 @@
+namespace Assets._Network.Codes
+{
+    public enum BufferState
+    {
+        Normal
+    }
+}

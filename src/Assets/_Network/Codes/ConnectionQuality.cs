@@ -1,0 +1,11 @@
+namespace Assets._Network.Codes
+{
+    public enum ConnectionQuality
+    {
+        Disconnected,
+        Interrupted,
+        Weak,
+        Good,
+        Excellent
+    }
+}

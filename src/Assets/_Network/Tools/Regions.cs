@@ -1,0 +1,8 @@
+namespace Assets._Network.Tools
+{
+    public enum Regions
+    {
+        US,
+        EU
+    }
+}
