@@ -11,8 +11,8 @@ namespace Example
 {
     /// <summary>
     /// The start: builds the boot scene, runs the frame loop through the login with the name
-    /// given as the first argument (or the suggested one), and prints what the player sees; then
-    /// plays an offline match.
+    /// given as the first argument (or the suggested one), and prints what the player sees (the
+    /// main menu's header); then plays an offline match and comes back to the main menu.
     /// </summary>
     public static class Program
     {
@@ -47,7 +47,10 @@ namespace Example
                 return 1;
             }
             Console.WriteLine("Server answered: user #" + profile.UserId + " \"" + profile.Username + "\", account level " + profile.AccountLevel);
+            Console.WriteLine("Header: " + scene.DescribeHeader());
             PlayOfflineMatch();
+            Console.WriteLine("Screen: " + scene.Describe());
+            Console.WriteLine("Header: " + scene.DescribeHeader());
             return 0;
         }
 

@@ -4,9 +4,10 @@ using Galmetec.ServerEngine.Client.Threading;
 using UnityEngine;
 
 /// <summary>
-/// Logs the account in on the game's server: without a player name the login screen is shown;
-/// with one, the server finds or creates the user and answers its profile, then the main menu
-/// follows.
+/// Logs the account in on the game's server: without a player name, on a phone the social sign-in
+/// is tried first (SocialManager falls back to the device login) and elsewhere the login screen is
+/// shown; with a name, the server finds or creates the user and answers its profile, then the main
+/// menu follows.
 /// </summary>
 public class ConnectingDBState : GameState
 {
@@ -21,6 +22,12 @@ public class ConnectingDBState : GameState
     {
         if (!PlayerAccount.IsLoggedIn)
         {
+            SocialManager social = PersistentSingleton<SocialManager>.instance;
+            if (social.CurrentPlatform != SocialPlatform.None)
+            {
+                social.Login();
+                return;
+            }
             GameStateManager.GoToState(GameStateType.Login);
             return;
         }
@@ -36,6 +43,29 @@ public class ConnectingDBState : GameState
         string name = PlayerAccount.PlayerName;
         string uuid = PlayerAccount.PlayerUUID;
         Call(() => PersistentSingleton<ServiceManager>.instance.UserService.LoginByDeviceId(uuid, name), OnUserRecieve);
+    }
+
+    /// <summary>Logs in as the user linked to the signed-in social account.</summary>
+    public void LoginBySocialID()
+    {
+        SocialManager social = PersistentSingleton<SocialManager>.instance;
+        string socialId = social.UserID;
+        bool gameCenter = social.CurrentPlatform == SocialPlatform.GameCenter;
+        PlayerAccount.PlayerSocialID = socialId;
+        Call(() => PersistentSingleton<ServiceManager>.instance.UserService.LoginBySocialId(socialId, gameCenter), OnUserRecieve);
+    }
+
+    /// <summary>
+    /// Neither the social account nor this device is known: the player names the new account on
+    /// the login screen, and the social account is linked at the next sign-in.
+    /// </summary>
+    public void CreateUserWithSocialID()
+    {
+        if (UIPopup.instance != null)
+        {
+            UIPopup.instance.Hide();
+        }
+        GameStateManager.GoToState(GameStateType.Login);
     }
 
     private static void Call(System.Func<object> method, System.Action<object, AsyncTask> callback)
@@ -55,6 +85,7 @@ public class ConnectingDBState : GameState
             return;
         }
         ServiceManager.User = user;
+        PlayerAccount.PlayerName = user.Username;
         Call(() => PersistentSingleton<ServiceManager>.instance.UserService.GetUserProfile(user.UserId), OnUserProfileRecieve);
     }
 

@@ -9,4 +9,9 @@ public class QualityManager : Singleton<QualityManager>
     }
 
     public Quality GameQuality = Quality.Medium;
+
+    /// <summary>The screen's size when the game started, before a quality setting lowers it.</summary>
+    public static int StartScreenWidth = UnityEngine.Screen.width;
+
+    public static int StartScreenHeight = UnityEngine.Screen.height;
 }

@@ -41,6 +41,7 @@ public class UISectionNavigation : MonoBehaviour {
 			Initialize();
 		}
 		InputManager.onInputTypeChanged += OnInputTypeChanged;
+		InitializeEventHandler();
 	}
 
 	protected virtual void OnDestroy() {

@@ -11,6 +11,9 @@ namespace GameServerStandIn
 
         public readonly JArray Users = new JArray();
 
+        /// <summary>The reagents every profile holds, each with its quantity.</summary>
+        public static readonly string[] ReagentTypes = { "Earth", "Water", "Air", "Thunder", "Fire" };
+
         public static void Reset()
         {
             Instance = new GameServer();
@@ -37,12 +40,70 @@ namespace GameServerStandIn
                         ["UserId"] = id,
                         ["Username"] = name,
                         ["DeviceId"] = deviceId,
-                        ["Profile"] = new JObject { ["UserId"] = id, ["Username"] = name, ["AccountLevel"] = 1 }
+                        ["Profile"] = new JObject
+                        {
+                            ["UserId"] = id, ["Username"] = name, ["AccountLevel"] = 1, ["AccountExperience"] = 0, ["Avatar"] = "",
+                            ["Reagents"] = new JArray(ReagentTypes.Select(type => new JObject { ["Type"] = type, ["Quantity"] = 0 }))
+                        }
                     };
                     Users.Add(user);
                 }
                 return user.ToString();
             }
+        }
+
+        /// <summary>Whether a user has this value in the field (DeviceId, GameCenterId, GooglePlayId).</summary>
+        public bool HasUser(string field, string value)
+        {
+            lock (Users)
+            {
+                return Find(field, value) != null;
+            }
+        }
+
+        /// <summary>Answers the account of the user with this social id (field GameCenterId or GooglePlayId).</summary>
+        public string LoginBySocialId(string field, string socialId)
+        {
+            lock (Users)
+            {
+                JObject user = Find(field, socialId);
+                return user == null ? null : user.ToString();
+            }
+        }
+
+        /// <summary>Links a social id to the user and answers the account; an unknown user is refused.</summary>
+        public string SetSocialId(int userId, string field, string socialId)
+        {
+            lock (Users)
+            {
+                JObject user = Find("UserId", userId.ToString());
+                if (user == null)
+                {
+                    return null;
+                }
+                user[field] = socialId;
+                return user.ToString();
+            }
+        }
+
+        /// <summary>Keeps the avatar chosen in the user's profile; an unknown user is refused.</summary>
+        public bool SetAvatar(int userId, string avatarId)
+        {
+            lock (Users)
+            {
+                JObject user = Find("UserId", userId.ToString());
+                if (user == null)
+                {
+                    return false;
+                }
+                user["Profile"]["Avatar"] = avatarId;
+                return true;
+            }
+        }
+
+        private JObject Find(string field, string value)
+        {
+            return Users.Children<JObject>().FirstOrDefault(u => !string.IsNullOrEmpty(value) && (string)u[field] == value);
         }
 
         public string GetUserProfile(int userId)

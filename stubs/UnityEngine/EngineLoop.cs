@@ -282,6 +282,18 @@ namespace UnityEngine
                     CancelInvokes(comp, null);
                 }
             }
+            // As in Unity, each component of the tree gets OnDestroy while its siblings are still there.
+            foreach (GameObject go in tree)
+            {
+                foreach (Component comp in go._components.ToArray())
+                {
+                    if (comp._awoken && !comp._destroyed && !(comp is Transform))
+                    {
+                        comp._awoken = false;
+                        Send(comp, "OnDestroy");
+                    }
+                }
+            }
             foreach (GameObject go in tree)
             {
                 foreach (Component comp in go._components.ToArray())

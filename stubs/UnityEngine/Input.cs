@@ -8,7 +8,15 @@ namespace UnityEngine
     {
         None = 0,
         Escape = 27,
-        Space = 32
+        Space = 32,
+        JoystickButton0 = 330,
+        JoystickButton1 = 331,
+        JoystickButton2 = 332,
+        JoystickButton3 = 333,
+        JoystickButton4 = 334,
+        JoystickButton5 = 335,
+        JoystickButton6 = 336,
+        JoystickButton7 = 337
     }
 
     public static class Input

@@ -48,6 +48,14 @@ namespace UnityEngine
         {
         }
 
+        public bool Resize(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+            _pixels = null;
+            return true;
+        }
+
         // Nothing is rendered, so the screen reads back as transparent black.
         public void ReadPixels(Rect source, int destX, int destY)
         {

@@ -42,6 +42,8 @@ namespace Game.Tests
             Assert.Equal(ServiceManager.User.UserId, ServiceManager.OutGameUserProfile.UserId);
             Assert.Single(GameServer.Instance.Users);
             Assert.False(scene.Popup.IsVisible);
+            Assert.False(scene.Login.IsVisible);
+            Assert.True(scene.MainMenu.IsVisible);
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Galmetec.ServerEngine.Client.Model;
 using GameServerStandIn;
 using Newtonsoft.Json;
@@ -15,6 +17,41 @@ namespace Galmetec.ServerEngine.Client
         public UserProfile GetUserProfile(int userId)
         {
             return Read<UserProfile>(GameServer.Instance.GetUserProfile(userId));
+        }
+
+        public User LoginBySocialId(string socialId, bool gameCenter)
+        {
+            return Read<User>(GameServer.Instance.LoginBySocialId(gameCenter ? "GameCenterId" : "GooglePlayId", socialId));
+        }
+
+        public User SetGameCenterId(int userId, string gameCenterId)
+        {
+            return Read<User>(GameServer.Instance.SetSocialId(userId, "GameCenterId", gameCenterId));
+        }
+
+        public User SetGooglePlayId(int userId, string googlePlayId)
+        {
+            return Read<User>(GameServer.Instance.SetSocialId(userId, "GooglePlayId", googlePlayId));
+        }
+
+        public bool IsGameCenterIDExist(string gameCenterId)
+        {
+            return GameServer.Instance.HasUser("GameCenterId", gameCenterId);
+        }
+
+        public bool IsGooglePlayIdExist(string googlePlayId)
+        {
+            return GameServer.Instance.HasUser("GooglePlayId", googlePlayId);
+        }
+
+        public bool IsUserDeviceIDExist(List<string> deviceIds)
+        {
+            return deviceIds.Any(id => GameServer.Instance.HasUser("DeviceId", id));
+        }
+
+        public bool SetAvatar(int userId, string avatarId)
+        {
+            return GameServer.Instance.SetAvatar(userId, avatarId);
         }
 
         private static T Read<T>(string json) where T : class

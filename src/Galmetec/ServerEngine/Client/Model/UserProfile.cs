@@ -1,12 +1,62 @@
+using System;
+using System.Collections.Generic;
+using Galmetec.ServerEngine.Client.Threading;
+
 namespace Galmetec.ServerEngine.Client.Model
 {
     /// <summary>The player's out-of-game profile as the server answers it.</summary>
     public class UserProfile
     {
+        /// <summary>The best rank (the smallest number) and the lowest one.</summary>
+        public static int MaxRank = 1;
+
+        public static int MinRank = 25;
+
+        /// <summary>Experience to gain per account level.</summary>
+        public const int AccountLevelExperience = 500;
+
+        public static event Action<int> OnReagentsChange;
+
         public int UserId { get; set; }
 
         public string Username { get; set; }
 
         public int AccountLevel { get; set; }
+
+        public int AccountExperience { get; set; }
+
+        /// <summary>The avatar's id; empty for the default one.</summary>
+        public string Avatar { get; set; }
+
+        public List<Reagent> Reagents { get; set; }
+
+        /// <summary>The experience an account has when it reaches the level: level 1 at 0, then 500 more per level.</summary>
+        public static int GetAccountLevelExpRequired(int level)
+        {
+            return (level - 1) * AccountLevelExperience;
+        }
+
+        public int GetCurrentAccountExperience()
+        {
+            return AccountExperience;
+        }
+
+        /// <summary>Sends the avatar chosen to the server; done gets whether it was kept.</summary>
+        public void SyncAvatarChange(string avatarId, Action<bool> done)
+        {
+            int userId = UserId;
+            AsyncTask task = new AsyncTask();
+            task.TaskMethod = () => PersistentSingleton<ServiceManager>.instance.UserService.SetAvatar(userId, avatarId);
+            task.Callback = (result, t) =>
+            {
+                bool success = result is bool && (bool)result;
+                if (success)
+                {
+                    Avatar = avatarId;
+                }
+                done(success);
+            };
+            PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
+        }
     }
 }

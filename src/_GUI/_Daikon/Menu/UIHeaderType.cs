@@ -1,0 +1,9 @@
+namespace _GUI._Daikon.Menu
+{
+    /// <summary>What the header shows: the player's panel or the matchmaking panel.</summary>
+    public enum UIHeaderType
+    {
+        Player,
+        Matchmaking
+    }
+}
