@@ -26,6 +26,10 @@ public class GameStateManager : PersistentSingleton<GameStateManager>
     {
         if (instance == this)
         {
+            if (Current != null)
+            {
+                Current.Exit();
+            }
             Current = null;
             _states.Clear();
         }

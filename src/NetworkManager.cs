@@ -140,6 +140,18 @@ public class NetworkManager : Singleton<NetworkManager>
         }
     }
 
+    /// <summary>
+    /// Rejoins the room that a lost connection left (the main menu asks each time it shows);
+    /// offline there is none.
+    /// </summary>
+    public void TryReconnect()
+    {
+        if (!isOfflineMode && _connected == PhotonGame && !PhotonGame.loadBalancingPeer.IsConnected)
+        {
+            PhotonGame.loadBalancingPeer.Connect();
+        }
+    }
+
     protected override void OnDestroy()
     {
         base.OnDestroy();

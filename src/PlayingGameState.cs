@@ -11,4 +11,10 @@ public class PlayingGameState : GameState
     {
         Singleton<GameManager>.instance.StartGame();
     }
+
+    /// <summary>Leaving the match ends its offline mode.</summary>
+    public override void Exit()
+    {
+        NetworkManager.isOfflineMode = false;
+    }
 }

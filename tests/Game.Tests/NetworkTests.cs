@@ -262,6 +262,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TryReconnectRejoinsTheRoomALostConnectionLeftButNotOffline()
+        {
+            Begin(false);
+            NetworkManager network = New<NetworkManager>();
+            EngineLoop.Frame();
+            network.PhotonGame.loadBalancingPeer.Disconnect();
+            network.TryReconnect();
+            Assert.True(network.PhotonGame.loadBalancingPeer.IsConnected);
+
+            network.PhotonGame.loadBalancingPeer.Disconnect();
+            NetworkManager.isOfflineMode = true;
+            network.TryReconnect();
+            Assert.False(network.PhotonGame.loadBalancingPeer.IsConnected);
+        }
+
+        [Fact]
         public void AClientAppliesTheMastersTablesAndRatesTheConnectionPerPacketAndPerFrame()
         {
             Begin(false);
