@@ -13,6 +13,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             GameServer.Reset();
+            NetworkManager.isOfflineMode = false;
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.1f);
             return scene;

@@ -21,6 +21,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             GameServer.Reset();
+            NetworkManager.isOfflineMode = false;
             Application.platform = platform;
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.1f);
@@ -299,6 +300,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             GameServer.Reset();
+            NetworkManager.isOfflineMode = false;
             ServerProfile("Aria", PlayerAccount.PlayerUUID);
             Application.platform = RuntimePlatform.Android;
             BootScene scene = BootScene.Build();

@@ -45,6 +45,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             GameServer.Reset();
+            NetworkManager.isOfflineMode = false;
             BootScene scene = BootScene.Build();
             EngineLoop.LevelLoaded += level =>
             {
