@@ -12,6 +12,8 @@ public class InitDataManager : PersistentSingleton<InitDataManager>
 
     public HeroInitValues[] Heroes = new HeroInitValues[0];
 
+    public AvatarData AvatarData;
+
     public bool DataLoaded { get; private set; }
 
     protected override void Awake()
@@ -19,6 +21,8 @@ public class InitDataManager : PersistentSingleton<InitDataManager>
         base.Awake();
         Skills = Load<SkillData>("Data/Skills");
         Heroes = Load<HeroInitValues>("Data/Heroes");
+        TextAsset avatars = Resources.Load<TextAsset>("Data/Avatars");
+        AvatarData = avatars == null ? null : JsonConvert.DeserializeObject<AvatarData>(avatars.text);
         DataLoaded = true;
     }
 

@@ -1,5 +1,6 @@
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
+using Assets._GUI._Daikon.Menu.DailyReward;
 
 /// <summary>The out-of-game menus, entered once the user's profile is known.</summary>
 public class MainMenuState : GameState
@@ -14,5 +15,9 @@ public class MainMenuState : GameState
     public override void Enter()
     {
         UIMenuManager.GoToMenu(UIMenuType.MainMenu);
+        if (DailyRewardMenu.instance != null)
+        {
+            DailyRewardMenu.instance.Check();
+        }
     }
 }

@@ -30,4 +30,10 @@ public static class PlayerAccount
     {
         get { return !PlayerName.IsEmptyOrNull(); }
     }
+
+    /// <summary>Logs the account in again, which answers a fresh profile.</summary>
+    public static void ReconnectAccount()
+    {
+        GameStateManager.GoToState(GameStateType.ConnectingDB);
+    }
 }

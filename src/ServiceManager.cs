@@ -19,9 +19,27 @@ public class ServiceManager : PersistentSingleton<ServiceManager>
 
     public readonly ServiceCallbackManager ServiceCallbackManager = new ServiceCallbackManager();
 
+    public readonly ScoreBoardService ScoreBoardService = new ScoreBoardService();
+
     private void Update()
     {
         ServiceCallbackManager.Update();
+    }
+
+    /// <summary>
+    /// Runs the server call on the next frame and hands its result (null when the call failed)
+    /// to the callback, with the caller's state on the task.
+    /// </summary>
+    public void Optimal(Func<object> call, Action<object, AsyncTask> callback, object state)
+    {
+        ServiceCallbackManager.AddTask(new AsyncTask { TaskMethod = call, Callback = callback, State = state });
+    }
+
+    /// <summary>The server grants the bonus once a day: the result is true when granted.</summary>
+    public void AddBonusReagents(BonusType type, Action<object, AsyncTask> callback)
+    {
+        int userId = User.UserId;
+        Optimal(() => UserService.AddBonusReagents(userId, type.ToString()), callback, null);
     }
 
     public void SetUserProfile(UserProfile profile)

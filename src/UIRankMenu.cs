@@ -303,6 +303,7 @@ public class UIRankMenu : UIMenu
 			if (!_allRankData.ContainsKey(_currentlySelectedRank))
 			{
 				_allRankData.Add(_currentlySelectedRank, new UpdatedProfiles(new List<UserProfileDTO>()));
+				StartCoroutine(AllowUpdateRanks(_allRankData[_currentlySelectedRank]));
 			}
 			DisplayErrorMessage();
             return;
@@ -318,7 +319,8 @@ public class UIRankMenu : UIMenu
 		}
 		else
 		{			
-			// Data already cached keeps its old profiles; only the refresh timer is reset.
+			// Data already cached takes the new profiles and its refresh timer is reset.
+			_allRankData[_currentlySelectedRank].Profiles = userProfilesList;
 			_allRankData[_currentlySelectedRank].ReadyToUpdate = false;
 		}
 		StartCoroutine(AllowUpdateRanks(_allRankData[_currentlySelectedRank]));
@@ -405,6 +407,7 @@ public class UIRankMenu : UIMenu
 	{
 		HidePreloader();
 		MessageLabel.Text = LanguageManager.GetLocalizedString(LocalizationKey.COULDNT_FIND_PLAYERS_WITH_RANK);
+		MessageLabel.Show();
 	}
 
 	private void HideErrorMessage()

@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.True(menu.IsVisible);
             Assert.Equal(UIMenuType.Credits, changed);
             Assert.Equal(UIMenuType.Login, from);
-            Assert.Null(UIMenuManager.GoToMenu(UIMenuType.Rank));
+            Assert.Null(UIMenuManager.GoToMenu(UIMenuType.None));
         }
     }
 }

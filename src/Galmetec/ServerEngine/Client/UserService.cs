@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using Galmetec.ServerEngine.Client.Model;
 using GameServerStandIn;
 using Newtonsoft.Json;
+using Pathfinding.Serialization.JsonFx;
 
 namespace Galmetec.ServerEngine.Client
 {
@@ -17,9 +19,25 @@ namespace Galmetec.ServerEngine.Client
             return Read<UserProfile>(GameServer.Instance.GetUserProfile(userId));
         }
 
-        private static T Read<T>(string json) where T : class
+        public List<UserProfileDTO> GetUserProfilesByNames(List<string> usernames)
         {
-            return json == null ? null : JsonConvert.DeserializeObject<T>(json);
+            return Read<List<UserProfileDTO>>(GameServer.Instance.GetUserProfilesByNames(usernames));
+        }
+
+        public bool? SetAvatar(int userId, string avatarId)
+        {
+            return Read<bool?>(GameServer.Instance.SetAvatar(userId, avatarId));
+        }
+
+        /// <summary>False when the server has already granted this bonus today.</summary>
+        public bool? AddBonusReagents(int userId, string bonusType)
+        {
+            return Read<bool?>(GameServer.Instance.AddBonusReagents(userId, bonusType));
+        }
+
+        internal static T Read<T>(string json)
+        {
+            return json == null ? default(T) : JsonConvert.DeserializeObject<T>(json, JsonFxContractResolver.Settings);
         }
     }
 }

@@ -12,5 +12,7 @@ namespace Galmetec.ServerEngine.Client.Threading
         public object Result;
 
         public Exception Error;
+
+        public object State;
     }
 }

@@ -1,0 +1,5 @@
+/// <summary>What a bonus of reagents is granted for.</summary>
+public enum BonusType
+{
+    Ad
+}

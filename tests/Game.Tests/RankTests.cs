@@ -1,0 +1,138 @@
+using System.Linq;
+using _GUI._Daikon.Core;
+using _GUI._Daikon.Menu;
+using Example;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RankTests
+    {
+        internal static BootScene LogIn(string name, bool resetServer = true)
+        {
+            EngineLoop.Reset();
+            if (resetServer)
+            {
+                GameServer.Reset();
+            }
+            NetworkManager.isOfflineMode = false;
+            BootScene scene = BootScene.Build();
+            EngineLoop.Run(0.1f);
+            scene.Login.textFieldUsernameMobile.Text = name;
+            scene.Login.buttonOK.DoClick();
+            EngineLoop.Run(0.2f);
+            return scene;
+        }
+
+        /// <summary>A player on the server with that rank and wins.</summary>
+        internal static JObject Player(string name, int rank, int wins = 0)
+        {
+            GameServer.Instance.LoginByDeviceId(name, name);
+            JObject profile = (JObject)GameServer.Instance.Users.First(u => (string)u["Username"] == name)["Profile"];
+            profile["Rank"] = rank;
+            profile["OverallMatchStatistics"] = new JObject { ["TotalWins"] = wins };
+            return profile;
+        }
+
+        private static UIRankMenu OpenRankMenu(BootScene scene)
+        {
+            UIMenuManager.GoToMenu(UIMenuType.Rank);
+            EngineLoop.Frame();
+            return scene.RankMenu;
+        }
+
+        private static string[] Rows(UIRankMenu menu)
+        {
+            return menu.TopRankScrollPanel.Controls.Where(row => row.IsVisible).Select(row => row.GetComponent<TopRankListItem>()).Select(row =>
+                row.RankNumber.Text + row.Name.Text + " " + row.TotalWinsLabel.Text + (row.LocalPlayerBackground.IsVisible ? " (you)" : "")).ToArray();
+        }
+
+        private static string[] Refresh(UIRankMenu menu)
+        {
+            menu.DefaultTopRanksButton.DoClick();
+            EngineLoop.Frame();
+            return Rows(menu);
+        }
+
+        [Fact]
+        public void TopPlayersOfARankComeFromTheServerAndAreKeptFor80Seconds()
+        {
+            BootScene scene = LogIn("Me");
+            Player("Ann", 1, 3);
+            Player("Bob", 1, 7);
+            Player("Cid", 2, 9);
+            UIRankMenu menu = OpenRankMenu(scene);
+            Assert.Equal("First to achieve rank  1", menu.DescriptionLabel.Text);
+            Assert.Equal("avatar_rank1", menu.NavigationHeaderAvatarSprite.Texture.name);
+            Assert.Equal(new[] { "1.Bob 7", "2.Ann 3" }, Rows(menu));
+            Assert.False(menu.Preloader.activeSelf);
+
+            Player("Dee", 1, 9);
+            EngineLoop.Run(70f);
+            Assert.Equal(new[] { "1.Bob 7", "2.Ann 3" }, Refresh(menu));
+            EngineLoop.Run(11f);
+            Assert.Equal(new[] { "1.Dee 9", "2.Bob 7", "3.Ann 3" }, Refresh(menu));
+            Assert.Equal(new[] { "1.Dee 9", "2.Bob 7", "3.Ann 3" }, Refresh(menu));
+        }
+
+        [Fact]
+        public void RankArrowsStepBetweenTheFirstAndTheLastRank()
+        {
+            UIRankMenu menu = OpenRankMenu(LogIn("Me"));
+            System.Func<dfControl, string> click = button =>
+            {
+                button.DoClick();
+                EngineLoop.Frame();
+                return menu.DescriptionLabel.Text.Split(' ').Last() + (menu.Previous.IsVisible ? " <" : "") + (menu.Next.IsVisible ? " >" : "");
+            };
+
+            Assert.Equal("2 < >", click(menu.Next));
+            Assert.Equal("1 >", click(menu.Previous));
+            Assert.Equal("20 <", click(menu.Last));
+            Assert.Equal("1 >", click(menu.First));
+        }
+
+        [Fact]
+        public void NoAnswerFromTheServerShowsTheErrorAndTheRankIsAskedAgainLater()
+        {
+            BootScene scene = LogIn("Me");
+            Player("Ann", 1, 3);
+            GameServer server = GameServer.Instance;
+            GameServer.Instance = null;
+            UIRankMenu menu = OpenRankMenu(scene);
+            Assert.True(menu.MessageLabel.IsVisible);
+            Assert.Equal("Couldn't find players with selected rank", menu.MessageLabel.Text);
+            Assert.Empty(Rows(menu));
+
+            GameServer.Instance = server;
+            EngineLoop.Run(81f);
+            Assert.Equal(new[] { "1.Ann 3" }, Refresh(menu));
+            Assert.False(menu.MessageLabel.IsVisible);
+        }
+
+        [Fact]
+        public void FriendsAreRankedWithThePlayerOnceTheirProfilesArrive()
+        {
+            GameServer.Reset();
+            Player("Me", 5, 4);
+            UIRankMenu menu = OpenRankMenu(LogIn("Me", resetServer: false));
+            Player("Ann", 3, 8);
+            Player("Bob", -1, 1);
+            Player("Cid", 2, 6);
+
+            menu.PositionWithFriendsButton.DoClick();
+            Assert.Equal("Your rank compared to your friends", menu.DescriptionLabel.Text);
+            Assert.True(menu.Preloader.activeSelf);
+            Assert.Empty(Rows(menu));
+
+            XmppClient.instance.Contacts["Bob"] = new XmppContact { Name = "Bob" };
+            XmppClient.instance.Contacts["Ann"] = new XmppContact { Name = "Ann" };
+            XmppClient.instance.DownloadUserProfiles();
+            EngineLoop.Frame();
+            Assert.Equal(new[] { "3.Ann 8", "5.Me 4 (you)", " ? Bob 1" }, Rows(menu));
+        }
+    }
+}
