@@ -10,7 +10,8 @@ namespace Example
     /// <summary>
     /// The match scene as the engine would load it: the match's managers (the skill manager with
     /// its skill prefab, the game manager with the bases' spawn points), the west base's vendor
-    /// and the HUD's channeling bar, with their serialized fields set before they wake.
+    /// and the HUD's channeling bar and camera toggle, with their serialized fields set before
+    /// they wake.
     /// </summary>
     public class MatchScene
     {
@@ -27,7 +28,7 @@ namespace Example
             var scene = new MatchScene();
             scene.Root = new GameObject("Match");
             scene.Root.SetActive(false);
-            foreach (var manager in new[] { typeof(EntityManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager) })
+            foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager) })
             {
                 BootScene.Child(scene.Root, manager.Name).AddComponent(manager);
             }
@@ -50,6 +51,7 @@ namespace Example
             scene.Channeling.TimeLabel = BootScene.Child(bar, "Time").AddComponent<dfLabel>();
             scene.Channeling.SkillTextureSprite = BootScene.Child(bar, "Icon").AddComponent<dfTextureSprite>();
             layout.AddComponent<UIGameLayout>().ChannelingHUDItem = scene.Channeling;
+            BootScene.Child(layout, "HUDToggleCamera").AddComponent<_GUI._Daikon.HUD.HUDToggleCamera>();
 
             scene.Root.SetActive(true);
             return scene;
