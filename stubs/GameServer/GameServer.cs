@@ -46,7 +46,7 @@ namespace GameServerStandIn
                         ["UserId"] = id,
                         ["Username"] = name,
                         ["DeviceId"] = deviceId,
-                        ["Profile"] = new JObject { ["UserId"] = id, ["Username"] = name, ["AccountLevel"] = 1, ["Rank"] = -1 }
+                        ["Profile"] = new JObject { ["UserId"] = id, ["Username"] = name, ["AccountLevel"] = 1 }
                     };
                     Users.Add(user);
                 }
@@ -98,7 +98,7 @@ namespace GameServerStandIn
         {
             lock (Users)
             {
-                JObject user = Find(userId);
+                JObject user = Find("UserId", userId.ToString());
                 if (user == null)
                 {
                     return null;
@@ -114,17 +114,18 @@ namespace GameServerStandIn
             }
         }
 
-        public string SetAvatar(int userId, string avatarId)
+        /// <summary>Keeps the avatar chosen in the user's profile; an unknown user is refused.</summary>
+        public bool SetAvatar(int userId, string avatarId)
         {
             lock (Users)
             {
-                JObject user = Find(userId);
+                JObject user = Find("UserId", userId.ToString());
                 if (user == null)
                 {
-                    return null;
+                    return false;
                 }
                 user["Profile"]["Avatar"] = avatarId;
-                return "true";
+                return true;
             }
         }
 
@@ -146,9 +147,9 @@ namespace GameServerStandIn
             }
         }
 
-        private JObject Find(int userId)
+        private JObject Find(string field, string value)
         {
-            return Users.Children<JObject>().FirstOrDefault(u => (int)u["UserId"] == userId);
+            return Users.Children<JObject>().FirstOrDefault(u => !string.IsNullOrEmpty(value) && (string)u[field] == value);
         }
 
         private static JObject Dto(JObject user)

@@ -66,7 +66,7 @@ namespace Game.Tests
             Player("Cid", 2, 9);
             UIRankMenu menu = OpenRankMenu(scene);
             Assert.Equal("First to achieve rank  1", menu.DescriptionLabel.Text);
-            Assert.Equal("avatar_rank1", menu.NavigationHeaderAvatarSprite.Texture.name);
+            Assert.Equal("avatar_gold", menu.NavigationHeaderAvatarSprite.Texture.name);
             Assert.Equal(new[] { "1.Bob 7", "2.Ann 3" }, Rows(menu));
             Assert.False(menu.Preloader.activeSelf);
 
@@ -91,7 +91,7 @@ namespace Game.Tests
 
             Assert.Equal("2 < >", click(menu.Next));
             Assert.Equal("1 >", click(menu.Previous));
-            Assert.Equal("20 <", click(menu.Last));
+            Assert.Equal("25 <", click(menu.Last));
             Assert.Equal("1 >", click(menu.First));
         }
 

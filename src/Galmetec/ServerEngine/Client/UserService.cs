@@ -24,9 +24,9 @@ namespace Galmetec.ServerEngine.Client
             return Read<List<UserProfileDTO>>(GameServer.Instance.GetUserProfilesByNames(usernames));
         }
 
-        public bool? SetAvatar(int userId, string avatarId)
+        public bool SetAvatar(int userId, string avatarId)
         {
-            return Read<bool?>(GameServer.Instance.SetAvatar(userId, avatarId));
+            return GameServer.Instance.SetAvatar(userId, avatarId);
         }
 
         /// <summary>False when the server has already granted this bonus today.</summary>

@@ -1,3 +1,6 @@
+using System;
+using Newtonsoft.Json;
+
 namespace Galmetec.ServerEngine.Client.Model
 {
     public enum ReagentType
@@ -9,9 +12,17 @@ namespace Galmetec.ServerEngine.Client.Model
         Fire
     }
 
-    /// <summary>An amount of one kind of reagent, the game's currency.</summary>
+    /// <summary>An amount of one reagent, the currency of the profile; the server names its type.</summary>
     public class Reagent
     {
         public string Type { get; set; }
+
+        public int Quantity { get; set; }
+
+        [JsonIgnore]
+        public ReagentType ReagentType
+        {
+            get { return (ReagentType)Enum.Parse(typeof(ReagentType), Type); }
+        }
     }
 }

@@ -1,14 +1,15 @@
 using System;
+using Galmetec.ServerEngine.Client.Threading;
 
 namespace Galmetec.ServerEngine.Client.Model
 {
     /// <summary>The player's out-of-game profile as the server answers it.</summary>
     public class UserProfile
     {
-        /// <summary>The best rank: rank numbers grow from MaxRank to MinRank, the last one.</summary>
+        /// <summary>The best rank (the smallest number) and the lowest one.</summary>
         public static int MaxRank = 1;
 
-        public static int MinRank = 20;
+        public static int MinRank = 25;
 
         public int UserId { get; set; }
 
@@ -16,6 +17,7 @@ namespace Galmetec.ServerEngine.Client.Model
 
         public int AccountLevel { get; set; }
 
+        /// <summary>The avatar's id; empty for the default one.</summary>
         public string Avatar { get; set; }
 
         public int MatchCount { get; set; }
@@ -31,19 +33,22 @@ namespace Galmetec.ServerEngine.Client.Model
         /// <summary>Set by the server when this login granted the daily reward.</summary>
         public bool NewRewardGranted { get; set; }
 
-        /// <summary>Sends the chosen avatar to the server; done(false) when it refused.</summary>
+        /// <summary>Sends the avatar chosen to the server; done gets whether it was kept.</summary>
         public void SyncAvatarChange(string avatarId, Action<bool> done)
         {
-            ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
-            manager.Optimal(() => manager.UserService.SetAvatar(UserId, avatarId), (result, task) =>
+            int userId = UserId;
+            AsyncTask task = new AsyncTask();
+            task.TaskMethod = () => PersistentSingleton<ServiceManager>.instance.UserService.SetAvatar(userId, avatarId);
+            task.Callback = (result, t) =>
             {
-                bool synced = result is bool && (bool)result;
-                if (synced)
+                bool success = result is bool && (bool)result;
+                if (success)
                 {
                     Avatar = avatarId;
                 }
-                done(synced);
-            }, null);
+                done(success);
+            };
+            PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
         }
     }
 }
