@@ -15,7 +15,7 @@ public class MainMenuState : GameState
     public override void Enter()
     {
         UIMenuManager.GoToMenu(UIMenuType.MainMenu);
-        if (DailyRewardMenu.instance != null)
+        if (DailyRewardMenu.instance != null && ServiceManager.OutGameUserProfile != null)
         {
             DailyRewardMenu.instance.Check();
         }

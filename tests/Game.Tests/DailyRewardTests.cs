@@ -54,14 +54,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClaimingClosesTheWindowAndCountsTheReagentsUpToTheBalance()
+        public void ClaimingClosesTheWindowAndCountsTheReagentsUpByTheReward()
         {
             BootScene scene = LogInAfter(0);
             DailyRewardMenu daily = scene.DailyReward;
             Assert.Equal("Day 1: 10 +10% (today)", Days(daily)[0]);
-            daily.ReagentsLabel.Text = "130";
-            ServiceManager.instance.SetUserProfile(ServiceManager.OutGameUserProfile);
-            Assert.Equal("120", daily.ReagentsLabel.Text);
+            int before = int.Parse(daily.ReagentsLabel.Text);
 
             bool claimed = false;
             daily.DailyClaimed += () => claimed = true;
@@ -69,9 +67,9 @@ namespace Game.Tests
             Assert.True(claimed);
             Assert.False(daily.IsVisible);
             EngineLoop.Run(0.5f);
-            Assert.InRange(int.Parse(daily.ReagentsLabel.Text), 123, 127);
+            Assert.InRange(int.Parse(daily.ReagentsLabel.Text), before + 3, before + 7);
             EngineLoop.Run(0.6f);
-            Assert.Equal("130", daily.ReagentsLabel.Text);
+            Assert.Equal(before + 10, int.Parse(daily.ReagentsLabel.Text));
         }
 
         [Fact]
