@@ -54,6 +54,7 @@ namespace Example
             commonLayout.tutorialDialog.gameObject.AddComponent<dfPanel>().Hide();
             BuildMainMenu(scene);
 
+            scene.BuildRank();
             scene.Root.SetActive(true);
             return scene;
         }

@@ -83,4 +83,10 @@ public static class PlayerAccount
         PlayerPrefs.DeleteKey(UseSocialKey);
         GameStateManager.GoToState(GameStateType.ConnectingDB, true);
     }
+
+    /// <summary>Logs the account in again, which answers a fresh profile.</summary>
+    public static void ReconnectAccount()
+    {
+        GameStateManager.GoToState(GameStateType.ConnectingDB);
+    }
 }

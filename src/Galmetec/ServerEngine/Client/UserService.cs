@@ -3,6 +3,7 @@ using System.Linq;
 using Galmetec.ServerEngine.Client.Model;
 using GameServerStandIn;
 using Newtonsoft.Json;
+using Pathfinding.Serialization.JsonFx;
 
 namespace Galmetec.ServerEngine.Client
 {
@@ -49,14 +50,25 @@ namespace Galmetec.ServerEngine.Client
             return deviceIds.Any(id => GameServer.Instance.HasUser("DeviceId", id));
         }
 
+        public List<UserProfileDTO> GetUserProfilesByNames(List<string> usernames)
+        {
+            return Read<List<UserProfileDTO>>(GameServer.Instance.GetUserProfilesByNames(usernames));
+        }
+
         public bool SetAvatar(int userId, string avatarId)
         {
             return GameServer.Instance.SetAvatar(userId, avatarId);
         }
 
-        private static T Read<T>(string json) where T : class
+        /// <summary>False when the server has already granted this bonus today.</summary>
+        public bool? AddBonusReagents(int userId, string bonusType)
         {
-            return json == null ? null : JsonConvert.DeserializeObject<T>(json);
+            return Read<bool?>(GameServer.Instance.AddBonusReagents(userId, bonusType));
+        }
+
+        internal static T Read<T>(string json)
+        {
+            return json == null ? default(T) : JsonConvert.DeserializeObject<T>(json, JsonFxContractResolver.Settings);
         }
     }
 }

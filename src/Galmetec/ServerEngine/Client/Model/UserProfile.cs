@@ -41,6 +41,19 @@ namespace Galmetec.ServerEngine.Client.Model
             return AccountExperience;
         }
 
+        public int MatchCount { get; set; }
+
+        public MatchStatistics OverallMatchStatistics { get; set; } = new MatchStatistics();
+
+        /// <summary>-1 while the player has no rank.</summary>
+        public int Rank { get; set; } = -1;
+
+        /// <summary>The days in a row the player has logged in, today's login included.</summary>
+        public int ConsecutiveLogins { get; set; }
+
+        /// <summary>Set by the server when this login granted the daily reward.</summary>
+        public bool NewRewardGranted { get; set; }
+
         /// <summary>Sends the avatar chosen to the server; done gets whether it was kept.</summary>
         public void SyncAvatarChange(string avatarId, Action<bool> done)
         {
