@@ -52,6 +52,7 @@ namespace Example
             commonLayout.dialog = scene.Dialog = NewDialog<UIDialog>(common, "Dialog");
             commonLayout.tutorialDialog = Child(common, "TutorialDialog").AddComponent<UITutorialDialog>();
             commonLayout.tutorialDialog.gameObject.AddComponent<dfPanel>().Hide();
+            scene.BuildSummary();
 
             scene.Root.SetActive(true);
             return scene;

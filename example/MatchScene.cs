@@ -8,12 +8,12 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// The match scene as the engine would load it: the match's managers (the skill manager with
-    /// its skill prefab, the game manager with the bases' spawn points), the west base's vendor
-    /// and the HUD's channeling bar and camera toggle, with their serialized fields set before
-    /// they wake.
+    /// The match scene as the engine would load it: the HUD (MatchScene.Hud.cs), the match's
+    /// managers (the skill manager with its skill prefab, the game manager with the bases' spawn
+    /// points), its mode (a death match) and the west base's vendor, with their serialized fields
+    /// set before they wake.
     /// </summary>
-    public class MatchScene
+    public partial class MatchScene
     {
         public static readonly Vector3 WestBase = new Vector3(-10f, 0f, 0f);
         public static readonly Vector3 EastBase = new Vector3(10f, 0f, 0f);
@@ -22,13 +22,26 @@ namespace Example
         public GameManager Game;
         public VendorEntity Vendor;
         public ChannelingHUDItem Channeling;
+        public UIGameLayout Layout;
 
         public static MatchScene Build(string localHeroName = null)
         {
             var scene = new MatchScene();
             scene.Root = new GameObject("Match");
             scene.Root.SetActive(false);
-            foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager) })
+            GameObject layout = BootScene.Child(scene.Root, "GameLayout");
+            GameObject bar = BootScene.Child(layout, "ChannelingHUDItem");
+            bar.AddComponent<dfPanel>();
+            scene.Channeling = bar.AddComponent<ChannelingHUDItem>();
+            scene.Channeling.ProgressBar = BootScene.Child(bar, "Progress").AddComponent<dfProgressBar>();
+            scene.Channeling.TimeLabel = BootScene.Child(bar, "Time").AddComponent<dfLabel>();
+            scene.Channeling.SkillTextureSprite = BootScene.Child(bar, "Icon").AddComponent<dfTextureSprite>();
+            scene.Layout = layout.AddComponent<UIGameLayout>();
+            scene.Layout.ChannelingHUDItem = scene.Channeling;
+            scene.BuildHud();
+            BootScene.Child(layout, "HUDToggleCamera").AddComponent<_GUI._Daikon.HUD.HUDToggleCamera>();
+
+            foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager), typeof(QuestManager) })
             {
                 BootScene.Child(scene.Root, manager.Name).AddComponent(manager);
             }
@@ -42,16 +55,6 @@ namespace Example
             scene.Vendor = BootScene.Child(scene.Root, "Vendor").AddComponent<VendorEntity>();
             scene.Vendor.team = Team.West;
             scene.Vendor.transform.position = WestBase + Vector3.back * 3f;
-
-            GameObject layout = BootScene.Child(scene.Root, "GameLayout");
-            GameObject bar = BootScene.Child(layout, "ChannelingHUDItem");
-            bar.AddComponent<dfPanel>();
-            scene.Channeling = bar.AddComponent<ChannelingHUDItem>();
-            scene.Channeling.ProgressBar = BootScene.Child(bar, "Progress").AddComponent<dfProgressBar>();
-            scene.Channeling.TimeLabel = BootScene.Child(bar, "Time").AddComponent<dfLabel>();
-            scene.Channeling.SkillTextureSprite = BootScene.Child(bar, "Icon").AddComponent<dfTextureSprite>();
-            layout.AddComponent<UIGameLayout>().ChannelingHUDItem = scene.Channeling;
-            BootScene.Child(layout, "HUDToggleCamera").AddComponent<_GUI._Daikon.HUD.HUDToggleCamera>();
 
             scene.Root.SetActive(true);
             return scene;

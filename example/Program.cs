@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using _GUI._Daikon.HUD;
+using _GUI._Daikon.Item;
 using Assets._Controllable.BasicEntity;
+using Assets._GUI._Daikon.Menu.Summary;
 using Assets._Controller.Dispatcher;
 using Assets._Manager;
 using Assets.game;
@@ -47,22 +50,24 @@ namespace Example
                 return 1;
             }
             Console.WriteLine("Server answered: user #" + profile.UserId + " \"" + profile.Username + "\", account level " + profile.AccountLevel);
-            PlayOfflineMatch();
+            PlayOfflineMatch(scene);
             return 0;
         }
 
         /// <summary>
         /// An offline match: the loading state loads the match scene, whose game manager puts the
         /// local hero and the AI's enemies from the data on the map. The local hero attacks and
-        /// casts its skills through the input dispatcher for some seconds, then quits the match.
+        /// casts its skills through the input dispatcher while the HUD shows its panel and the
+        /// battle log; when the death match ends, the summary comes and its exit button leaves it.
         /// </summary>
-        private static void PlayOfflineMatch()
+        private static void PlayOfflineMatch(BootScene boot)
         {
+            MatchScene match = null;
             EngineLoop.LevelLoaded += level =>
             {
                 if (level == "Game")
                 {
-                    MatchScene.Build();
+                    match = MatchScene.Build();
                 }
             };
             GameStateManager.GoToState(GameStateType.LoadingGame);
@@ -73,18 +78,10 @@ namespace Example
             {
                 var hero = (Hero)entity;
                 Console.WriteLine((hero == local ? "Your hero: " : "Enemy (AI): ") + Describe(hero) + ", skills " + string.Join(", ", hero.Skills.Select(s => s.SkillName)));
-                hero.Controller.onHandleHit += (damage, attacker, skill) =>
-                {
-                    if (skill != null)
-                    {
-                        Console.WriteLine(Time(attacker.EntityName + "'s " + skill.SkillName + " hits " + hero.EntityName + " for " + damage.ToString("0") + " (life " + hero.Life.ToString("0") + ")"));
-                    }
-                };
             }
-            EntityManager.instance.onEntityDeath += (victim, killer) =>
-                Console.WriteLine(Time(victim.EntityName + " is killed" + (killer != null ? " by " + killer.EntityName : "")));
+            BattleLogger.DisplayBattleLog = true;
 
-            for (int tick = 1; tick <= 60; tick++)
+            for (int tick = 1; GameStateManager.Current.Type == GameStateType.PlayingGame; tick++)
             {
                 if (local.State != EntityState.Dead)
                 {
@@ -96,19 +93,33 @@ namespace Example
                     int slot = local.Skills.FindIndex(s => s.IsReady && s.Range + s.ExplosionRange > 0f);
                     if (target != null && slot >= 0 && local.HasInRange(target, local.Skills[slot].Range + local.Skills[slot].ExplosionRange))
                     {
-                        Console.WriteLine(Time("You cast " + local.Skills[slot].SkillName + " at " + target.EntityName));
                         PlayerManager.InputDispatcher.UseSkill(slot, new SkillParams { targetEntity = target, targetPosition = target.Position, startPosition = local.Position, endPosition = target.Position });
                     }
                 }
-                EngineLoop.Run(0.5f);
-                if (tick % 10 == 0)
+                if (tick % 20 == 0 && match.Layout.HudScore != null && !match.Layout.HudScore.IsVisible)
                 {
-                    Console.WriteLine(Time(string.Join("; ", EntityManager.instance.GetEntitiesOfType(EType.Hero).Select(h => Describe((Hero)h)))));
+                    HUDPlayer panel = match.Player;
+                    dfControl last = match.BattleLog.ConsoleWindow.Controls[0].Controls.LastOrDefault();
+                    Console.WriteLine(Time("HUD: " + panel.SelectedHero.EntityName + " level " + panel.level.Text + ", life " + panel.hpText.Text + ", mana " + panel.manaText.Text
+                        + ", gold " + panel.gold.Text + ", K/D " + panel.kills.Text + "/" + panel.deaths.Text + ", clock " + match.Results.timeSpriteText.Text));
+                    Console.WriteLine(Time("Battle log: " + (last == null ? "" : last.GetComponent<dfLabel>().Text)));
                 }
+                EngineLoop.Run(0.5f);
             }
-            GameManager.instance.QuitGame();
+            Console.WriteLine("Match over: " + (match.Layout.HudScore.victory.IsVisible ? "VICTORY" : match.Layout.HudScore.defeat.IsVisible ? "DEFEAT" : "no winner")
+                + "; game state: " + GameStateManager.Current.Type + "; screen: " + boot.Describe());
+
+            UISummary summary = boot.Summary;
+            Console.WriteLine("Summary: time " + summary.timerLabel.Text + ", West " + summary.westTeamScoreLabel.Text + " - " + summary.eastTeamScoreLabel.Text + " East, winner "
+                + (summary.westTeamWinnerIcon.IsVisible ? "West" : "East"));
+            foreach (HUDSummaryPlayerItem row in summary.westTeam.Concat(summary.eastTeam).Where(r => r.playerName.Text.Length > 0))
+            {
+                Console.WriteLine("  " + (summary.westTeam.Contains(row) ? "West " : "East ") + row.playerName.Text + ": level " + row.levelLabel.Text + ", kills+assists " + row.killsLabel.Text + ", deaths " + row.deathsLabel.Text);
+            }
+            EngineLoop.Run(2.1f);
+            summary.exitButton.DoClick();
             EngineLoop.Run(0.1f);
-            Console.WriteLine("Match quit; game state: " + GameStateManager.Current.Type);
+            Console.WriteLine("Summary left; game state: " + GameStateManager.Current.Type + "; screen: " + boot.Describe());
         }
 
         private static string Describe(Hero hero)

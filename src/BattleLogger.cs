@@ -94,8 +94,11 @@ public class BattleLogger : Singleton<BattleLogger>
     public Color32 color_kill;
     public Color32 color_hpChange;
 
+    readonly List<System.Action> removeHandlers = new List<System.Action>();
+
     void Start()
     {
+        AddGameManagerEvents();
     }
 
     /// <summary>
@@ -109,8 +112,10 @@ public class BattleLogger : Singleton<BattleLogger>
         GameManager.instance.onGameQuit += OnGameEnd;
     }
 
-    void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
+        RemoveEventHandler();
     }
 
     void OnGameStart()
@@ -132,12 +137,59 @@ public class BattleLogger : Singleton<BattleLogger>
     }
 
 
+    /// <summary>
+    /// Listens to the entities of the match at its start: hits, supports and boosts of each,
+    /// spawns, deaths and level-ups of the heroes, and the kills.
+    /// </summary>
     void AddEventHandlers()
 	{
+        foreach (Entity entity in EntityManager.instance.Entities)
+        {
+            Entity sender = entity;
+            EntityController controller = entity.Controller;
+            System.Action<float, IAttackerControllable, Skill> hit = (damage, attacker, skill) => Log_Hit(sender, damage, attacker, skill);
+            System.Action<float, IAttackerControllable, Skill> support = (damage, supporter, skill) => Log_Support(sender, damage, supporter, skill);
+            System.Action<EntityBoost> boostReceive = boost => Log_BoostReceive(sender, boost);
+            System.Action<EntityBoost> boostRemove = boost => Log_BoostRemove(sender, boost);
+            controller.onHandleHit += hit;
+            controller.onHandleSupport += support;
+            controller.onBoostRecieve += boostReceive;
+            controller.onBoostRemove += boostRemove;
+            if (sender.IsHero)
+            {
+                sender.onRespawn += Log_HeroSpawn;
+                sender.onDeath += Log_HeroDeath;
+                sender.AddOnLevelUpDelegate(Log_HeroLevelUp);
+            }
+            removeHandlers.Add(() =>
+            {
+                controller.onHandleHit -= hit;
+                controller.onHandleSupport -= support;
+                controller.onBoostRecieve -= boostReceive;
+                controller.onBoostRemove -= boostRemove;
+                sender.onRespawn -= Log_HeroSpawn;
+                sender.onDeath -= Log_HeroDeath;
+                sender.RemoveOnLevelUpDelegate(Log_HeroLevelUp);
+            });
+        }
+        // A death without a killer has its line from Log_HeroDeath.
+        EntityManager entities = EntityManager.instance;
+        System.Action<IEntityControllable, IAttackerControllable, IEnumerable<HitInfo>> killed = (target, attacker, assisters) =>
+        {
+            if (attacker != null)
+                Log_HeroKilled(target, attacker, assisters);
+        };
+        entities.NotifyAboutDeathCallback += killed;
+        removeHandlers.Add(() => entities.NotifyAboutDeathCallback -= killed);
     }
 
 	void RemoveEventHandler()
 	{
+        foreach (System.Action remove in removeHandlers)
+        {
+            remove();
+        }
+        removeHandlers.Clear();
     }
 
     void Log_Hit(IEntityControllable sender, float damage, IAttackerControllable attacker, Skill skill)
@@ -311,8 +363,17 @@ public class BattleLogger : Singleton<BattleLogger>
         return string.Format(formatLog_PlayerName, attacker.EntityName, attacker.EntityName);
     }
 
+    /// <summary>The history keeps each line after its match time; the HUD panel shows the line.</summary>
     void LogMessage(string log)
     {
+        if (!b_printLog)
+            return;
+
+        LogHistory.Add(string.Format(logConstructionFormat, GetTime(), log));
+        if (HudBattleLog != null)
+        {
+            HudBattleLog.AddMessage(log);
+        }
     }
 
     string GetTime()

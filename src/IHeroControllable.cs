@@ -1,5 +1,6 @@
 using System;
 using Assets._Controllable.BasicEntity;
+using Assets._Inventory.New;
 using UnityEngine;
 
 /// <summary>What the game's code sees of a hero.</summary>
@@ -22,6 +23,13 @@ public interface IHeroControllable : IAttackerControllable, IMoverControllable
     Vector3 DirectionOfJoy { get; }
     Vector3 FixedPosition { get; set; }
     float RespawnInterval { get; set; }
+    float TimeLeftToRespawn { get; }
+    bool IsManualRespawning { get; set; }
+    IWallet Wallet { get; }
+    IInventory<ISlot<IBaseItem>> Inventory { get; }
+    string CharacterName { get; }
+    EnergyType SkillEnergyType { get; }
+    bool IsControlledByLocalInput { get; }
     Vector3 ShootStartPosition { get; }
     Score Score { get; }
     System.Random RandomGenerator { get; }

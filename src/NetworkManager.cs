@@ -36,6 +36,10 @@ public class NetworkManager : Singleton<NetworkManager>
     /// <summary>The game master runs the match for all players: offline this program, online the room's master client.</summary>
     public static bool IsGameMaster => isOfflineMode || (_connected != null && _connected.loadBalancingPeer.IsMasterClient);
 
+    public static bool IsMultiplayer => !isOfflineMode;
+
+    public static bool IsConnected => _connected != null && _connected.loadBalancingPeer.IsConnected;
+
     /// <summary>The local clock, in seconds.</summary>
     public static double CurrentTime => Time.time;
 

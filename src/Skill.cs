@@ -39,6 +39,8 @@ public class Skill : MonoBehaviour
 
     public SkillData Data { get; private set; }
     public string SkillName => Data.skillName;
+    public string LocalizedSkillName => Data.LocalizedSkillName ?? SkillName;
+    public SkillType Type => Data.type;
     public int GlobalId { get; set; }
     public int Level { get; set; } = 1;
     public int MaxLevel => Data.maxLevel;
@@ -85,7 +87,7 @@ public class Skill : MonoBehaviour
         WorkTime = data.workTime;
         CoolDown = data.cooldown;
         Icon = new Texture { name = data.skillName };
-        Type script = Type.GetType("ScriptableSkills." + data.skillName);
+        System.Type script = System.Type.GetType("ScriptableSkills." + data.skillName);
         if (script != null && script.IsSubclassOf(typeof(ScriptableSkill)))
         {
             ScriptableSkill = (ScriptableSkill)Activator.CreateInstance(script);

@@ -1,11 +1,23 @@
 using System;
 using System.Collections.Generic;
+using Assets._Common;
+using Assets._Inventory.New;
+using Assets._Shop;
+using UnityEngine;
 
-/// <summary>A skill's definition as the data file gives it.</summary>
+/// <summary>A skill's definition as the data file gives it; one with a price is an item a hero can hold.</summary>
 [Serializable]
-public class SkillData
+public class SkillData : IBaseItem
 {
+    private Texture2D _icon;
+
     public string skillName;
+
+    public SkillType type;
+
+    public ShopCategory category;
+
+    public ItemTier itemTier;
 
     public string LocalizedSkillName;
 
@@ -45,4 +57,12 @@ public class SkillData
     public string[] stacks = new string[0];
 
     public string[] spawns = new string[0];
+
+    public Id Id => new Id(skillName);
+
+    public ShopCategory Category => category;
+
+    public ItemTier ItemTier => itemTier;
+
+    public Texture2D Icon => _icon ?? (_icon = new Texture2D(64, 64, TextureFormat.RGB24, false) { name = skillName });
 }

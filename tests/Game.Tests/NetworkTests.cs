@@ -31,6 +31,7 @@ namespace Game.Tests
             public Id Id { get; set; }
             public ShopCategory Category { get; set; }
             public ItemTier ItemTier { get; set; }
+            public Texture2D Icon { get; set; }
         }
 
         // Answers each request with the response after the delay; keeps the first request line.

@@ -2,10 +2,20 @@ using UnityEngine;
 
 namespace Assets._Manager
 {
-    /// <summary>The match camera: the point it turns to (nothing is drawn).</summary>
+    /// <summary>The match camera: the point it turns to, or the entity it keeps centred on (nothing is drawn).</summary>
     public class CameraController : Singleton<CameraController>
     {
         public Vector3 LookAtPoint { get; private set; }
+
+        public bool CharacterCentering { get; set; }
+
+        public Assets._Controllable.BasicEntity.IEntityControllable CenteredEntity { get; private set; }
+
+        public void SetCenteringOnEntity(Assets._Controllable.BasicEntity.IEntityControllable entity, float time)
+        {
+            CenteredEntity = entity;
+            CharacterCentering = true;
+        }
 
         public void SmoothLookAtPoint(Vector3 point)
         {

@@ -10,7 +10,8 @@ namespace Assets.game
 {
     /// <summary>
     /// The match: puts the local player's hero and the AI's enemy heroes from the data on the map,
-    /// then starts the game, keeps its time, ends it with a winner and quits it to the main menu.
+    /// then starts the game, keeps its time, ends it with a winner (the player manager keeps the
+    /// results) and quits it to the main menu.
     /// </summary>
     public class GameManager : Singleton<GameManager>
     {
@@ -59,6 +60,7 @@ namespace Assets.game
         public void EndGame(Team winner)
         {
             Winner = winner;
+            Singleton<PlayerManager>.instance.CachePlayersData(winner, GameCurrentGuiTime);
             if (onGameEndEvent != null)
             {
                 onGameEndEvent(winner, GameCurrentGuiTime);

@@ -13,6 +13,10 @@ namespace Assets._Controllable.BasicEntity
     /// </summary>
     public class Entity : MonoBehaviour, IEntityControllable
     {
+        /// <summary>The colours of the teams' names over their heroes.</summary>
+        public static Color eastColor = new Color(1f, 0.25f, 0.2f);
+        public static Color westColor = new Color(0.2f, 0.5f, 1f);
+
         public string entityName;
         public EType entityType;
         public Team team;
@@ -28,12 +32,19 @@ namespace Assets._Controllable.BasicEntity
 
         private readonly List<EntityBoost> _boosts = new List<EntityBoost>();
         private EntityState _state;
+        private Action<IEntityControllable> _onLevelUp;
 
         public event Action<EntityState, EntityState, IEntityControllable> onStateChanged;
 
         public event Action<IEntityControllable> onDeath;
 
+        public event Action<IEntityControllable> onRespawn;
+
         public int Id { get; private set; }
+        public bool Inited => Controller != null;
+        public Texture2D Icon { get; set; }
+        public virtual int Lvl => 0;
+        public virtual float ExpProgress => 0f;
         public EntityController Controller { get; private set; }
         public string EntityName => entityName;
         public Team EntityTeam => team;
@@ -94,6 +105,12 @@ namespace Assets._Controllable.BasicEntity
             set { transform.position = value; }
         }
 
+        public Vector3 FixedPosition
+        {
+            get { return Position; }
+            set { Position = value; }
+        }
+
         protected virtual void Awake()
         {
             Id = Singleton<EntityManager>.instance.Register(this);
@@ -118,6 +135,24 @@ namespace Assets._Controllable.BasicEntity
             maxLife = values.life;
             armor = values.armor;
             magicResistance = values.magicResistance;
+        }
+
+        public void AddOnLevelUpDelegate(Action<IEntityControllable> onLevelUp)
+        {
+            _onLevelUp += onLevelUp;
+        }
+
+        public void RemoveOnLevelUpDelegate(Action<IEntityControllable> onLevelUp)
+        {
+            _onLevelUp -= onLevelUp;
+        }
+
+        protected void OnLevelUp()
+        {
+            if (_onLevelUp != null)
+            {
+                _onLevelUp(this);
+            }
         }
 
         public void UpdateQTree(bool force)
@@ -180,12 +215,21 @@ namespace Assets._Controllable.BasicEntity
 
         internal void RemoveBoost(EntityBoost boost)
         {
-            _boosts.RemoveAll(b => b.IsCopyOf(boost));
+            RemoveBoosts(b => b.IsCopyOf(boost));
         }
 
         internal void RemoveBoosts(bool expiredOnly)
         {
-            _boosts.RemoveAll(b => !expiredOnly || b.EndTime <= Time.time);
+            RemoveBoosts(b => !expiredOnly || b.EndTime <= Time.time);
+        }
+
+        private void RemoveBoosts(Predicate<EntityBoost> match)
+        {
+            foreach (EntityBoost boost in _boosts.FindAll(match))
+            {
+                _boosts.Remove(boost);
+                Controller.OnBoostRemoved(boost);
+            }
         }
 
         internal virtual void OnDeath()
@@ -198,6 +242,10 @@ namespace Assets._Controllable.BasicEntity
 
         internal virtual void OnRespawn()
         {
+            if (onRespawn != null)
+            {
+                onRespawn(this);
+            }
         }
     }
 }

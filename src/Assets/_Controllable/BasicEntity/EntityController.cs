@@ -7,8 +7,9 @@ using UnityEngine;
 namespace Assets._Controllable.BasicEntity
 {
     /// <summary>
-    /// Applies to its entity what happens to it: hits (mitigated, killing at zero life), heals,
-    /// boosts for their time, regeneration, forced moves (slide, bind, knock-up) and respawn.
+    /// Applies to its entity what happens to it: hits (mitigated, killing at zero life) and heals
+    /// (told to the listeners before the life changes), boosts for their time, regeneration, forced
+    /// moves (slide, bind, knock-up) and respawn.
     /// </summary>
     public class EntityController
     {
@@ -36,9 +37,16 @@ namespace Assets._Controllable.BasicEntity
 
         public event Action<float, IAttackerControllable, Skill> onHandleSupport;
 
+        public event Action<EntityBoost> onBoostRecieve;
+
+        public event Action<EntityBoost> onBoostRemove;
+
         public Entity Entity { get; private set; }
 
         public bool IsEntityMaster => NetworkManager.IsGameMaster;
+
+        /// <summary>The local player commands this entity (its hero).</summary>
+        public bool IsLocalInput => ReferenceEquals(Assets._Manager.PlayerManager.instance.LocalHero, Entity);
 
         public bool IsForcedToMove => Time.time < _slideEnd || Time.time < _flyEnd;
 
@@ -81,6 +89,10 @@ namespace Assets._Controllable.BasicEntity
                 return;
             }
             float hit = Entity.CalculateHit(dmg, attacker, skill);
+            if (onHandleHit != null)
+            {
+                onHandleHit(hit, attacker, skill);
+            }
             Entity.LostLife = Mathf.Min(Entity.MaxLife, Entity.LostLife + hit);
             if (attacker != null)
             {
@@ -90,10 +102,6 @@ namespace Assets._Controllable.BasicEntity
                 {
                     vampire.Controller.HandleSupport(hit * vampire.BoostSum(BoostType.Vampirism), attacker, null);
                 }
-            }
-            if (onHandleHit != null)
-            {
-                onHandleHit(hit, attacker, skill);
             }
             if (Entity.Life <= 0f)
             {
@@ -108,11 +116,11 @@ namespace Assets._Controllable.BasicEntity
             {
                 return;
             }
-            Entity.LostLife = Mathf.Clamp(Entity.LostLife - amount, 0f, Entity.MaxLife);
             if (onHandleSupport != null)
             {
                 onHandleSupport(amount, supporter, skill);
             }
+            Entity.LostLife = Mathf.Clamp(Entity.LostLife - amount, 0f, Entity.MaxLife);
             if (Entity.Life <= 0f)
             {
                 Die(supporter);
@@ -124,12 +132,24 @@ namespace Assets._Controllable.BasicEntity
             if (Entity.State != EntityState.Dead)
             {
                 Entity.AddBoost(boost);
+                if (onBoostRecieve != null)
+                {
+                    onBoostRecieve(boost);
+                }
             }
         }
 
         public void HandleRemoveEntityBoost(EntityBoost boost)
         {
             Entity.RemoveBoost(boost);
+        }
+
+        internal void OnBoostRemoved(EntityBoost boost)
+        {
+            if (onBoostRemove != null)
+            {
+                onBoostRemove(boost);
+            }
         }
 
         public void SetLostEntityLife(float lostLife)

@@ -8,7 +8,7 @@ namespace Assets._Controllable.BasicEntity
 {
     /// <summary>
     /// Numbers the entities of the match and finds them by id or kind; creates the heroes and keeps
-    /// their score when one dies.
+    /// their score when one dies (a hero's killer gains 100 experience per level of its victim).
     /// </summary>
     public class EntityManager : Singleton<EntityManager>
     {
@@ -17,6 +17,10 @@ namespace Assets._Controllable.BasicEntity
 
         /// <summary>Raised with the victim and its killer (null when nothing killed it).</summary>
         public event Action<IEntityControllable, IAttackerControllable> onEntityDeath;
+
+        public event Action<IEntityControllable, IAttackerControllable, IEnumerable<HitInfo>> NotifyAboutDeathCallback;
+
+        public event Action<IHeroControllable> ScoreChangeCallback;
 
         public IEnumerable<Entity> Entities => _entities.Values.Where(e => e != null);
 
@@ -56,6 +60,7 @@ namespace Assets._Controllable.BasicEntity
             hero.team = team;
             hero.SpawnPoint = position;
             hero.SetInitValues(values);
+            hero.Icon = new Texture2D(128, 128, TextureFormat.RGB24, false) { name = values.entityName };
             go.SetActive(true);
             return hero;
         }
@@ -71,10 +76,18 @@ namespace Assets._Controllable.BasicEntity
                 if (killerHero != null)
                 {
                     killerHero.Score.Kills++;
+                    ((Hero)killerHero.LocalEntity).AddExperience(100f * victim.Lvl);
                 }
                 foreach (IHeroControllable assister in assisters.Where(h => h != killerHero))
                 {
                     assister.Score.Assists++;
+                }
+                if (ScoreChangeCallback != null)
+                {
+                    foreach (IHeroControllable hero in assisters.Union(new[] { (IHeroControllable)victim, killerHero }).Where(h => h != null))
+                    {
+                        ScoreChangeCallback(hero);
+                    }
                 }
             }
             else
@@ -84,6 +97,10 @@ namespace Assets._Controllable.BasicEntity
             if (onEntityDeath != null)
             {
                 onEntityDeath(victim, killer);
+            }
+            if (NotifyAboutDeathCallback != null)
+            {
+                NotifyAboutDeathCallback(victim, killer, assisters.Select(h => new HitInfo { Attacker = h }).ToList());
             }
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets._Controllable._EntityPreferences;
+using Assets._Inventory.New;
 using UnityEngine;
 
 namespace Assets._Controllable.BasicEntity
@@ -9,20 +10,22 @@ namespace Assets._Controllable.BasicEntity
 
     /// <summary>
     /// A hero: mana and ability power, its skills by slot (the four of its data, then its passives),
-    /// gold and item slots, its score, and respawn at its spawn point RespawnInterval seconds after
-    /// death.
+    /// gold (its wallet's cash) and items (its inventory's), its score, its level (a level takes
+    /// experiencePerLevel times the level; each gives a skill point), and respawn at its spawn point
+    /// RespawnInterval seconds after death.
     /// </summary>
     public class Hero : Mover, IHeroControllable
     {
         public float maxMana = 100f;
         public float manaRegen = 1f;
         public float abilityPower;
+        public float experiencePerLevel = 100f;
+        public EnergyType energyType;
         public string[] skillNames = new string[0];
         public int SkillPoints;
-        public float Gold;
-        public readonly string[] Items = new string[6];
         public readonly List<Skill> Skills = new List<Skill>();
 
+        private int _level = 1;
         private int _stance;
         private float _deathTime;
         private int _animationState;
@@ -35,18 +38,29 @@ namespace Assets._Controllable.BasicEntity
         public float LostMana { get; set; }
         public float Mana => MaxMana - LostMana;
         public Score Score { get; } = new Score();
+        public IWallet Wallet { get; } = new Wallet();
+        public IInventory<ISlot<IBaseItem>> Inventory { get; } = new BaseInventory(6);
+        public string CharacterName => entityName;
+        public EnergyType SkillEnergyType => energyType;
+        public bool IsControlledByLocalInput => Controller.IsLocalInput;
+        public float Experience { get; private set; }
+        public override int Lvl => _level;
+        public override float ExpProgress => Experience / (experiencePerLevel * _level);
+
+        public float Gold
+        {
+            get { return Wallet.Cash; }
+            set { Wallet.Cash = value; }
+        }
+
+        /// <summary>The item of each inventory slot by name, null when empty.</summary>
+        public string[] Items => Inventory.Slots.Select(s => s.Item == null ? null : s.ItemId.Value).ToArray();
         public System.Random RandomGenerator { get; private set; }
         public float RespawnInterval { get; set; } = 5f;
         public float TimeLeftToRespawn => State == EntityState.Dead ? Mathf.Max(0f, _deathTime + RespawnInterval - Time.time) : 0f;
         public Vector3 ShootStartPosition => Position + Vector3.up;
         public bool CanTeleport => !IsCastingBlockedByBoostsOrDeath;
         public int AnimationState => Time.time < _animationEnd ? _animationState : 0;
-
-        public Vector3 FixedPosition
-        {
-            get { return Position; }
-            set { Position = value; }
-        }
 
         public int Stance
         {
@@ -106,6 +120,17 @@ namespace Assets._Controllable.BasicEntity
             else if (Controller.IsEntityMaster && !IsManualRespawning && TimeLeftToRespawn <= 0f)
             {
                 Controller.Respawn(SpawnPoint);
+            }
+        }
+
+        public void AddExperience(float experience)
+        {
+            Experience += experience;
+            while (Experience >= experiencePerLevel * _level)
+            {
+                Experience -= experiencePerLevel * _level++;
+                SkillPoints++;
+                OnLevelUp();
             }
         }
 

@@ -109,17 +109,15 @@ namespace Assets._Controllable.BasicEntity
             }
         }
 
-        /// <summary>Buys an item (a skill with a price) at a vendor into the first free slot.</summary>
+        /// <summary>Buys an item (a skill with a price) at a vendor into its inventory.</summary>
         public void BuyItem(Id itemId, VendorEntity vendor)
         {
             SkillData item = Singleton<InitDataManager>.instance.GetSkillByName(itemId.Value);
-            int slot = Array.IndexOf(Hero.Items, null);
-            if (vendor == null || item == null || item.price <= 0 || slot < 0 || Hero.Gold < item.price)
+            if (vendor == null || item == null || item.price <= 0 || Hero.Gold < item.price || Hero.Inventory.AddItem(item) == null)
             {
                 return;
             }
             Hero.Gold -= item.price;
-            Hero.Items[slot] = item.skillName;
         }
 
         /// <summary>Uses up the item of a slot: its skill is cast once, at once.</summary>
@@ -129,7 +127,7 @@ namespace Assets._Controllable.BasicEntity
             {
                 return;
             }
-            Hero.Items[slot] = null;
+            Hero.Inventory.RemoveItem(slot);
             Skill skill = Singleton<SkillManager>.instance.CreateOneTimeSkill(itemId.Value, Hero);
             skill.PostInitialize();
             Cast(skill, skillParams);

@@ -9,6 +9,10 @@ namespace Assets._Controllable.BasicEntity
     public interface IEntityControllable
     {
         int Id { get; }
+        bool Inited { get; }
+        int Lvl { get; }
+        float ExpProgress { get; }
+        Texture2D Icon { get; }
         string EntityName { get; }
         Team EntityTeam { get; }
         EType EntityType { get; }

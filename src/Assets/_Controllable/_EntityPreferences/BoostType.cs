@@ -22,6 +22,7 @@ namespace Assets._Controllable._EntityPreferences
         Bleeding,
         Disarm,
         Blind,
+        Confusion,
         ChanceToBeSeen
     }
 }

@@ -9,7 +9,8 @@ namespace Assets._Inventory.New
 {
     /// <summary>
     /// A hero's items in a match, in numbered slots: an item stacks on a slot that holds the same
-    /// item, else takes the first empty one; nothing changes while the items are locked.
+    /// item, else takes the first empty one, and is removed one at a time; nothing changes while
+    /// the items are locked.
     /// </summary>
     public class BaseInventory : IInventory<ISlot<IBaseItem>>
     {
@@ -48,7 +49,8 @@ namespace Assets._Inventory.New
             {
                 return false;
             }
-            Set(slot, null, null, 0);
+            int count = slot.Count - 1;
+            Set(slot, count > 0 ? slot.Item : null, count > 0 ? slot.ItemId : null, count);
             return true;
         }
 

@@ -1,5 +1,6 @@
 using Assets._Common;
 using Assets._Shop;
+using UnityEngine;
 
 namespace Assets._Inventory.New
 {
@@ -11,5 +12,7 @@ namespace Assets._Inventory.New
         ShopCategory Category { get; }
 
         ItemTier ItemTier { get; }
+
+        Texture2D Icon { get; }
     }
 }

@@ -9,7 +9,7 @@ namespace Assets._Network.Codes
     /// </summary>
     public static class BundleManager
     {
-        public static IDataBundle NewBundle(int ownerId)
+        public static IDataBundle NewBundle(int ownerId = 0)
         {
             return new DataBundle();
         }
@@ -40,6 +40,18 @@ namespace Assets._Network.Codes
             {
                 _values[property] = value;
                 _onChange(property, value, typeof(int));
+            }
+
+            public float getFloat(BundleProperty property)
+            {
+                object value = _values[property];
+                return value == null ? 0f : (float)value;
+            }
+
+            public void setFloat(BundleProperty property, float value)
+            {
+                _values[property] = value;
+                _onChange(property, value, typeof(float));
             }
         }
     }

@@ -2,6 +2,7 @@ namespace Assets._Network.Codes
 {
     public enum BundleProperty
     {
-        YenCageHits
+        YenCageHits,
+        GlobalRespawnTimeLeft
     }
 }

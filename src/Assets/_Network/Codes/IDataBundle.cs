@@ -10,5 +10,9 @@ namespace Assets._Network.Codes
         int getInt(BundleProperty property);
 
         void setInt(BundleProperty property, int value);
+
+        float getFloat(BundleProperty property);
+
+        void setFloat(BundleProperty property, float value);
     }
 }

@@ -29,6 +29,9 @@ namespace _GUI._Daikon.HUD
         protected override void Start()
         {
             base.Start();
+            recycleScrollPanel.ItemAdded += OnItemAdded;
+            Singleton<BattleLogger>.instance.HudBattleLog = this;
+            BattleLogger.DisplayBattleLog = BattleLogger.DisplayBattleLog;
         }
 
         private void OnDestroy()

@@ -131,7 +131,7 @@ namespace _GUI._Daikon.Item
                 return;
             }
 
-            heroName = hero.EntityName;
+            heroName = hero.PlayerName;
             
             // Runs after heroName is set, since the highlight compares it with the local player
             // name.

@@ -127,7 +127,7 @@ namespace _GUI._Daikon.Item
         private void OnBoostRecieve(EntityBoost boost)
         {
             // Boosts the hero applied itself are ignored.
-            if (boost.Owner.LocalEntity == this.Hero)
+            if (boost.Owner == this.Hero)
             {
                 return;
             }

@@ -1,0 +1,136 @@
+using System.Reflection;
+using _GUI._Daikon.HUD;
+using _GUI._Daikon.HUD.Item;
+using _GUI._Daikon.Item;
+using Assets._GUI._Daikon.HUD;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The match's HUD as its scene holds it: the player panel, respawn counter, skill bar, target,
+    /// stats, consumables and boosts panels, quick message, score banner, results (clock and team
+    /// counters), quit prompt with its button, battle log with its toggle, the in-match summary and
+    /// the heroes' bar prefab; then the battle logger and the match's mode (a 30-second death match).
+    /// </summary>
+    public partial class MatchScene
+    {
+        public HUDPlayer Player;
+        public HUDSkills Skills;
+        public HUDResults Results;
+        public HUDQuitGame Quit;
+        public dfButton QuitButton;
+        public HUDBattleLog BattleLog;
+
+        private void BuildHud()
+        {
+            GameObject layout = Layout.gameObject;
+            Player = Element<HUDPlayer>("HUDPlayer");
+            Player.avatar = Control<dfTextureSprite>(Player, "Avatar");
+            Player.HPProgressBar = Control<dfProgressBar>(Player, "HP");
+            Player.ManaProgressBar = Control<dfProgressBar>(Player, "Mana");
+            Player.barXP = Control<dfRadialSprite>(Player, "XP");
+            Player.hpText = Control<dfLabel>(Player, "HPText");
+            Player.manaText = Control<dfLabel>(Player, "ManaText");
+            Player.gold = Control<dfLabel>(Player, "Gold");
+            Player.level = Control<dfLabel>(Player, "Level");
+            Player.kills = Control<dfLabel>(Player, "Kills");
+            Player.deaths = Control<dfLabel>(Player, "Deaths");
+            Player.gold.Text = Player.kills.Text = Player.deaths.Text = "0";
+            Layout.HudPlayer = Player;
+
+            Layout.HudRespawn = Element<HUDRespawn>("HUDRespawn");
+            Layout.HudRespawn.counterLabel = Control<dfLabel>(Layout.HudRespawn, "Counter");
+            Layout.HudRespawn.shopButton = Control<dfButton>(Layout.HudRespawn, "Shop");
+
+            Layout.HUDSkills = Skills = Element<HUDSkills>("HUDSkills");
+            for (int i = 0; i < 4; i++)
+            {
+                SkillHUDItem item = BootScene.Child(Skills.gameObject, "Skill" + i).AddComponent<SkillHUDItem>();
+                item.icon = Control<dfTextureSprite>(item, "Icon");
+                item.level = Control<dfLabel>(item, "Level");
+                item.cooldown = Control<dfRadialSprite>(item, "Cooldown");
+                item.cooldownLabel = Control<dfLabel>(item, "CooldownCount");
+                item.oom = Control<dfSprite>(item, "OOM");
+                item.oomLabel = Control<dfLabel>(item, "Mana");
+                item.plus = Control<dfButton>(item, "Plus");
+                Skills.items.Add(item);
+            }
+
+            Layout.HudTarget = Element<HUDTarget>("HUDTarget");
+            Layout.HUDStats = Element<HUDStats>("HUDStats");
+            Layout.HudConsumables = Element<HUDConsumables>("HUDConsumables");
+            Layout.BoostQueue = Element<HUDBoostQueue>("HUDBoostQueue");
+            Layout.HUDQuickMessage = Element<HUDQuickMessage>("HUDQuickMessage");
+            Layout.HUDQuickMessage.labelMessage = Control<dfLabel>(Layout.HUDQuickMessage, "Message");
+            Layout.HudScore = Element<HUDScore>("HUDScore");
+            Layout.HudScore.victory = Control<dfSprite>(Layout.HudScore, "Victory");
+            Layout.HudScore.defeat = Control<dfSprite>(Layout.HudScore, "Defeat");
+            Layout.HUDSummary = Element<HUDElement>("HUDSummary");
+            Layout.HUDSummary.Control.Hide();
+
+            Results = Element<HUDResults>("HUDResults");
+            Results.BackgroundSprite = Control<dfSprite>(Results, "Background");
+            Results.timeSpriteText = Control<dfLabel>(Results, "Time");
+            Results.labelScoreTeamBlue = Control<dfLabel>(Results, "ScoreWest");
+            Results.labelScoreTeamRed = Control<dfLabel>(Results, "ScoreEast");
+            Results.labelTicketsTeamBlue = Control<dfLabel>(Results, "TicketsWest");
+            Results.labelTicketsTeamRed = Control<dfLabel>(Results, "TicketsEast");
+
+            Quit = Element<HUDQuitGame>("HUDQuitGame");
+            QuitButton = BootScene.Child(layout, "QuitButton").AddComponent<dfButton>();
+            QuitButton.Click += (control, args) => Quit.Show();
+
+            BattleLog = Element<HUDBattleLog>("HUDBattleLog");
+            BattleLog.ToggleButton = Control<dfButton>(BattleLog, "Toggle");
+            BattleLog.ToggleButton.Click += (control, args) => BattleLog.ToggleConsole();
+            BattleLog.ConsoleWindow = Control<dfPanel>(BattleLog, "Console");
+            var lines = Control<dfScrollPanel>(BattleLog.ConsoleWindow, "Lines");
+            var recycle = lines.gameObject.AddComponent<dfRecycleScroll>();
+            recycle.Container = lines;
+            recycle.ItemPrefab = BootScene.Child(BattleLog.gameObject, "LinePrefab");
+            recycle.ItemPrefab.SetActive(false);
+            HUDBattleLogItem line = recycle.ItemPrefab.AddComponent<HUDBattleLogItem>();
+            line.messageLabel = recycle.ItemPrefab.AddComponent<dfLabel>();
+            SetField(BattleLog, "scrollpanel", lines);
+            SetField(BattleLog, "recycleScrollPanel", recycle);
+
+            GameObject heroBar = BootScene.Child(layout, "HeroBarPrefab");
+            heroBar.SetActive(false);
+            Layout.HeroBarPrefab = heroBar.AddComponent<HeroHUDItem>();
+            Layout.HeroBarPrefab.progressBar = heroBar.AddComponent<GUIHeroProgressBar>();
+            Layout.HeroBarPrefab.playerName = BootScene.Child(heroBar, "Name").AddComponent<SpriteText>();
+            Layout.HeroBarPrefab.levelAndBoost = BootScene.Child(heroBar, "LevelAndBoost").AddComponent<GUILevelAndBoost>();
+
+            // Under the layout, after the log panel, so the panel goes first when the match is left.
+            BattleLogger logger = BootScene.Child(layout, "BattleLogger").AddComponent<BattleLogger>();
+            logger.color_default = new Color32(230, 230, 230, 255);
+            logger.color_time = new Color32(150, 150, 150, 255);
+            logger.color_hit = new Color32(255, 60, 40, 255);
+            logger.color_heal = new Color32(60, 220, 60, 255);
+            logger.color_kill = new Color32(255, 160, 0, 255);
+            logger.color_hpChange = new Color32(255, 230, 90, 255);
+
+            GameObject mode = BootScene.Child(Root, "Mode");
+            mode.AddComponent<InGameSettings>().gameMode = GameMode.DeathMatch;
+            mode.AddComponent<DeathMatchQuest>().matchTime = 30f;
+        }
+
+        private T Element<T>(string name) where T : HUDElement
+        {
+            GameObject go = BootScene.Child(Layout.gameObject, name);
+            go.AddComponent<dfPanel>();
+            return go.AddComponent<T>();
+        }
+
+        private static T Control<T>(Component parent, string name) where T : dfControl
+        {
+            return BootScene.Child(parent.gameObject, name).AddComponent<T>();
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>The kinds of quests.</summary>
+public enum QuestType
+{
+    NONE,
+    SynchroRespawn,
+    TicketCapture,
+    DeathMatch
+}

@@ -1,0 +1,5 @@
+/// <summary>A friend on the player's chat roster.</summary>
+public class XmppContact
+{
+    public string Name;
+}
