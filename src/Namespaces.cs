@@ -23,3 +23,17 @@ namespace Assets._EntityLogic.ScriptableValues { }
 namespace Assets._Effects { }
 namespace Assets._Server.Data { }
 namespace Matrix { }
+namespace Assets._GUI._Common { }
+namespace GUITween { }
+namespace Assets._Photon { }
+namespace MatchmakingClient { }
+namespace Client { }
+namespace Assets._Client.Utils { }
+namespace Assets._Client.Game.BasicGameplay { }
+namespace Assets._Common.Editor.BuildSystem { }
+namespace Assets._Controllable._EntityPreferences.Level { }
+namespace Assets._Controllable.BasicEntity._Ai { }
+namespace Assets._GUI._Daikon.MainMenu.Twitch { }
+namespace Assets._Firebase.Google { }
+namespace Assets.GameQuest.Creeps.Views { }
+namespace Assets._Network.SpecialPlayerInput { }

@@ -16,6 +16,23 @@ public class XmppClient : PersistentSingleton<XmppClient>
 
     public event Action<List<XmppContact>> OnUserProfilesSetup;
 
+    private readonly HashSet<string> _invited = new HashSet<string>();
+
+    public bool HasUserInContacts(string name)
+    {
+        return Contacts.ContainsKey(name);
+    }
+
+    public bool IsUserInvitedToFriends(string name)
+    {
+        return _invited.Contains(name);
+    }
+
+    public void Invite(string name)
+    {
+        _invited.Add(name);
+    }
+
     public void DownloadUserProfiles()
     {
         ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
