@@ -9,9 +9,9 @@ namespace Example
 {
     /// <summary>
     /// The match scene as the engine would load it: the match's managers (the skill manager with
-    /// its skill prefab, the game manager with the bases' spawn points), the west base's vendor
-    /// and the HUD's channeling bar and camera toggle, with their serialized fields set before
-    /// they wake.
+    /// its skill prefab, the game manager with the bases' spawn points, the quest manager), the west
+    /// base's vendor and the HUD's channeling bar, camera toggle and quick message, with their
+    /// serialized fields set before they wake.
     /// </summary>
     public class MatchScene
     {
@@ -22,13 +22,14 @@ namespace Example
         public GameManager Game;
         public VendorEntity Vendor;
         public ChannelingHUDItem Channeling;
+        public _GUI._Daikon.HUD.HUDQuickMessage QuickMessage;
 
         public static MatchScene Build(string localHeroName = null)
         {
             var scene = new MatchScene();
             scene.Root = new GameObject("Match");
             scene.Root.SetActive(false);
-            foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager) })
+            foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager), typeof(QuestManager) })
             {
                 BootScene.Child(scene.Root, manager.Name).AddComponent(manager);
             }
@@ -52,6 +53,11 @@ namespace Example
             scene.Channeling.SkillTextureSprite = BootScene.Child(bar, "Icon").AddComponent<dfTextureSprite>();
             layout.AddComponent<UIGameLayout>().ChannelingHUDItem = scene.Channeling;
             BootScene.Child(layout, "HUDToggleCamera").AddComponent<_GUI._Daikon.HUD.HUDToggleCamera>();
+            GameObject message = BootScene.Child(layout, "HUDQuickMessage");
+            message.AddComponent<dfPanel>();
+            scene.QuickMessage = message.AddComponent<_GUI._Daikon.HUD.HUDQuickMessage>();
+            scene.QuickMessage.labelMessage = BootScene.Child(message, "Message").AddComponent<dfLabel>();
+            layout.GetComponent<UIGameLayout>().HUDQuickMessage = scene.QuickMessage;
 
             scene.Root.SetActive(true);
             return scene;

@@ -12,12 +12,15 @@ namespace Example
     /// <summary>
     /// The start: builds the boot scene, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
-    /// main menu's header); then plays an offline match and comes back to the main menu.
+    /// main menu's header); then plays an offline match (or with --tutorial the tutorial map) and
+    /// comes back to the main menu.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
+            bool tutorial = args.Contains("--tutorial");
+            args = args.Where(a => a != "--tutorial").ToArray();
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.1f);
             Console.WriteLine("Language: " + scene.Language.LanguageCode + " (available: " + string.Join(", ", scene.Language.availableLanguages) + ")");
@@ -48,7 +51,14 @@ namespace Example
             }
             Console.WriteLine("Server answered: user #" + profile.UserId + " \"" + profile.Username + "\", account level " + profile.AccountLevel);
             Console.WriteLine("Header: " + scene.DescribeHeader());
-            PlayOfflineMatch();
+            if (tutorial)
+            {
+                PlayTutorial();
+            }
+            else
+            {
+                PlayOfflineMatch();
+            }
             Console.WriteLine("Screen: " + scene.Describe());
             Console.WriteLine("Header: " + scene.DescribeHeader());
             return 0;
@@ -109,6 +119,67 @@ namespace Example
                     Console.WriteLine(Time(string.Join("; ", EntityManager.instance.GetEntitiesOfType(EType.Hero).Select(h => Describe((Hero)h)))));
                 }
             }
+            GameManager.instance.QuitGame();
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Match quit; game state: " + GameStateManager.Current.Type);
+        }
+
+        /// <summary>
+        /// The tutorial: the match scene loads with the tutorial map, whose steps start with the
+        /// game, one after the other. The player follows the orders the HUD shows: asked to walk,
+        /// he holds the joystick towards the lever, and taps it on the map once near. Each step is
+        /// printed as it starts and completes.
+        /// </summary>
+        private static void PlayTutorial()
+        {
+            TutorialMap map = null;
+            MatchScene match = null;
+            Quest current = null;
+            int completed = 0;
+            EngineLoop.LevelLoaded += level =>
+            {
+                if (level == "Game")
+                {
+                    match = MatchScene.Build();
+                    map = TutorialMap.Build(match);
+                    foreach (Quest step in map.Steps)
+                    {
+                        step.onQuestStart += q => Console.WriteLine(Time("Step starts: " + (current = q).QuestType));
+                        step.onQuestComplete += q => Console.WriteLine(Time("Step complete: " + q.QuestType + " (" + ++completed + "/" + map.Steps.Count + ")"));
+                    }
+                    EntityManager.instance.onEntityDeath += (victim, killer) =>
+                        Console.WriteLine(Time(victim.EntityName + " is killed" + (killer != null ? " by " + killer.EntityName : "")));
+                }
+            };
+            GameStateManager.GoToState(GameStateType.LoadingGame);
+            EngineLoop.Frame();
+            var local = (Hero)PlayerManager.instance.LocalHero;
+            Joystick joystick = InputManager.Controller.Joystick;
+            string shown = "";
+            bool walking = false;
+            for (float time = 0f; time < 60f && completed < map.Steps.Count; time += 1f / 60f)
+            {
+                EngineLoop.Frame();
+                if (match.QuickMessage.labelMessage.Text != shown && (shown = match.QuickMessage.labelMessage.Text).Length > 0)
+                {
+                    Console.WriteLine(Time("HUD: " + shown));
+                }
+                Vector3 way = TutorialMap.Lever - local.Position;
+                if (current is GotoTutQuest && current != null && way.sqrMagnitude > 4f)
+                {
+                    joystick.Move(new Vector2(way.x, way.z).normalized);
+                    walking = true;
+                }
+                else if (walking)
+                {
+                    joystick.Release();
+                    PlayerManager.InputDispatcher.MoveToPositionOnMap(TutorialMap.Lever);
+                    walking = false;
+                }
+            }
+            Console.WriteLine(Time("Tutorial done: " + Describe(local) + " at " + local.Position + "; enemies " + string.Join(", ", PlayerManager.instance.LocalPlayerEnemyTeam.Select(h => h.EntityName + " at " + h.Position))));
+            EngineLoop.Run(6f);
+            Console.WriteLine(Time(Describe(local)));
             GameManager.instance.QuitGame();
             EngineLoop.Run(0.1f);
             Console.WriteLine("Match quit; game state: " + GameStateManager.Current.Type);

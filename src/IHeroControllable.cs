@@ -1,5 +1,6 @@
 using System;
 using Assets._Controllable.BasicEntity;
+using Assets._Controller.Dispatcher;
 using UnityEngine;
 
 /// <summary>What the game's code sees of a hero.</summary>
@@ -27,6 +28,7 @@ public interface IHeroControllable : IAttackerControllable, IMoverControllable
     System.Random RandomGenerator { get; }
     event Action<IEntityControllable> onDeath;
     Skill GetSkill(int slot);
+    void UseSkill(Skill skill, SkillParams skillParams, bool force);
     float CalculateHit(float dmg, IAttackerControllable attacker, Skill skill);
     void SetTemporaryAnimationState(int animId, float speed, float duration);
 }

@@ -17,6 +17,8 @@ public class InputManager : Singleton<InputManager>
 
     public PadController padController = new PadController();
 
+    public readonly Joystick Joystick = new Joystick();
+
     private InputType _inputType;
 
     public static InputType InputType
@@ -33,6 +35,12 @@ public class InputManager : Singleton<InputManager>
                 }
             }
         }
+    }
+
+    /// <summary>The on-screen controls of the touch input.</summary>
+    public static InputManager Controller
+    {
+        get { return instance; }
     }
 
     private void Update()

@@ -15,8 +15,6 @@ public class InterfaceBasicsTutQuest : Quest
 		get { return QuestType.InterfaceBasicsTut; }
 	}
 
-	public override event Action<Quest> onQuestComplete;
-
 	protected override void OnStartQuest()
 	{
 		StartCoroutine(ShowTutorial());

@@ -44,11 +44,14 @@ public class KillPlayerBySkillTutQuest : Quest
 			Skill s = enemyHero.GetSkill(skillId);
 			s.Level = 1;
 			// The kill comes from this handler, not from the skill's own damage: the hit of 10000
-			// lands when the bullet explodes.
-			s.onCurrentBulletExplode += (BulletPosEvent) ((Vector3 pos) =>
+			// lands when the bullet explodes, once.
+			BulletPosEvent onExplode = null;
+			onExplode = (Vector3 pos) =>
 			{
+				s.onCurrentBulletExplode -= onExplode;
 				localHero.Controller.HandleHit(10000, enemyHero, s, false);
-			});
+			};
+			s.onCurrentBulletExplode += onExplode;
 
 			SkillParams skillParams = new SkillParams();
 			skillParams.targetEntity = localHero;

@@ -34,8 +34,6 @@ public class LeverTutQuest : Quest
 		InputManager.instance.enabled = false;
 		lever.maxCaptureTime = leverCaptureTime;
 		PersistentSingleton<GUIManager>.instance.GameLayout.HUDQuickMessage.Show(lever.maxCaptureTime, message);
-		// The quest component is destroyed on completion, while this handler stays attached to the
-		// lever.
 		lever.onLastCaptureTeamChange += OnConquestCapture;
 	}
 
@@ -43,6 +41,7 @@ public class LeverTutQuest : Quest
 	{
 		if (after == PlayerManager.instance.LocalHero.EntityTeam)
 		{
+			lever.onLastCaptureTeamChange -= OnConquestCapture;
 			InputManager.instance.enabled = true;
 			CameraController.instance.freeCamera = false;
 

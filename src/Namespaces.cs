@@ -23,3 +23,5 @@ namespace Assets._EntityLogic.ScriptableValues { }
 namespace Assets._Effects { }
 namespace Assets._Server.Data { }
 namespace Matrix { }
+namespace Assets.Online.__Quest { }
+namespace Assets.utils.observable { }

@@ -105,6 +105,10 @@ public class NetworkManager : Singleton<NetworkManager>
             _sendAll = true;
             return;
         }
+        if (photonEvent.Code != EntitiesEventCode)
+        {
+            return;
+        }
         var content = (Hashtable)photonEvent.CustomData;
         ConnectionQuality.UpdateStats((int)content[TimeKey]);
         foreach (KeyValuePair<object, object> pair in (Hashtable)content[EntitiesKey])

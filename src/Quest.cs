@@ -24,6 +24,8 @@ public class Quest : MonoBehaviour
 
 	public virtual event Action<Quest> onQuestComplete;
 
+	public event Action<Quest> onQuestStart;
+
 	public void StartupQuest()
 	{
 		if (requiredQuests == null || requiredQuests.Length == 0)
@@ -69,6 +71,10 @@ public class Quest : MonoBehaviour
 	private IEnumerator StartQuest()
 	{
 		yield return new WaitForSeconds(startTime);
+		if (onQuestStart != null)
+		{
+			onQuestStart(this);
+		}
 		OnStartQuest();
 	}
 

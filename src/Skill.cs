@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets._Controllable.BasicEntity;
+using Assets.PrefabScripts;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +37,8 @@ public class Skill : MonoBehaviour
     public event Action<Skill, BulletEffect, IEntityControllable> onSkillBulletHit;
 
     public event Action<IEntityControllable> onCurrentBulletHit;
+
+    public event BulletPosEvent onCurrentBulletExplode;
 
     public SkillData Data { get; private set; }
     public string SkillName => Data.skillName;
@@ -171,6 +174,10 @@ public class Skill : MonoBehaviour
 
     public void BulletExplode(Vector3 position)
     {
+        if (onCurrentBulletExplode != null)
+        {
+            onCurrentBulletExplode(position);
+        }
         if (ScriptableSkill != null)
         {
             ScriptableSkill.OnBulletExplode(position);

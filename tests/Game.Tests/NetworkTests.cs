@@ -148,7 +148,7 @@ namespace Game.Tests
             Assert.Equal(new object[] { EntityProperty.Position }, sender.TakeChanges().Keys);
             sender.Reactivate();
             EngineLoop.Run(0.35f);
-            Assert.Equal(7, sender.TakeChanges().Count);
+            Assert.Equal(8, sender.TakeChanges().Count);
 
             var unowned = new MovingSpawnSender(New<MovingSpawn>());
             var snapshot = new Hashtable();
@@ -249,7 +249,7 @@ namespace Game.Tests
             EngineLoop.Run(0.25f);
             remote.loadBalancingPeer.Service();
             Hashtable all = Table(received.Single(), mover.Id);
-            Assert.Equal(5, all.Count);
+            Assert.Equal(6, all.Count);
             Assert.Equal(-1, all[EntityProperty.AttackTarget]);
 
             mover.MoveTargetPosition = new Vector3(3f, 0f, 0f);

@@ -211,7 +211,7 @@ namespace Game.Tests
             Assert.Same(_enemy, swordsman.AttackTarget);
             Assert.True(swordsman.Stance == 1 && ClickableObject.BlockAllClicks && swordsman.HasBoost(BoostType.Disarm));
             Assert.Equal(5f * 0.67f, far.MoveSpeed, 2);
-            Assert.Equal(_enemy.Position, CameraController.instance.LookAtPoint);
+            Assert.Equal(_enemy.Position, CameraController.instance.Target);
             PlayerManager.InputDispatcher.AttackOrFollow(far);
             Assert.Same(_enemy, swordsman.AttackTarget);
 

@@ -17,6 +17,7 @@ namespace Assets.game
         /// <summary>The local player's hero; empty for the first hero used in game.</summary>
         public string localHeroName;
         public int enemyCount = 2;
+        public bool enemiesControlledByAI = true;
         public Vector3 westSpawnPoint;
         public Vector3 eastSpawnPoint;
 
@@ -42,7 +43,7 @@ namespace Assets.game
             foreach (HeroInitValues enemy in heroes.Where(h => h != local).Take(enemyCount))
             {
                 Hero hero = entities.CreateHero(enemy, Team.East, eastSpawnPoint + Vector3.right * 2f * enemies++);
-                ((HeroMasterController)hero.Controller).heroAI.IsHeroControlledByAI = true;
+                ((HeroMasterController)hero.Controller).heroAI.IsHeroControlledByAI = enemiesControlledByAI;
             }
             GameStateManager.GoToState(GameStateType.PlayingGame);
         }

@@ -94,6 +94,19 @@ namespace Assets._Controllable.BasicEntity
             set { transform.position = value; }
         }
 
+        public Vector3 FixedPosition
+        {
+            get { return Position; }
+            set { Position = value; }
+        }
+
+        /// <summary>An inactive entity is out of the match (its object inactive) until it is used again.</summary>
+        public bool Active
+        {
+            get { return gameObject.activeSelf; }
+            set { gameObject.SetActive(value); }
+        }
+
         protected virtual void Awake()
         {
             Id = Singleton<EntityManager>.instance.Register(this);
@@ -138,6 +151,13 @@ namespace Assets._Controllable.BasicEntity
         {
             float resistance = skill != null ? MagicResistance : Armor;
             return dmg * 100f / (100f + Mathf.Max(0f, resistance));
+        }
+
+        /// <summary>No more regeneration of life: neither its own nor from boosts.</summary>
+        public void ClearLifeRegenStats()
+        {
+            lifeRegen = 0f;
+            _boosts.RemoveAll(b => b.type == BoostType.LifeRegen);
         }
 
         public bool HasBoost(BoostType type)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets._Controllable._EntityPreferences;
+using Assets._Controller.Dispatcher;
 using UnityEngine;
 
 namespace Assets._Controllable.BasicEntity
@@ -41,12 +42,6 @@ namespace Assets._Controllable.BasicEntity
         public Vector3 ShootStartPosition => Position + Vector3.up;
         public bool CanTeleport => !IsCastingBlockedByBoostsOrDeath;
         public int AnimationState => Time.time < _animationEnd ? _animationState : 0;
-
-        public Vector3 FixedPosition
-        {
-            get { return Position; }
-            set { Position = value; }
-        }
 
         public int Stance
         {
@@ -112,6 +107,20 @@ namespace Assets._Controllable.BasicEntity
         public Skill GetSkill(int slot)
         {
             return slot >= 0 && slot < Skills.Count ? Skills[slot] : null;
+        }
+
+        /// <summary>Forced, the skill is cast at once, wherever its target is; else it waits its turn as a command.</summary>
+        public void UseSkill(Skill skill, SkillParams skillParams, bool force)
+        {
+            var controller = (HeroMasterController)Controller;
+            if (force)
+            {
+                controller.Cast(skill, skillParams);
+            }
+            else
+            {
+                controller.UseSkill(skill, skillParams);
+            }
         }
 
         /// <summary>Plays an animation (by id) instead of the state's own for duration seconds.</summary>

@@ -182,7 +182,7 @@ namespace Assets._Controllable.BasicEntity
             }
         }
 
-        private void Cast(Skill skill, SkillParams skillParams)
+        internal void Cast(Skill skill, SkillParams skillParams)
         {
             Hero.MoveTargetPosition = Hero.Position;
             switch (skill.TargetingType)

@@ -5,6 +5,7 @@ namespace Assets._Controllable.BasicEntity
     public interface IMoverControllable : IEntityControllable
     {
         float MoveSpeedBaseValue { get; }
+        float MoveSpeed { get; }
         Vector3 MoveTargetPosition { get; set; }
     }
 }

@@ -2,6 +2,8 @@ namespace Assets._Network.Codes
 {
     public enum BundleProperty
     {
-        YenCageHits
+        YenCageHits,
+        ActivatorChange,
+        GlobalRespawnTimeLeft
     }
 }

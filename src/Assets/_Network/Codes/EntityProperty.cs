@@ -13,6 +13,7 @@ namespace Assets._Network.Codes
         Scale,
         Commands,
         LookAtPosition,
+        Active,
         OwnerID = 35
     }
 }

@@ -7,8 +7,12 @@ namespace Assets._Network.Codes
     {
         void addOnChangeEvent(BundleProperty property, Action<BundleProperty, object, Type> onChange);
 
-        int getInt(BundleProperty property);
+        int getInt(BundleProperty property, int defaultValue = 0);
 
         void setInt(BundleProperty property, int value);
+
+        float getFloat(BundleProperty property, float defaultValue = 0f);
+
+        void setFloat(BundleProperty property, float value);
     }
 }

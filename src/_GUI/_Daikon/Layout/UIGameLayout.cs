@@ -11,6 +11,8 @@ namespace _GUI._Daikon.Layout
 
         public ChannelingHUDItem ChannelingHUDItem;
 
+        public HUD.HUDQuickMessage HUDQuickMessage;
+
         private void Awake()
         {
             instance = this;

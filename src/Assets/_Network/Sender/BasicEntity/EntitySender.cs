@@ -41,6 +41,7 @@ namespace Assets._Network.Sender.BasicEntity
             OnPropertyChanged(EntityProperty.Position, _entity.Position);
             OnPropertyChanged(EntityProperty.LostLife, _entity.LostLife);
             OnPropertyChanged(EntityProperty.State, _entity.State);
+            OnPropertyChanged(EntityProperty.Active, _entity.Active);
         }
 
         /// <summary>The changes since the last call, or null before the send interval has passed.</summary>
@@ -62,6 +63,7 @@ namespace Assets._Network.Sender.BasicEntity
             toSendHashtable[EntityProperty.Position] = _entity.Position;
             toSendHashtable[EntityProperty.LostLife] = _entity.LostLife;
             toSendHashtable[EntityProperty.State] = _entity.State;
+            toSendHashtable[EntityProperty.Active] = _entity.Active;
         }
 
         /// <summary>The entity is used again: everything is sent anew.</summary>
@@ -91,6 +93,9 @@ namespace Assets._Network.Sender.BasicEntity
                     break;
                 case EntityProperty.State:
                     _entity.State = (EntityState)value;
+                    break;
+                case EntityProperty.Active:
+                    _entity.Active = (bool)value;
                     break;
                 case EntityProperty.Scale:
                     _entity.transform.localScale = (Vector3)value;

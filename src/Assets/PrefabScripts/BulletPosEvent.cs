@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Assets.PrefabScripts
+{
+	public delegate void BulletPosEvent(Vector3 pos);
+}

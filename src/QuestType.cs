@@ -1,0 +1,16 @@
+/// <summary>The kind of a quest of a map.</summary>
+public enum QuestType
+{
+	NONE,
+	InitTut,
+	ShowStoryTut,
+	InterfaceBasicsTut,
+	GotoTut,
+	GotoWithAlliesTut,
+	DecraseAlliesDmgTut,
+	LookAtEnemyHeroTut,
+	LeverTut,
+	KillPlayerBySkillTut,
+	PowerUps,
+	SynchroRespawn
+}
