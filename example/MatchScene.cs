@@ -10,8 +10,8 @@ namespace Example
     /// <summary>
     /// The match scene as the engine would load it: the HUD (MatchScene.Hud.cs), the match's
     /// managers (the skill manager with its skill prefab, the game manager with the bases' spawn
-    /// points), its mode (a death match) and the west base's vendor, with their serialized fields
-    /// set before they wake.
+    /// points, the quest manager), its mode (a death match) and the west base's vendor, with their
+    /// serialized fields set before they wake.
     /// </summary>
     public partial class MatchScene
     {
@@ -23,6 +23,8 @@ namespace Example
         public VendorEntity Vendor;
         public ChannelingHUDItem Channeling;
         public UIGameLayout Layout;
+
+        public _GUI._Daikon.HUD.HUDQuickMessage QuickMessage => Layout.HUDQuickMessage;
 
         public static MatchScene Build(string localHeroName = null)
         {

@@ -1,6 +1,7 @@
 using System;
 using Assets._Controllable.BasicEntity;
 using Assets._Inventory.New;
+using Assets._Controller.Dispatcher;
 using UnityEngine;
 
 /// <summary>What the game's code sees of a hero.</summary>
@@ -35,6 +36,7 @@ public interface IHeroControllable : IAttackerControllable, IMoverControllable
     System.Random RandomGenerator { get; }
     event Action<IEntityControllable> onDeath;
     Skill GetSkill(int slot);
+    void UseSkill(Skill skill, SkillParams skillParams, bool force);
     float CalculateHit(float dmg, IAttackerControllable attacker, Skill skill);
     void SetTemporaryAnimationState(int animId, float speed, float duration);
 }

@@ -37,3 +37,5 @@ namespace Assets._GUI._Daikon.MainMenu.Twitch { }
 namespace Assets._Firebase.Google { }
 namespace Assets.GameQuest.Creeps.Views { }
 namespace Assets._Network.SpecialPlayerInput { }
+namespace Assets.Online.__Quest { }
+namespace Assets.utils.observable { }

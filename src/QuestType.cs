@@ -1,8 +1,18 @@
-/// <summary>The kinds of quests.</summary>
+/// <summary>The kind of a quest of a map.</summary>
 public enum QuestType
 {
-    NONE,
-    SynchroRespawn,
-    TicketCapture,
-    DeathMatch
+	NONE,
+	InitTut,
+	ShowStoryTut,
+	InterfaceBasicsTut,
+	GotoTut,
+	GotoWithAlliesTut,
+	DecraseAlliesDmgTut,
+	LookAtEnemyHeroTut,
+	LeverTut,
+	KillPlayerBySkillTut,
+	PowerUps,
+	SynchroRespawn,
+	TicketCapture,
+	DeathMatch
 }

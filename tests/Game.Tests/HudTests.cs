@@ -233,6 +233,7 @@ namespace Game.Tests
         {
             MatchScene scene = Match();
             Hero enemy = Enemy(0);
+            BattleLogger.LogHistory.Clear();
             BattleLogger.DisplayBattleLog = true;
             enemy.Controller.HandleHit(120f, Local, null);
             Assert.Equal("[color #8C3EF9]Troll (Troll)[/color] hits [color #75B1F9]Swordsman (Swordsman)[/color] for [color #FF3C28]100[/color] damage [color #FFE65A](700 -> 600)[/color].", Lines(scene).Last());

@@ -5,7 +5,15 @@ namespace Assets._Manager
     /// <summary>The match camera: the point it turns to, or the entity it keeps centred on (nothing is drawn).</summary>
     public class CameraController : Singleton<CameraController>
     {
-        public Vector3 LookAtPoint { get; private set; }
+        /// <summary>Free: not locked on the local hero.</summary>
+        public bool freeCamera;
+
+        public Vector3 Target { get; private set; }
+
+        public void LookAtPoint(Vector3 point)
+        {
+            Target = point;
+        }
 
         public bool CharacterCentering { get; set; }
 
@@ -19,7 +27,7 @@ namespace Assets._Manager
 
         public void SmoothLookAtPoint(Vector3 point)
         {
-            LookAtPoint = point;
+            Target = point;
         }
     }
 }

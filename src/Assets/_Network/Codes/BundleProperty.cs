@@ -3,6 +3,7 @@ namespace Assets._Network.Codes
     public enum BundleProperty
     {
         YenCageHits,
+        ActivatorChange,
         GlobalRespawnTimeLeft
     }
 }
