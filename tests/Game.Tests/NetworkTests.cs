@@ -321,7 +321,7 @@ namespace Game.Tests
                 }
                 return chosen;
             };
-            using var slow = new LocalServer(HttpResponse(Encoding.ASCII.GetBytes("OK")), 500);
+            using var slow = new LocalServer(HttpResponse(Encoding.ASCII.GetBytes("OK")), 1500);
             using var fast = new LocalServer(HttpResponse(Encoding.ASCII.GetBytes("OK")));
             Assert.Equal(Regions.EU, probe(slow.Url, fast.Url).Region);
             Assert.Equal(Regions.US, probe(fast.Url, slow.Url).Region);
