@@ -4,6 +4,10 @@ using Assets._Controllable.BasicEntity;
 using Assets._Controller.Dispatcher;
 using Assets._Manager;
 using Assets.game;
+using _GUI._Daikon.Core;
+using _GUI._Daikon.Menu;
+using GameServerStandIn;
+using XmppStandIn;
 using Galmetec.ServerEngine.Client.Model;
 using UnityEngine;
 
@@ -12,7 +16,8 @@ namespace Example
     /// <summary>
     /// The start: builds the boot scene, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
-    /// main menu's header); then plays an offline match and comes back to the main menu.
+    /// main menu's header, the friends panel, the room lobby); then plays an offline match and
+    /// comes back to the main menu.
     /// </summary>
     public static class Program
     {
@@ -48,10 +53,50 @@ namespace Example
             }
             Console.WriteLine("Server answered: user #" + profile.UserId + " \"" + profile.Username + "\", account level " + profile.AccountLevel);
             Console.WriteLine("Header: " + scene.DescribeHeader());
+            ShowFriendsAndLobby(scene);
             PlayOfflineMatch();
             Console.WriteLine("Screen: " + scene.Describe());
             Console.WriteLine("Header: " + scene.DescribeHeader());
             return 0;
+        }
+
+        /// <summary>
+        /// Friends: two players of the server invite the player, who accepts them (one is online,
+        /// the other in a game), and searches and invites a third. Then the room lobby's slots.
+        /// </summary>
+        private static void ShowFriendsAndLobby(BootScene scene)
+        {
+            string[] names = { "Ronja", "Tarn", "Vesna" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                string name = names[i];
+                GameServer.Instance.LoginByDeviceId(name + "-device", name);
+                GameServer.Instance.Users.Last()["Profile"]["AccountLevel"] = 3 + i;
+                ChatServer.Instance.SetPresence(name, name == "Tarn" ? Presence.Playing : Presence.Online);
+                if (name != "Vesna")
+                {
+                    ChatServer.Instance.Subscribe(name, PlayerAccount.PlayerName);
+                }
+            }
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Friends panel: " + scene.DescribeFriends());
+            foreach (BecomeFriendInvitationListItem invitation in scene.Friends.InvitationsList.GetComponentsInChildren<BecomeFriendInvitationListItem>())
+            {
+                Console.WriteLine("Accepting " + invitation.Username);
+                invitation.AcceptButton.DoClick();
+            }
+            scene.Friends.SearchTextbox.Text = "Vesna";
+            scene.Friends.SearchButton.DoClick();
+            EngineLoop.Run(0.1f);
+            FriendSearchAcceptListItem found = scene.Friends.SearchResults.GetComponentInChildren<FriendSearchAcceptListItem>();
+            found.InviteButton.DoClick();
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Search \"Vesna\": " + found.Username + ", level " + found.Level.Text + ", " + found.TextNotification.Text);
+            Console.WriteLine("Friends panel: " + scene.DescribeFriends());
+            UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
+            Console.WriteLine("Screen: " + scene.Describe());
+            Console.WriteLine("Room lobby: " + scene.DescribeLobby());
+            UIMenuManager.GoToMenu(UIMenuType.MainMenu);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using _GUI._Daikon;
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
+using Popup = _GUI._Daikon.Popup;
 using Assets._GUI._Daikon.Menu.Friends;
 using Galmetec.ServerEngine.Client.Model;
 using UnityEngine;

@@ -6,4 +6,10 @@ public class GUIManager : PersistentSingleton<GUIManager>
     public UIMenuLayout MenuLayout;
 
     public UIGameLayout GameLayout => UIGameLayout.instance;
+
+    /// <summary>The icon of an entity by the name of its lobby data.</summary>
+    public static UnityEngine.Texture2D GetEntityIcon(string lobbyDataPackage)
+    {
+        return Singleton<TextureManager>.instance.GetTexture(lobbyDataPackage);
+    }
 }

@@ -19,6 +19,9 @@ public class HeroInitValues
     public string LocalizedEntityName;
 
     public string LocalizedDescription;
+
+    /// <summary>The name of the hero's lobby data (its icon in the lobby).</summary>
+    public string lobbyDataPackage;
     /// <summary>Skills after the four, in the slots from 4 on.</summary>
     public string[] passives = new string[0];
 

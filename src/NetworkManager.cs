@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets._Controllable.BasicEntity;
+using Assets._Network;
 using Assets._Network.Photon;
 using Assets._Network.Sender;
 using Assets._Network.Sender.BasicEntity;
@@ -43,6 +44,10 @@ public class NetworkManager : Singleton<NetworkManager>
     public ConnectionQualityAssesment ConnectionQuality { get; private set; }
     public int ServerTimeInMilliSeconds => PhotonGame.loadBalancingPeer.ServerTimeInMilliSeconds;
 
+    /// <summary>The local player and the room it is in; null while not in a room.</summary>
+    public PlayerInfo LocalPlayer => PhotonGame.loadBalancingPeer.IsConnected ? new PlayerInfo { ID = PhotonGame.loadBalancingPeer.ActorNr, Name = PhotonGame.loadBalancingPeer.PlayerName } : null;
+    public Room CurrentRoom => PhotonGame.loadBalancingPeer.IsConnected ? new Room(PhotonGame.loadBalancingPeer) : null;
+
     protected override void Awake()
     {
         base.Awake();
@@ -62,6 +67,7 @@ public class NetworkManager : Singleton<NetworkManager>
 
     private void Update()
     {
+        PhotonGame.loadBalancingPeer.PlayerName = PlayerAccount.PlayerName;
         PhotonGame.loadBalancingPeer.Service();
         ConnectionQuality.Update();
         foreach (Entity entity in Singleton<EntityManager>.instance.Entities.Where(e => !_senders.ContainsKey(e.Id)).ToList())

@@ -106,6 +106,15 @@ namespace GameServerStandIn
             return Users.Children<JObject>().FirstOrDefault(u => !string.IsNullOrEmpty(value) && (string)u[field] == value);
         }
 
+        /// <summary>Answers the profiles of the users with these names (unknown names left out), as a JSON array.</summary>
+        public string GetUserProfiles(string[] usernames)
+        {
+            lock (Users)
+            {
+                return new JArray(Users.Children<JObject>().Where(u => usernames.Contains((string)u["Username"])).Select(u => u["Profile"])).ToString();
+            }
+        }
+
         public string GetUserProfile(int userId)
         {
             lock (Users)

@@ -2,7 +2,8 @@
 // Photon server that relays a room's events, here in this process: peers that connect join one
 // room; an event one raises reaches each other peer of the room half its own round-trip time plus
 // half the other's later (settable RoundTripTime), on that peer's Service(). The server's clock is
-// the engine's (Time.time). The first peer in the room is its master client.
+// the engine's (Time.time). The first peer in the room is its master client. Each peer joining gets
+// an actor number and shows its player name; the room's properties are cleared when it empties.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,6 +23,7 @@ namespace ExitGames.Client.Photon
     public class PhotonPeer
     {
         private static readonly List<PhotonPeer> Room = new List<PhotonPeer>();
+        private static int _lastActorNr;
         private readonly Queue<KeyValuePair<int, EventData>> _incoming = new Queue<KeyValuePair<int, EventData>>();
         private readonly IPhotonPeerListener _listener;
 
@@ -35,12 +37,21 @@ namespace ExitGames.Client.Photon
         public int ServerTimeInMilliSeconds => (int)(Time.time * 1000f);
         public bool IsConnected => Room.Contains(this);
         public bool IsMasterClient => Room.Count > 0 && Room[0] == this;
+        public int ActorNr { get; private set; }
+        public string PlayerName { get; set; }
+
+        /// <summary>The room's custom properties, shared by its players.</summary>
+        public static readonly Hashtable RoomProperties = new Hashtable();
+
+        /// <summary>The room's players in the order they joined; none while not in the room.</summary>
+        public List<PhotonPeer> RoomPlayers => IsConnected ? new List<PhotonPeer>(Room) : new List<PhotonPeer>();
 
         /// <summary>Joins the room; the others get a Join event.</summary>
         public bool Connect()
         {
             if (!IsConnected)
             {
+                ActorNr = ++_lastActorNr;
                 Room.Add(this);
                 OpRaiseEvent(LoadBalancing.EventCode.Join, null);
             }
@@ -51,6 +62,10 @@ namespace ExitGames.Client.Photon
         {
             Room.Remove(this);
             _incoming.Clear();
+            if (Room.Count == 0)
+            {
+                RoomProperties.Clear();
+            }
         }
 
         public bool OpRaiseEvent(byte eventCode, object customEventContent)

@@ -19,6 +19,12 @@ namespace Galmetec.ServerEngine.Client
             return Read<UserProfile>(GameServer.Instance.GetUserProfile(userId));
         }
 
+        /// <summary>The profiles of the players with these names (the friends' profiles, a search).</summary>
+        public List<UserProfileDTO> GetUserProfiles(List<string> usernames)
+        {
+            return Read<List<UserProfileDTO>>(GameServer.Instance.GetUserProfiles(usernames.ToArray()));
+        }
+
         public User LoginBySocialId(string socialId, bool gameCenter)
         {
             return Read<User>(GameServer.Instance.LoginBySocialId(gameCenter ? "GameCenterId" : "GooglePlayId", socialId));

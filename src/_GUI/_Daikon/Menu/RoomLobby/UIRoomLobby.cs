@@ -1,14 +1,24 @@
 using System.Collections.Generic;
+using System.Linq;
 using _GUI._Daikon.Core;
+using Assets._Client;
+using Assets._Network;
+using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.LoadBalancing;
 
 namespace _GUI._Daikon.Menu.RoomLobby
 {
     /// <summary>
-    /// The room lobby, as far as its pad navigation reads it: the champion cards in their scroll
-    /// list, and the ready and start buttons.
+    /// The room lobby: a slot per player of each team, showing the room's players where the lobby
+    /// logic seats them (again as players join), its bots, or the free slots; the champion cards in
+    /// their scroll list, and the ready and start buttons.
     /// </summary>
     public class UIRoomLobby : UIMenu
     {
+        public List<PlayerLobbyListItemDaikon> WestSlots = new List<PlayerLobbyListItemDaikon>();
+
+        public List<PlayerLobbyListItemDaikon> EastSlots = new List<PlayerLobbyListItemDaikon>();
+
         public List<dfControl> ChampionCards = new List<dfControl>();
 
         public dfScrollPanel ChampionCardsScrollList;
@@ -16,5 +26,63 @@ namespace _GUI._Daikon.Menu.RoomLobby
         public dfButton readyButton;
 
         public dfButton startButton;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            for (int i = 0; i < WestSlots.Count; i++)
+            {
+                WestSlots[i].Init(Team.West, i);
+            }
+            for (int i = 0; i < EastSlots.Count; i++)
+            {
+                EastSlots[i].Init(Team.East, i);
+            }
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            NetworkManager.instance.PhotonGame.onEvent += OnEvent;
+        }
+
+        public override void Show()
+        {
+            base.Show();
+            ShowSlots();
+        }
+
+        public void ShowSlots()
+        {
+            Room room = NetworkManager.instance.CurrentRoom;
+            foreach (PlayerLobbyListItemDaikon slot in WestSlots.Concat(EastSlots))
+            {
+                PlayerInfo player = room == null ? null : RoomLobbyLogic.GetPlayerInSlot(room, slot.PlayerTeam, slot.PlayerSlot);
+                if (player != null)
+                {
+                    slot.Select(player);
+                }
+                else
+                {
+                    slot.Clear(room);
+                }
+            }
+        }
+
+        private void OnEvent(EventData photonEvent)
+        {
+            if (photonEvent.Code == EventCode.Join && IsVisible)
+            {
+                ShowSlots();
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (NetworkManager.instance != null)
+            {
+                NetworkManager.instance.PhotonGame.onEvent -= OnEvent;
+            }
+        }
     }
 }

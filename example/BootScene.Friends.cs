@@ -1,0 +1,120 @@
+using System.Linq;
+using _GUI._Daikon.Core;
+using _GUI._Daikon.Menu.RoomLobby;
+using Assets._GUI._Daikon.Menu.Account;
+using Assets._GUI._Daikon.Menu.Friends;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The friends and the room lobby of the boot scene: the chat client; in the main menu the
+    /// friends panel (friends, invitations, search) and the mini friends' rows, with the rows'
+    /// templates; a player's profile page; the room lobby with three slots per team.
+    /// </summary>
+    public partial class BootScene
+    {
+        public UIFriendsMenu Friends;
+        public UIAccountMenu Account;
+        public UIRoomLobby RoomLobby;
+
+        private static void BuildFriends(BootScene scene)
+        {
+            Child(scene.Root, "XmppClient").AddComponent<XmppClient>();
+            UIFriendsMenu friends = scene.Friends = Element<UIFriendsMenu>(scene.MainMenu, "Friends");
+            friends.FriendsList = Control<dfScrollPanel>(friends, "FriendsList");
+            friends.InvitationsList = Control<dfScrollPanel>(friends, "Invitations");
+            friends.SearchResults = Control<dfScrollPanel>(friends, "SearchResults");
+            friends.SearchTextbox = Control<dfTextbox>(friends, "Search");
+            friends.SearchButton = Control<dfButton>(friends, "SearchButton");
+
+            FriendsActivity friend = friends.FriendItemPrefab = Template<FriendsActivity>(friends, "FriendRow");
+            friend.AvatarIcon = Control<dfTextureSprite>(friend, "Avatar");
+            friend.NameLabel = Control<dfLabel>(friend, "Name");
+            friend.ActiveStatusControl = Control<dfPanel>(friend, "Status");
+            friend.StatusLabel = Control<dfLabel>(friend, "StatusLabel");
+            friend.RemoveFriendButton = Control<dfButton>(friend, "Remove");
+            friend.OnlineIcon = Control<dfSprite>(friend, "Online");
+            friend.InGameIcon = Control<dfSprite>(friend, "InGame");
+            friend.Level = Control<dfLabel>(friend, "Level");
+            friend.ProfileButton = Control<dfButton>(friend, "Profile");
+            friend.Preloader = Control<dfSprite>(friend, "Preloader");
+
+            BecomeFriendInvitationListItem invitation = friends.InvitationItemPrefab = Template<BecomeFriendInvitationListItem>(friends, "InvitationRow");
+            invitation.AcceptButton = Control<dfButton>(invitation, "Accept");
+            invitation.DeclineButton = Control<dfButton>(invitation, "Decline");
+            invitation.UsernameLabel = Control<dfLabel>(invitation, "Name");
+            invitation.Level = Control<dfLabel>(invitation, "Level");
+            invitation.IconTextureSprite = Control<dfTextureSprite>(invitation, "Avatar");
+            invitation.Preloader = Control<dfSprite>(invitation, "Preloader");
+
+            FriendSearchAcceptListItem found = friends.SearchItemPrefab = Template<FriendSearchAcceptListItem>(friends, "SearchRow");
+            found.AvatarIcon = Control<dfTextureSprite>(found, "Avatar");
+            found.PlayerName = Control<dfLabel>(found, "Name");
+            found.Level = Control<dfLabel>(found, "Level");
+            found.InviteButton = Control<dfButton>(found, "Invite");
+            found.AddFriendIcon = Control<dfSprite>(found, "AddFriend");
+            found.PendingInvitationIcon = Control<dfSprite>(found, "Pending");
+            found.IsYourFriendIcon = Control<dfSprite>(found, "Friend");
+            found.TextNotification = Control<dfLabel>(found, "Notification");
+            found.OnlineStatusPanel = Control<dfPanel>(found, "StatusPanel");
+            found.PlayerStatusLabel = Control<dfLabel>(found.OnlineStatusPanel, "Status");
+            found.OnlineStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "Online");
+            found.InGameStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "InGame");
+            found.OfflineStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "Offline");
+
+            MiniFriendActivity mini = scene.MiniFriends.FriendItemPrefab = Template<MiniFriendActivity>(scene.MiniFriends, "FriendRow");
+            mini.FriendNameLabel = Control<dfLabel>(mini, "Name");
+            mini.ActiveIconControl = Control<dfSprite>(mini, "Active");
+            mini.InGameIconControl = Control<dfSprite>(mini, "InGameMark");
+            mini.onlineIcon = Control<dfSprite>(mini, "Online");
+            mini.ingameIcon = Control<dfSprite>(mini, "InGame");
+            mini.inpartyIcon = Control<dfSprite>(mini, "InParty");
+
+            UIAccountMenu account = scene.Account = Menu<UIAccountMenu>(scene, UIMenuType.Account, GameStateType.MainMenu);
+            account.ParentMenu = scene.MainMenu;
+            account.NameLabel = Control<dfLabel>(account, "Name");
+            account.LevelLabel = Control<dfLabel>(account, "Level");
+            account.Avatar = Control<dfTextureSprite>(account, "Avatar");
+
+            UIRoomLobby lobby = scene.RoomLobby = Menu<UIRoomLobby>(scene, UIMenuType.RoomLobby, GameStateType.MainMenu);
+            dfAtlas atlas = Child(lobby.gameObject, "MenuAtlas").AddComponent<dfAtlas>();
+            atlas.name = "MenuAtlas";
+            for (int i = 0; i < 2 * 3; i++)
+            {
+                PlayerLobbyListItemDaikon slot = Element<PlayerLobbyListItemDaikon>(lobby, "Slot" + i);
+                slot.labelPlayerName = Control<dfLabel>(slot, "Name");
+                slot.labelPlayerName.Atlas = atlas;
+                slot.avatar = Control<dfTextureSprite>(slot, "Avatar");
+                slot.selectedCharBlood = Control<dfSprite>(slot, "Selected");
+                slot.BG = Control<dfSprite>(slot, "BG");
+                slot.lockedBG = Control<dfSprite>(slot, "Locked");
+                (i < 3 ? lobby.WestSlots : lobby.EastSlots).Add(slot);
+            }
+        }
+
+        /// <summary>A row's template, as a prefab: never awake itself; the rows are its copies.</summary>
+        private static T Template<T>(Component parent, string name) where T : Component
+        {
+            T row = Element<T>(parent, name);
+            row.gameObject.SetActive(false);
+            return row;
+        }
+
+        /// <summary>The friends panel's rows, the invitations and the mini friends' rows as the player sees them.</summary>
+        public string DescribeFriends()
+        {
+            return "friends: " + string.Join("; ", Friends.FriendsList.GetComponentsInChildren<FriendsActivity>().Select(f => f.NameLabel.Text + " (" + f.StatusLabel.Text + ", level " + f.Level.Text + ")"))
+                + " | invitations: " + string.Join(", ", Friends.InvitationsList.GetComponentsInChildren<BecomeFriendInvitationListItem>().Select(i => i.UsernameLabel.Text))
+                + " | party panel: " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
+                    .Select(m => m.FriendNameLabel.Text + (m.InGameIconControl.IsVisible ? " (in game)" : m.ActiveIconControl.IsVisible ? " (in party)" : "")));
+        }
+
+        /// <summary>The lobby's slots as the player sees them.</summary>
+        public string DescribeLobby()
+        {
+            return string.Join("; ", RoomLobby.WestSlots.Concat(RoomLobby.EastSlots)
+                .Select(s => s.PlayerTeam + " " + (s.PlayerSlot + 1) + ": " + s.labelPlayerName.Text + (s.selectedCharBlood.IsVisible ? " (you)" : "")));
+        }
+    }
+}
