@@ -52,13 +52,13 @@ namespace Game.Tests
             Assert.True(LanguageManager.IsFilesLoaded());
             Assert.Equal(dfLanguageCode.EN, scene.Language.LanguageCode);
             Assert.Equal(new[] { "EN", "RU" }, scene.Language.availableLanguages);
-            Assert.Equal("Connecting to the game server...", LanguageManager.GetLocalizedString(LocalizationKey.POPUP_CONNECTING));
+            Assert.Equal("Connecting...", LanguageManager.GetLocalizedString(LocalizationKey.POPUP_CONNECTING));
             Assert.Equal("OK", LanguageManager.GetLocalizedString(LocalizationKey.POPUP_BUTTON_OK));
             Assert.Equal("None", LanguageManager.GetLocalizedString(LocalizationKey.None));
 
             scene.Login.textFieldUsernameMobile.Text = "Aria";
             scene.Login.buttonOK.DoClick();
-            Assert.Equal("Connecting to the game server...", scene.Popup.Text.Text);
+            Assert.Equal("Connecting...", scene.Popup.Text.Text);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using Example;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using XmppStandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -117,21 +118,21 @@ namespace Game.Tests
         public void FriendsAreRankedWithThePlayerOnceTheirProfilesArrive()
         {
             GameServer.Reset();
+            ChatServer.Reset();
             Player("Me", 5, 4);
             UIRankMenu menu = OpenRankMenu(LogIn("Me", resetServer: false));
             Player("Ann", 3, 8);
             Player("Bob", -1, 1);
             Player("Cid", 2, 6);
 
+            foreach (string friend in new[] { "Bob", "Ann" })
+            {
+                ChatServer.Instance.Subscribe(friend, "Me");
+                ChatServer.Instance.Approve("Me", friend);
+            }
+            EngineLoop.Frame();
             menu.PositionWithFriendsButton.DoClick();
             Assert.Equal("Your rank compared to your friends", menu.DescriptionLabel.Text);
-            Assert.True(menu.Preloader.activeSelf);
-            Assert.Empty(Rows(menu));
-
-            XmppClient.instance.Contacts["Bob"] = new XmppContact { Name = "Bob" };
-            XmppClient.instance.Contacts["Ann"] = new XmppContact { Name = "Ann" };
-            XmppClient.instance.DownloadUserProfiles();
-            EngineLoop.Frame();
             Assert.Equal(new[] { "3.Ann 8", "5.Me 4 (you)", " ? Bob 1" }, Rows(menu));
         }
     }

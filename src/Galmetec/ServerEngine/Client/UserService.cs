@@ -50,6 +50,7 @@ namespace Galmetec.ServerEngine.Client
             return deviceIds.Any(id => GameServer.Instance.HasUser("DeviceId", id));
         }
 
+        /// <summary>The profiles of the players with these names (the friends' profiles, a search).</summary>
         public List<UserProfileDTO> GetUserProfilesByNames(List<string> usernames)
         {
             return Read<List<UserProfileDTO>>(GameServer.Instance.GetUserProfilesByNames(usernames));
