@@ -3,15 +3,14 @@ using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
 using _GUI._Daikon.Menu.Play;
 using _GUI._Daikon.Popup;
-using Assets._OutGame;
 using UnityEngine;
 
 namespace Example
 {
     /// <summary>
     /// The main menu of the boot scene: the header (the player's panel and the matchmaking panel,
-    /// with the back navigation), the friends panel, the play menu and the equipment page, with the
-    /// managers they call and the popups of the common layout.
+    /// with the back navigation), the friends panel and the play menu, with the managers they call
+    /// and the popups of the common layout.
     /// </summary>
     public partial class BootScene
     {
@@ -54,10 +53,9 @@ namespace Example
 
             scene.PlayMenu = Menu<UIPlayMenu>(scene, UIMenuType.Play, GameStateType.MainMenu);
             scene.PlayMenu.ParentMenu = main;
-            Element<EquipmentMenu>(main, "Equipment").Control.Hide();
 
             Component common = scene.Popup.transform.parent;
-            scene.TutorialPopup = Element<UITutorialPopup>(common, "TutorialPopup");
+            scene.TutorialPopup = Element<Assets._OutGame._GUI._Daikon.Popup.UITutorialPopup>(common, "TutorialPopup");
             scene.TutorialPopup.Control.Hide();
             Element<UIFriendsConnectingDialog>(common, "FriendsConnecting").Control.Hide();
         }

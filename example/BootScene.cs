@@ -53,6 +53,7 @@ namespace Example
             commonLayout.tutorialDialog = Child(common, "TutorialDialog").AddComponent<UITutorialDialog>();
             commonLayout.tutorialDialog.gameObject.AddComponent<dfPanel>().Hide();
             BuildMainMenu(scene);
+            BuildProfile(scene);
 
             scene.Root.SetActive(true);
             return scene;

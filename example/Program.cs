@@ -12,7 +12,8 @@ namespace Example
     /// <summary>
     /// The start: builds the boot scene, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
-    /// main menu's header); then plays an offline match and comes back to the main menu.
+    /// main menu's header), the profile's hero grid and a hero's equipment page; then plays an
+    /// offline match and comes back to the main menu.
     /// </summary>
     public static class Program
     {
@@ -48,10 +49,26 @@ namespace Example
             }
             Console.WriteLine("Server answered: user #" + profile.UserId + " \"" + profile.Username + "\", account level " + profile.AccountLevel);
             Console.WriteLine("Header: " + scene.DescribeHeader());
+            ShowProfile(scene);
             PlayOfflineMatch();
             Console.WriteLine("Screen: " + scene.Describe());
             Console.WriteLine("Header: " + scene.DescribeHeader());
             return 0;
+        }
+
+        /// <summary>The profile button opens the hero grid; the first hero's card opens its equipment page.</summary>
+        private static void ShowProfile(BootScene scene)
+        {
+            scene.ProfileButton.DoClick();
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Screen: " + scene.Describe());
+            Console.WriteLine("Heroes: " + scene.DescribeProfile());
+            scene.ProfileMenu.ProfileCharacterListItems[0].characterButton.DoMouseDown();
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Screen: " + scene.Describe());
+            Console.WriteLine("Equipment: " + scene.DescribeEquipment());
+            scene.Navigation.BackButton.DoMouseDown();
+            EngineLoop.Run(0.1f);
         }
 
         /// <summary>

@@ -1,4 +1,6 @@
 using System;
+using Assets._OutGame;
+using Galmetec.ServerEngine.Client.Model;
 
 /// <summary>A hero's definition as the data file gives it.</summary>
 [Serializable]
@@ -7,6 +9,12 @@ public class HeroInitValues
     public string entityName;
 
     public bool isUsedInGame;
+
+    /// <summary>The roles of the hero, which decide the item weights it can wear.</summary>
+    public HeroStyle style;
+
+    /// <summary>The highest tier of items (other than armor and weapons) the hero can use.</summary>
+    public EquipmentItemProficiencyTier equipmentProficiencyTier;
 
     public string skill1;
 

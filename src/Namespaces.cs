@@ -1,7 +1,6 @@
 // Namespaces that the files import and that hold none of their types yet.
 namespace Assets { }
 namespace Client.Inventory { }
-namespace Assets._OutGame { }
 namespace Assets.Scripts._Debug { }
 namespace Assets.ServiceEngine.ServerEngine.Client { }
 namespace Assets._GUI._Daikon.Garments { }

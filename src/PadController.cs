@@ -12,7 +12,9 @@ public class PadController
         LB,
         RB,
         BACK,
-        START
+        START,
+        LTRIGGER,
+        RTRIGGER
     }
 
     /// <summary>Whether the button went down in this frame.</summary>

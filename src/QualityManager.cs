@@ -1,3 +1,6 @@
+// The account stats rows name the quality enum GameQuality, the skills QualityManager.Quality.
+global using GameQuality = QualityManager.Quality;
+
 /// <summary>The graphics quality the game runs at.</summary>
 public class QualityManager : Singleton<QualityManager>
 {

@@ -33,6 +33,13 @@ public class ServiceManager : PersistentSingleton<ServiceManager>
         }
     }
 
+    /// <summary>Asks the server to salvage the item; the callback gets the reagents it gave (null when refused).</summary>
+    public void SalvageItem(Action<object, AsyncTask> callback, string itemId)
+    {
+        int userId = OutGameUserProfile.UserId;
+        ServiceCallbackManager.AddTask(new AsyncTask { TaskMethod = () => UserService.SalvageItem(userId, itemId), Callback = callback });
+    }
+
     protected override void OnDestroy()
     {
         if (instance == this)

@@ -1,5 +1,8 @@
 // Stand-in for the game's server (the account and profile service that the client library talks
-// to). It keeps its users in memory and answers each call with the JSON the client reads.
+// to). It keeps its users in memory and answers each call with the JSON the client reads. Items are
+// granted from the game's item definitions (Resources/Data/Items.json beside the program).
+using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -13,6 +16,21 @@ namespace GameServerStandIn
 
         /// <summary>The reagents every profile holds, each with its quantity.</summary>
         public static readonly string[] ReagentTypes = { "Earth", "Water", "Air", "Thunder", "Fire" };
+
+        /// <summary>The heroes a new profile owns; it also gets one item of each definition.</summary>
+        public static readonly string[] StarterHeroes = { "Troll", "Dryad", "IceMage" };
+
+        public const int InventoryPages = 2, InventoryColumns = 8, InventoryRows = 7;
+
+        public static readonly JArray ItemDefinitions = ReadItemDefinitions();
+
+        private int _nextItemId = 1;
+
+        private static JArray ReadItemDefinitions()
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Items.json");
+            return File.Exists(path) ? JArray.Parse(File.ReadAllText(path)) : new JArray();
+        }
 
         public static void Reset()
         {
@@ -43,7 +61,9 @@ namespace GameServerStandIn
                         ["Profile"] = new JObject
                         {
                             ["UserId"] = id, ["Username"] = name, ["AccountLevel"] = 1, ["AccountExperience"] = 0, ["Avatar"] = "",
-                            ["Reagents"] = new JArray(ReagentTypes.Select(type => new JObject { ["Type"] = type, ["Quantity"] = 0 }))
+                            ["Reagents"] = new JArray(ReagentTypes.Select(type => new JObject { ["Type"] = type, ["Quantity"] = 0 })),
+                            ["Inventory"] = NewInventory(),
+                            ["Heroes"] = new JObject(StarterHeroes.Select(hero => new JProperty(hero, new JArray())))
                         }
                     };
                     Users.Add(user);
@@ -99,6 +119,148 @@ namespace GameServerStandIn
                 user["Profile"]["Avatar"] = avatarId;
                 return true;
             }
+        }
+
+        /// <summary>One item of each definition, each at the first page and cell where it fits (else in the overflow).</summary>
+        private JObject NewInventory()
+        {
+            bool[,,] taken = new bool[InventoryPages, InventoryColumns, InventoryRows];
+            JArray items = new JArray(), overflow = new JArray();
+            foreach (JObject definition in ItemDefinitions)
+            {
+                JObject item = (JObject)definition.DeepClone();
+                item.Remove("Salvage");
+                item["Id"] = (_nextItemId++).ToString();
+                int w = (int)item["SizeX"], h = (int)item["SizeY"];
+                var cell = (from page in Enumerable.Range(0, InventoryPages)
+                            from y in Enumerable.Range(0, InventoryRows - h + 1)
+                            from x in Enumerable.Range(0, InventoryColumns - w + 1)
+                            where !(from i in Enumerable.Range(x, w) from j in Enumerable.Range(y, h) select taken[page, i, j]).Any(t => t)
+                            select new { page, x, y }).FirstOrDefault();
+                if (cell == null)
+                {
+                    item["IsInOverflow"] = true;
+                    overflow.Add(item);
+                    continue;
+                }
+                for (int i = cell.x; i < cell.x + w; i++)
+                {
+                    for (int j = cell.y; j < cell.y + h; j++)
+                    {
+                        taken[cell.page, i, j] = true;
+                    }
+                }
+                item["PageNo"] = cell.page;
+                item["PosX"] = cell.x;
+                item["PosY"] = cell.y;
+                items.Add(item);
+            }
+            return new JObject { ["PagesCount"] = InventoryPages, ["Items"] = items, ["OverflowItems"] = overflow };
+        }
+
+        /// <summary>Keeps the pages and cells the client sends ([{Id, PageNo, PosX, PosY}]); an overflow item joins the pages.</summary>
+        public bool SaveItemsPosition(int userId, string positionsJson)
+        {
+            lock (Users)
+            {
+                JObject inventory = Profile(userId)?["Inventory"] as JObject;
+                if (inventory == null)
+                {
+                    return false;
+                }
+                JArray items = (JArray)inventory["Items"];
+                foreach (JObject position in JArray.Parse(positionsJson))
+                {
+                    JToken item = Take(items, (string)position["Id"]) ?? Take((JArray)inventory["OverflowItems"], (string)position["Id"]);
+                    if (item != null)
+                    {
+                        item["PageNo"] = position["PageNo"];
+                        item["PosX"] = position["PosX"];
+                        item["PosY"] = position["PosY"];
+                        item["IsInOverflow"] = false;
+                        items.Add(item);
+                    }
+                }
+                return true;
+            }
+        }
+
+        /// <summary>Moves the item from the inventory onto an owned hero (the one it wore of that type goes back), or back.</summary>
+        public bool EquipItem(int userId, string heroDefId, string itemId, bool equip)
+        {
+            lock (Users)
+            {
+                JObject profile = Profile(userId);
+                JArray worn = profile?["Heroes"]?[heroDefId] as JArray;
+                if (worn == null)
+                {
+                    return false;
+                }
+                JArray items = (JArray)profile["Inventory"]["Items"];
+                JToken item = equip ? Take(items, itemId) ?? Take((JArray)profile["Inventory"]["OverflowItems"], itemId) : Take(worn, itemId);
+                if (item == null)
+                {
+                    return false;
+                }
+                if (equip)
+                {
+                    JToken previous = worn.FirstOrDefault(i => (string)i["ItemType"] == (string)item["ItemType"]);
+                    if (previous != null)
+                    {
+                        previous.Remove();
+                        items.Add(previous);
+                    }
+                    item["IsInOverflow"] = false;
+                    worn.Add(item);
+                }
+                else
+                {
+                    items.Add(item);
+                }
+                return true;
+            }
+        }
+
+        /// <summary>Takes the item away (from the inventory or a hero), adds its definition's reagents to the profile and answers them.</summary>
+        public string SalvageItem(int userId, string itemId)
+        {
+            lock (Users)
+            {
+                JObject profile = Profile(userId);
+                if (profile == null)
+                {
+                    return null;
+                }
+                JArray[] places = new[] { (JArray)profile["Inventory"]["Items"], (JArray)profile["Inventory"]["OverflowItems"] }
+                    .Concat(((JObject)profile["Heroes"]).Properties().Select(hero => (JArray)hero.Value)).ToArray();
+                JToken item = places.Select(place => Take(place, itemId)).FirstOrDefault(found => found != null);
+                if (item == null)
+                {
+                    return null;
+                }
+                JArray reagents = (JArray)ItemDefinitions.First(d => (string)d["DefId"] == (string)item["DefId"])["Salvage"];
+                foreach (JToken reagent in reagents)
+                {
+                    JToken owned = profile["Reagents"].First(r => (string)r["Type"] == (string)reagent["Type"]);
+                    owned["Quantity"] = (int)owned["Quantity"] + (int)reagent["Quantity"];
+                }
+                return reagents.ToString();
+            }
+        }
+
+        private static JToken Take(JArray items, string id)
+        {
+            JToken item = items.FirstOrDefault(i => (string)i["Id"] == id);
+            if (item != null)
+            {
+                item.Remove();
+            }
+            return item;
+        }
+
+        private JObject Profile(int userId)
+        {
+            return Find("UserId", userId.ToString())?["Profile"] as JObject;
         }
 
         private JObject Find(string field, string value)

@@ -16,7 +16,9 @@ namespace UnityEngine
         JoystickButton4 = 334,
         JoystickButton5 = 335,
         JoystickButton6 = 336,
-        JoystickButton7 = 337
+        JoystickButton7 = 337,
+        JoystickButton8 = 338,
+        JoystickButton9 = 339
     }
 
     public static class Input

@@ -156,10 +156,10 @@ namespace Game.Tests
             scene.PlayMenu.BringIn();
             details.BringIn();
 
-            EquipmentMenu.instance.IsDraggingItem = true;
+            EquipmentMenu.instance.CurrentDraggingItem = new Galmetec.ServerEngine.Client.Model.Item();
             scene.Navigation.BackButton.DoMouseDown();
             Assert.True(details.IsVisible);
-            EquipmentMenu.instance.IsDraggingItem = false;
+            EquipmentMenu.instance.CurrentDraggingItem = null;
 
             scene.Dialog.Show("Hello", UIDialog.DialogType.OK);
             Press(KeyCode.Escape);

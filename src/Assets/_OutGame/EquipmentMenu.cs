@@ -431,6 +431,8 @@ namespace Assets._OutGame
 			GridsControls.Clear();
 			RibbonsContainer.Clear();
 			Grids.Clear();
+			// The grids took their items' controls with them; only the hero's remain.
+			dragableItems.RemoveAll(d => !d.IsEquipped);
 
 			if (inventory == null)
 				inventory = ServiceManager.OutGameUserProfile.Inventory;

@@ -2,6 +2,12 @@ using UnityEngine;
 
 namespace Assets._Others.Tools
 {
+	/// <summary>Where a setting is kept.</summary>
+	public enum ContainerType
+	{
+		Prefs
+	}
+
 	/// <summary>The game's stored settings and cached files, kept in PlayerPrefs.</summary>
 	public static class GalmetecPrefs
 	{
@@ -18,6 +24,11 @@ namespace Assets._Others.Tools
 		public static void SetString(string key, string value)
 		{
 			PlayerPrefs.SetString(key, value);
+		}
+
+		public static void SetInt(PrefsKeys key, int value, ContainerType container)
+		{
+			PlayerPrefs.SetInt(key.ToString(), value);
 		}
 
 		public static void Save()

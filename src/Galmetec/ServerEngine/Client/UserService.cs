@@ -54,6 +54,23 @@ namespace Galmetec.ServerEngine.Client
             return GameServer.Instance.SetAvatar(userId, avatarId);
         }
 
+        /// <summary>The item's reagents, now added to the profile's; null when the server has no such item.</summary>
+        public List<Reagent> SalvageItem(int userId, string itemId)
+        {
+            return Read<List<Reagent>>(GameServer.Instance.SalvageItem(userId, itemId));
+        }
+
+        public bool SaveItemsPosition(int userId, List<Item> items)
+        {
+            return GameServer.Instance.SaveItemsPosition(userId, JsonConvert.SerializeObject(items.Select(i => new { i.Id, i.PageNo, i.PosX, i.PosY })));
+        }
+
+        /// <summary>Puts the item on the hero (equip) or takes it back to the inventory.</summary>
+        public bool EquipItem(int userId, string heroDefId, string itemId, bool equip)
+        {
+            return GameServer.Instance.EquipItem(userId, heroDefId, itemId, equip);
+        }
+
         private static T Read<T>(string json) where T : class
         {
             return json == null ? null : JsonConvert.DeserializeObject<T>(json);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Galmetec.ServerEngine.Client.Threading;
 
 namespace Galmetec.ServerEngine.Client.Model
@@ -30,10 +31,24 @@ namespace Galmetec.ServerEngine.Client.Model
 
         public List<Reagent> Reagents { get; set; }
 
+        public Inventory Inventory { get; set; }
+
+        /// <summary>The heroes the player owns, each with the items it wears.</summary>
+        public Dictionary<string, List<Item>> Heroes { get; set; }
+
         /// <summary>The experience an account has when it reaches the level: level 1 at 0, then 500 more per level.</summary>
         public static int GetAccountLevelExpRequired(int level)
         {
             return (level - 1) * AccountLevelExperience;
+        }
+
+        /// <summary>Adds the quantities to the reagents of the same type.</summary>
+        public void SumReagents(List<Reagent> reagents)
+        {
+            foreach (Reagent reagent in reagents)
+            {
+                Reagents.First(r => r.Type == reagent.Type).Quantity += reagent.Quantity;
+            }
         }
 
         public int GetCurrentAccountExperience()

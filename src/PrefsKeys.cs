@@ -1,0 +1,5 @@
+/// <summary>The names of the game's stored settings.</summary>
+public enum PrefsKeys
+{
+    ArmorSalvagePopup
+}
