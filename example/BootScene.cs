@@ -55,6 +55,7 @@ namespace Example
             BuildMainMenu(scene);
             scene.BuildSummary();
             BuildFriends(scene);
+            BuildProfile(scene);
 
             scene.BuildRank();
             scene.Root.SetActive(true);
