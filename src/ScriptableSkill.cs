@@ -139,11 +139,12 @@ public abstract class ScriptableSkill
     {
     }
 
+    /// <summary>A message to the local hero's player, on the HUD's quick message.</summary>
     public void ShowSkillMessage(string message)
     {
-        if (SkillHeroIsLocal)
+        if (SkillHeroIsLocal && GUIManager.instance.GameLayout != null)
         {
-            Debug.Log(message);
+            GUIManager.instance.GameLayout.HUDQuickMessage.Show(2f, message);
         }
     }
 }

@@ -179,6 +179,9 @@ namespace Game.Tests
         public void TakeNoPrisonersStrikesTheEnemyNearestThePointAndExecutesItBelowTheLimit()
         {
             Hero swordsman = Match("Swordsman", -7f);
+            Use(1, V(-13f, 4f), 0.1f);
+            Assert.Equal("Theres no target near selected point", GUIManager.instance.GameLayout.HUDQuickMessage.labelMessage.Text);
+            Assert.Equal(0f, Lost(_enemy));
             _enemy.Controller.SetLostEntityLife(850f * 0.75f);
             Use(1, _enemy.Position, 0.6f);
             Assert.Equal(850f * 0.75f + Magic(55f + 10f), Lost(_enemy), 2);
