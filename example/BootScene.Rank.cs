@@ -13,6 +13,8 @@ namespace Example
     public partial class BootScene
     {
         public UIRankMenu RankMenu;
+        public dfButton RankButton;
+        public dfButton FreeReagentsButton;
         public DailyRewardMenu DailyReward;
         public dfButton DailyClaimButton;
         public UIWatchAdDialog WatchAdDialog;
@@ -98,8 +100,10 @@ namespace Example
 
             if (mainItem != null)
             {
-                NewControl<dfButton>(main, "RankButton").Click += (control, args) => UIMenuManager.GoToMenu(UIMenuType.Rank);
-                NewControl<dfButton>(main, "FreeReagentsButton").Click += (control, args) => WatchAdDialog.ShowPopup();
+                RankButton = NewControl<dfButton>(main, "RankButton");
+                RankButton.Click += (control, args) => UIMenuManager.GoToMenu(UIMenuType.Rank);
+                FreeReagentsButton = NewControl<dfButton>(main, "FreeReagentsButton");
+                FreeReagentsButton.Click += (control, args) => WatchAdDialog.ShowPopup();
             }
         }
 

@@ -25,7 +25,6 @@ namespace Matrix { }
 namespace Assets._GUI._Common { }
 namespace GUITween { }
 namespace Assets._Photon { }
-namespace MatchmakingClient { }
 namespace Client { }
 namespace Assets._Client.Utils { }
 namespace Assets._Client.Game.BasicGameplay { }

@@ -15,7 +15,8 @@ namespace Game.Tests
             GameServer.Instance.Users[0]["Profile"]["Reagents"] = new JArray { new JObject { ["Type"] = "Fire", ["Quantity"] = 30 } };
             Advertisement.Ready = adReady;
             Advertisement.Result = result;
-            Assert.Equal(adReady, scene.WatchAdDialog.ShowPopup());
+            scene.FreeReagentsButton.DoClick();
+            Assert.Equal(adReady, scene.WatchAdDialog.IsVisible);
             return scene.WatchAdDialog;
         }
 

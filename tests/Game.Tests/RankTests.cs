@@ -40,7 +40,7 @@ namespace Game.Tests
 
         private static UIRankMenu OpenRankMenu(BootScene scene)
         {
-            UIMenuManager.GoToMenu(UIMenuType.Rank);
+            scene.RankButton.DoClick();
             EngineLoop.Frame();
             return scene.RankMenu;
         }
