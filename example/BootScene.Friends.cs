@@ -17,6 +17,7 @@ namespace Example
         public UIFriendsMenu Friends;
         public UIAccountMenu Account;
         public UIRoomLobby RoomLobby;
+        public UIRoomLobbyNavigation LobbyNavigation;
 
         private static void BuildFriends(BootScene scene)
         {
@@ -78,6 +79,9 @@ namespace Example
             account.Avatar = Control<dfTextureSprite>(account, "Avatar");
 
             UIRoomLobby lobby = scene.RoomLobby = Menu<UIRoomLobby>(scene, UIMenuType.RoomLobby, GameStateType.MainMenu);
+            UIRoomLobbyNavigation lobbyNavigation = scene.LobbyNavigation = Element<UIRoomLobbyNavigation>(lobby, "Navigation");
+            lobbyNavigation.Menu = lobby;
+            lobbyNavigation.BackButton = Control<dfButton>(lobbyNavigation, "Back");
             dfAtlas atlas = Child(lobby.gameObject, "MenuAtlas").AddComponent<dfAtlas>();
             atlas.name = "MenuAtlas";
             for (int i = 0; i < 2 * 3; i++)

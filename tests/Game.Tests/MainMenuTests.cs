@@ -10,6 +10,7 @@ using MatchmakingClient;
 using Newtonsoft.Json.Linq;
 using QuickgameData;
 using UnityEngine;
+using _GUI._Daikon.Menu.RoomLobby;
 using Xunit;
 
 namespace Game.Tests
@@ -146,6 +147,27 @@ namespace Game.Tests
             Assert.True(scene.PlayMenu.IsVisible);
             Assert.False(details.IsVisible);
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void BackFromTheRoomLobbyReturnsToThePlayMenuKeepingTheHistory()
+        {
+            BootScene scene = LogIn("Aria");
+            UIMenu details = ChildMenu(scene, "Details");
+            details.gameObject.SetActive(true);
+            details.BringIn();
+            scene.PlayMenu.BringIn();
+            UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
+            Assert.False(scene.MainMenu.IsVisible);
+
+            scene.LobbyNavigation.BackButton.DoMouseDown();
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
+            Assert.Same(details, scene.Navigation.LastPushed());
+            Assert.False(UIRoomLobbyNavigation.BackToPlayMenu);
+
+            UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
+            UIMenuManager.GoToMenu(UIMenuType.MainMenu);
+            Assert.Null(scene.Navigation.LastPushed());
         }
 
         [Fact]
