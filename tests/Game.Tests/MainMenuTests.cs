@@ -158,7 +158,7 @@ namespace Game.Tests
             details.BringIn();
             scene.PlayMenu.BringIn();
             UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
-            Assert.False(scene.MainMenu.IsVisible);
+            Assert.Equal("[RoomLobby screen]", scene.Describe());
 
             scene.LobbyNavigation.BackButton.DoMouseDown();
             Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());

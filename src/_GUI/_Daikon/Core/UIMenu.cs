@@ -34,6 +34,25 @@ namespace _GUI._Daikon.Core
             get { return ParentMenu != null ? ParentMenu.GameState : GameStateManager.GetState(gameState); }
         }
 
+        /// <summary>A menu's current child shows and hides with it.</summary>
+        public override void Show()
+        {
+            base.Show();
+            if (CurrentChild != null)
+            {
+                CurrentChild.Show();
+            }
+        }
+
+        public override void Hide()
+        {
+            if (CurrentChild != null)
+            {
+                CurrentChild.Hide();
+            }
+            base.Hide();
+        }
+
         public virtual void BringIn()
         {
             if (ParentMenu != null)
