@@ -6,6 +6,7 @@ using Assets._Controllable.BasicEntity;
 using Assets._GUI._Daikon.Menu.Summary;
 using Assets._Controller.Dispatcher;
 using Assets._Manager;
+using Assets._Network.Tools;
 using Assets.game;
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
@@ -20,8 +21,8 @@ namespace Example
     /// The start: builds the boot scene, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
     /// main menu's header, the friends panel, the room lobby, the profile's hero grid and a hero's
-    /// equipment page); then plays an offline match (or with --tutorial the tutorial map) and
-    /// comes back to the main menu.
+    /// equipment page, and the region the probe chooses when the region settings are given); then
+    /// plays an offline match (or with --tutorial the tutorial map) and comes back to the main menu.
     /// </summary>
     public static class Program
     {
@@ -30,6 +31,17 @@ namespace Example
             bool tutorial = args.Contains("--tutorial");
             args = args.Where(a => a != "--tutorial").ToArray();
             BootScene scene = BootScene.Build();
+            if (Environment.GetEnvironmentVariable("REGION_US_URL") != null || Environment.GetEnvironmentVariable("REGION_EU_URL") != null)
+            {
+                RegionSelector.RegionInfo chosen = null;
+                BootScene.Child(scene.Root, "RegionSelector").AddComponent<RegionSelector>().onRegionDetermined = region => chosen = region;
+                for (int frame = 0; frame < 1000 && chosen == null; frame++)
+                {
+                    EngineLoop.Frame();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Console.WriteLine("Region chosen: " + (chosen == null ? "none yet" : chosen.Region.ToString()));
+            }
             EngineLoop.Run(0.1f);
             Console.WriteLine("Language: " + scene.Language.LanguageCode + " (available: " + string.Join(", ", scene.Language.availableLanguages) + ")");
             Console.WriteLine("Screen: " + scene.Describe());

@@ -8,7 +8,7 @@ public class Minion : Mover
     public int MinionLane;
     public Vector3[] waypoints = new Vector3[0];
 
-    public int CurrentWaypoint { get; private set; }
+    public int CurrentWaypoint { get; set; }
 
     protected override void Awake()
     {

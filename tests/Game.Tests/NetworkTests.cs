@@ -165,7 +165,10 @@ namespace Game.Tests
             Assert.Equal(1, snapshot[EntityProperty.Waypoint]);
             Assert.Equal(2, minionSender.TakeChanges()[EntityProperty.Lane]);
 
-            minionSender.UpdateProperties(new Hashtable { { EntityProperty.Position, new Vector3(5f, 0f, 0f) }, { EntityProperty.LostLife, 30f } });
+            minionSender.UpdateProperties(new Hashtable { { EntityProperty.Position, new Vector3(5f, 0f, 0f) }, { EntityProperty.LostLife, 30f }, { EntityProperty.Lane, 3 }, { EntityProperty.Waypoint, 0 } });
+            var copy = New<SimpleSpawn>();
+            new SimpleSpawnSender(copy).UpdateProperties(first);
+            Assert.Equal(new object[] { owner, wall.Commands, 3, 0 }, new object[] { copy.SpawnOwner, copy.Commands, minion.MinionLane, minion.CurrentWaypoint });
             Assert.Equal(new Vector3(5f, 0f, 0f), minion.Position);
             Assert.Equal(minion.MaxLife - 30f, minion.Life);
             Assert.Empty(minionSender.TakeChanges());
@@ -242,7 +245,7 @@ namespace Game.Tests
         {
             Begin(false);
             New<NetworkManager>();
-            var mover = New<Mover>();
+            var mover = New<Hero>();
             EngineLoop.Frame();
             Assert.True(NetworkManager.IsGameMaster);
 
@@ -250,16 +253,23 @@ namespace Game.Tests
             EngineLoop.Run(0.25f);
             remote.loadBalancingPeer.Service();
             Hashtable all = Table(received.Single(), mover.Id);
-            Assert.Equal(6, all.Count);
+            Assert.Equal(8, all.Count);
             Assert.Equal(-1, all[EntityProperty.AttackTarget]);
 
             mover.MoveTargetPosition = new Vector3(3f, 0f, 0f);
+            mover.Gold = 80f;
+            ((HeroMasterController)mover.Controller).BuyItem(new Id("GreenHealingPotion"), New<VendorEntity>());
             EngineLoop.Run(0.2f);
             remote.loadBalancingPeer.Service();
             Hashtable moved = Table(received[1], mover.Id);
             Assert.Equal(new Vector3(3f, 0f, 0f), moved[EntityProperty.MoveTarget]);
             Assert.Equal(EntityState.Run, moved[EntityProperty.State]);
             Assert.False(moved.ContainsKey(EntityProperty.LostLife));
+
+            var client = New<Hero>();
+            var clientSender = new HeroSender(client);
+            clientSender.UpdateProperties(moved);
+            Assert.Equal(new object[] { 30f, "GreenHealingPotion", false }, new object[] { client.Gold, client.Inventory.GetSlot(0).ItemId.Value, clientSender.TakeChanges().ContainsKey(EntityProperty.Wallet) });
         }
 
         [Fact]

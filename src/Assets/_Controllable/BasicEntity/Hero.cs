@@ -39,8 +39,8 @@ namespace Assets._Controllable.BasicEntity
         public float LostMana { get; set; }
         public float Mana => MaxMana - LostMana;
         public Score Score { get; } = new Score();
-        public IWallet Wallet { get; } = new Wallet();
-        public IInventory<ISlot<IBaseItem>> Inventory { get; } = new BaseInventory(6);
+        public IWallet Wallet { get; set; } = new Wallet();
+        public IInventory<ISlot<IBaseItem>> Inventory { get; set; } = new BaseInventory(6);
         public string CharacterName => entityName;
         public EnergyType SkillEnergyType => energyType;
         public bool IsControlledByLocalInput => Controller.IsLocalInput;

@@ -14,6 +14,8 @@ namespace Assets._Network.Codes
         Commands,
         LookAtPosition,
         Active,
+        Wallet,
+        Inventory,
         OwnerID = 35
     }
 }

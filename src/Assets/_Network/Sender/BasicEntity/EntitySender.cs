@@ -103,6 +103,18 @@ namespace Assets._Network.Sender.BasicEntity
                 case EntityProperty.LookAtPosition:
                     _entity.transform.LookAt((Vector3)value);
                     break;
+                case EntityProperty.OwnerID:
+                    ((ISpawnControllable)_entity).SpawnOwner = Singleton<EntityManager>.instance.GetEntity((int)value);
+                    break;
+                case EntityProperty.Commands:
+                    ((ISpawnControllable)_entity).Commands = (string[])value;
+                    break;
+                case EntityProperty.Lane:
+                    ((global::Minion)_entity).MinionLane = (int)value;
+                    break;
+                case EntityProperty.Waypoint:
+                    ((global::Minion)_entity).CurrentWaypoint = (int)value;
+                    break;
             }
         }
     }
