@@ -45,7 +45,11 @@ namespace Example
 
             foreach (var manager in new[] { typeof(EntityManager), typeof(NetworkManager), typeof(PlayerManager), typeof(SkillManager), typeof(EffectManager), typeof(SpawnManager), typeof(AudioManager), typeof(CameraController), typeof(QualityManager), typeof(QuestManager) })
             {
-                BootScene.Child(scene.Root, manager.Name).AddComponent(manager);
+                // The boot scene's network manager lives on through the level load.
+                if (Object.FindObjectOfType(manager) == null)
+                {
+                    BootScene.Child(scene.Root, manager.Name).AddComponent(manager);
+                }
             }
             scene.Root.GetComponentInChildren<SkillManager>(true).skillPrefab = BootScene.Child(scene.Root, "SkillPrefab").AddComponent<Skill>();
 
