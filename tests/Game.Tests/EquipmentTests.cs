@@ -26,10 +26,7 @@ namespace Game.Tests
             EngineLoop.Run(0.1f);
             GameServer.Instance.LoginByDeviceId("other device", "Aria");
             profile?.Invoke(ServerProfile());
-            scene.Login.textFieldUsernameMobile.Text = "Aria";
-            scene.Login.buttonOK.DoClick();
-            EngineLoop.Run(0.2f);
-            return scene;
+            return LoginTests.LogIn(scene, "Aria");
         }
 
         /// <summary>Logs in and opens the hero's equipment page from the profile's hero grid.</summary>

@@ -19,10 +19,7 @@ namespace Game.Tests
         {
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.1f);
-            scene.Login.textFieldUsernameMobile.Text = name;
-            scene.Login.buttonOK.DoClick();
-            EngineLoop.Run(0.2f);
-            return scene;
+            return LoginTests.LogIn(scene, name);
         }
 
         /// <summary>Another player the game server holds, present on the chat server.</summary>

@@ -19,6 +19,15 @@ namespace Game.Tests
             return scene;
         }
 
+        /// <summary>Types the name on the login screen, clicks OK and runs until the server has answered.</summary>
+        internal static BootScene LogIn(BootScene scene, string name)
+        {
+            scene.Login.textFieldUsernameMobile.Text = name;
+            scene.Login.buttonOK.DoClick();
+            EngineLoop.Run(0.2f);
+            return scene;
+        }
+
         [Fact]
         public void LoginScreenSuggestsAName()
         {
@@ -33,10 +42,7 @@ namespace Game.Tests
         [Fact]
         public void TypedNameLogsInThroughTheServerAndReachesTheMainMenu()
         {
-            BootScene scene = Boot();
-            scene.Login.textFieldUsernameMobile.Text = "Aria";
-            scene.Login.buttonOK.DoClick();
-            EngineLoop.Run(0.2f);
+            BootScene scene = LogIn(Boot(), "Aria");
 
             Assert.Equal(GameStateType.MainMenu, GameStateManager.Current.Type);
             Assert.Equal("Aria", ServiceManager.OutGameUserProfile.Username);
@@ -50,10 +56,7 @@ namespace Game.Tests
         [Fact]
         public void EmptyNameIsRefused()
         {
-            BootScene scene = Boot();
-            scene.Login.textFieldUsernameMobile.Text = "";
-            scene.Login.buttonOK.DoClick();
-            EngineLoop.Run(0.2f);
+            BootScene scene = LogIn(Boot(), "");
 
             Assert.Equal(GameStateType.Login, GameStateManager.Current.Type);
             Assert.True(scene.Login.IsVisible);

@@ -31,11 +31,7 @@ namespace Game.Tests
 
         private static BootScene LogIn(string name, BootScene scene = null)
         {
-            scene = scene ?? Boot();
-            scene.Login.textFieldUsernameMobile.Text = name;
-            scene.Login.buttonOK.DoClick();
-            EngineLoop.Run(0.2f);
-            return scene;
+            return LoginTests.LogIn(scene ?? Boot(), name);
         }
 
         /// <summary>A user the server already holds, with its profile's fields changed.</summary>

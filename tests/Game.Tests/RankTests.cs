@@ -22,10 +22,7 @@ namespace Game.Tests
             NetworkManager.isOfflineMode = false;
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.1f);
-            scene.Login.textFieldUsernameMobile.Text = name;
-            scene.Login.buttonOK.DoClick();
-            EngineLoop.Run(0.2f);
-            return scene;
+            return LoginTests.LogIn(scene, name);
         }
 
         /// <summary>A player on the server with that rank and wins.</summary>
