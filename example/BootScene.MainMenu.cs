@@ -67,7 +67,7 @@ namespace Example
             return go.AddComponent<T>();
         }
 
-        private static T Control<T>(Component parent, string name) where T : dfControl
+        internal static T Control<T>(Component parent, string name) where T : dfControl
         {
             return Child(parent.gameObject, name).AddComponent<T>();
         }

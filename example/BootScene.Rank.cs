@@ -34,29 +34,29 @@ namespace Example
             GameObject row = Child(rank, "TopRankListItem");
             row.AddComponent<dfPanel>().Hide();
             RankMenu.TopRankListItemPrefab = row.AddComponent<TopRankListItem>();
-            RankMenu.TopRankListItemPrefab.Icon = NewControl<dfTextureSprite>(row, "Icon");
-            RankMenu.TopRankListItemPrefab.Name = NewControl<dfLabel>(row, "Name");
-            RankMenu.TopRankListItemPrefab.RankNumber = NewControl<dfLabel>(row, "RankNumber");
-            RankMenu.TopRankListItemPrefab.TotalWinsLabel = NewControl<dfLabel>(row, "TotalWins");
-            RankMenu.TopRankListItemPrefab.LocalPlayerBackground = NewControl<dfSprite>(row, "LocalPlayer");
+            RankMenu.TopRankListItemPrefab.Icon = Control<dfTextureSprite>(row.transform, "Icon");
+            RankMenu.TopRankListItemPrefab.Name = Control<dfLabel>(row.transform, "Name");
+            RankMenu.TopRankListItemPrefab.RankNumber = Control<dfLabel>(row.transform, "RankNumber");
+            RankMenu.TopRankListItemPrefab.TotalWinsLabel = Control<dfLabel>(row.transform, "TotalWins");
+            RankMenu.TopRankListItemPrefab.LocalPlayerBackground = Control<dfSprite>(row.transform, "LocalPlayer");
             RankMenu.Preloader = Child(rank, "Preloader");
-            RankMenu.MessageLabel = NewControl<dfLabel>(rank, "Message");
+            RankMenu.MessageLabel = Control<dfLabel>(rank.transform, "Message");
             RankMenu.MessageLabel.Hide();
-            RankMenu.TopRankScrollPanel = NewControl<dfScrollPanel>(rank, "TopRanks");
-            RankMenu.DescriptionLabel = NewControl<dfLabel>(rank, "Description");
-            RankMenu.NavigationHeaderAvatarSprite = NewControl<dfTextureSprite>(rank, "RankAvatar");
-            RankMenu.First = NewControl<dfButton>(rank, "First");
-            RankMenu.Previous = NewControl<dfButton>(rank, "Previous");
-            RankMenu.Next = NewControl<dfButton>(rank, "Next");
-            RankMenu.Last = NewControl<dfButton>(rank, "Last");
-            RankMenu.Exit = NewControl<dfButton>(rank, "Exit");
+            RankMenu.TopRankScrollPanel = Control<dfScrollPanel>(rank.transform, "TopRanks");
+            RankMenu.DescriptionLabel = Control<dfLabel>(rank.transform, "Description");
+            RankMenu.NavigationHeaderAvatarSprite = Control<dfTextureSprite>(rank.transform, "RankAvatar");
+            RankMenu.First = Control<dfButton>(rank.transform, "First");
+            RankMenu.Previous = Control<dfButton>(rank.transform, "Previous");
+            RankMenu.Next = Control<dfButton>(rank.transform, "Next");
+            RankMenu.Last = Control<dfButton>(rank.transform, "Last");
+            RankMenu.Exit = Control<dfButton>(rank.transform, "Exit");
             RankMenu.First.Hide();
             RankMenu.Previous.Hide();
-            dfTabstrip tabs = RankMenu.FriendsDisplayPanel = NewControl<dfTabstrip>(rank, "Tabs");
-            RankMenu.DefaultTopRanksButton = NewControl<dfButton>(tabs.gameObject, "TopRanksTab");
+            dfTabstrip tabs = RankMenu.FriendsDisplayPanel = Control<dfTabstrip>(rank.transform, "Tabs");
+            RankMenu.DefaultTopRanksButton = Control<dfButton>(tabs.gameObject.transform, "TopRanksTab");
             RankMenu.DefaultTopRanksButton.Click += (control, args) => tabs.SelectedIndex = 0;
             RankMenu.DefaultTopRanksButton.Click += RankMenu.OnDefaultTopRank;
-            RankMenu.PositionWithFriendsButton = NewControl<dfButton>(tabs.gameObject, "FriendsTab");
+            RankMenu.PositionWithFriendsButton = Control<dfButton>(tabs.gameObject.transform, "FriendsTab");
             RankMenu.PositionWithFriendsButton.Click += (control, args) => tabs.SelectedIndex = 1;
             RankMenu.PositionWithFriendsButton.Click += RankMenu.OnCompareWithFriends;
 
@@ -68,48 +68,43 @@ namespace Example
             GameObject day = Child(daily, "DailyRewardItem");
             day.AddComponent<dfPanel>();
             DailyRewardItem item = day.AddComponent<DailyRewardItem>();
-            item.ReagentsValue = NewControl<dfLabel>(day, "Reagents");
-            item.GameBonusPanel = NewControl<dfPanel>(day, "GameBonusPanel");
-            item.GameBonus = NewControl<dfLabel>(item.GameBonusPanel.gameObject, "GameBonus");
-            item.DayLabel = NewControl<dfLabel>(day, "Day");
+            item.ReagentsValue = Control<dfLabel>(day.transform, "Reagents");
+            item.GameBonusPanel = Control<dfPanel>(day.transform, "GameBonusPanel");
+            item.GameBonus = Control<dfLabel>(item.GameBonusPanel.gameObject.transform, "GameBonus");
+            item.DayLabel = Control<dfLabel>(day.transform, "Day");
             item.Highlight = Child(day, "Highlight");
             item.RewardAssets = new System.Collections.Generic.List<RewardItem>();
             DailyReward.DailyRewardItem = day;
-            DailyReward.ScrollPanel = NewControl<dfScrollPanel>(daily, "Days");
-            dfPanel bar = NewControl<dfPanel>(daily, "ProgressBar");
+            DailyReward.ScrollPanel = Control<dfScrollPanel>(daily.transform, "Days");
+            dfPanel bar = Control<dfPanel>(daily.transform, "ProgressBar");
             bar.MaximumSize = new Vector2(700f, 24f);
             DailyReward.ProgressBar = bar.gameObject.AddComponent<ProgressBarPanel>();
             // The header's reagents label, which the window counts up on a claim.
             DailyReward.ReagentsLabel = Header.resourceMain;
-            DailyClaimButton = NewControl<dfButton>(daily, "Claim");
+            DailyClaimButton = Control<dfButton>(daily.transform, "Claim");
             DailyClaimButton.Click += DailyReward.OnClaim;
 
             GameObject ad = Child(Root, "WatchAdDialog");
             ad.AddComponent<dfPanel>().Hide();
             WatchAdDialog = ad.AddComponent<UIWatchAdDialog>();
-            WatchAdDialog.AdButton = NewControl<dfButton>(ad, "WatchAd");
+            WatchAdDialog.AdButton = Control<dfButton>(ad.transform, "WatchAd");
             WatchAdDialog.AdButton.Click += (control, args) => WatchAdDialog.WatchAd();
-            WatchAdDialog.RewardControl = NewControl<dfLabel>(ad, "Reward");
-            WatchAdDialog.FailedControl = NewControl<dfLabel>(ad, "Failed");
+            WatchAdDialog.RewardControl = Control<dfLabel>(ad.transform, "Reward");
+            WatchAdDialog.FailedControl = Control<dfLabel>(ad.transform, "Failed");
             WatchAdDialog.RewardControl.Hide();
             WatchAdDialog.FailedControl.Hide();
-            WatchAdDialog.BeforeWatchButtons = NewControl<dfPanel>(ad, "BeforeWatch");
-            NewControl<dfButton>(WatchAdDialog.BeforeWatchButtons.gameObject, "NoThanks").Click += (control, args) => WatchAdDialog.Hide();
-            WatchAdDialog.AfterWatchButtons = NewControl<dfPanel>(ad, "AfterWatch");
-            NewControl<dfButton>(WatchAdDialog.AfterWatchButtons.gameObject, "Close").Click += (control, args) => WatchAdDialog.Hide();
+            WatchAdDialog.BeforeWatchButtons = Control<dfPanel>(ad.transform, "BeforeWatch");
+            Control<dfButton>(WatchAdDialog.BeforeWatchButtons.gameObject.transform, "NoThanks").Click += (control, args) => WatchAdDialog.Hide();
+            WatchAdDialog.AfterWatchButtons = Control<dfPanel>(ad.transform, "AfterWatch");
+            Control<dfButton>(WatchAdDialog.AfterWatchButtons.gameObject.transform, "Close").Click += (control, args) => WatchAdDialog.Hide();
 
             if (mainItem != null)
             {
-                RankButton = NewControl<dfButton>(main, "RankButton");
+                RankButton = Control<dfButton>(main.transform, "RankButton");
                 RankButton.Click += (control, args) => UIMenuManager.GoToMenu(UIMenuType.Rank);
-                FreeReagentsButton = NewControl<dfButton>(main, "FreeReagentsButton");
+                FreeReagentsButton = Control<dfButton>(main.transform, "FreeReagentsButton");
                 FreeReagentsButton.Click += (control, args) => WatchAdDialog.ShowPopup();
             }
-        }
-
-        private static T NewControl<T>(GameObject parent, string name) where T : dfControl
-        {
-            return Child(parent, name).AddComponent<T>();
         }
     }
 }

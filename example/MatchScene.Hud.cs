@@ -26,34 +26,34 @@ namespace Example
         {
             GameObject layout = Layout.gameObject;
             Player = Element<HUDPlayer>("HUDPlayer");
-            Player.avatar = Control<dfTextureSprite>(Player, "Avatar");
-            Player.HPProgressBar = Control<dfProgressBar>(Player, "HP");
-            Player.ManaProgressBar = Control<dfProgressBar>(Player, "Mana");
-            Player.barXP = Control<dfRadialSprite>(Player, "XP");
-            Player.hpText = Control<dfLabel>(Player, "HPText");
-            Player.manaText = Control<dfLabel>(Player, "ManaText");
-            Player.gold = Control<dfLabel>(Player, "Gold");
-            Player.level = Control<dfLabel>(Player, "Level");
-            Player.kills = Control<dfLabel>(Player, "Kills");
-            Player.deaths = Control<dfLabel>(Player, "Deaths");
+            Player.avatar = BootScene.Control<dfTextureSprite>(Player, "Avatar");
+            Player.HPProgressBar = BootScene.Control<dfProgressBar>(Player, "HP");
+            Player.ManaProgressBar = BootScene.Control<dfProgressBar>(Player, "Mana");
+            Player.barXP = BootScene.Control<dfRadialSprite>(Player, "XP");
+            Player.hpText = BootScene.Control<dfLabel>(Player, "HPText");
+            Player.manaText = BootScene.Control<dfLabel>(Player, "ManaText");
+            Player.gold = BootScene.Control<dfLabel>(Player, "Gold");
+            Player.level = BootScene.Control<dfLabel>(Player, "Level");
+            Player.kills = BootScene.Control<dfLabel>(Player, "Kills");
+            Player.deaths = BootScene.Control<dfLabel>(Player, "Deaths");
             Player.gold.Text = Player.kills.Text = Player.deaths.Text = "0";
             Layout.HudPlayer = Player;
 
             Layout.HudRespawn = Element<HUDRespawn>("HUDRespawn");
-            Layout.HudRespawn.counterLabel = Control<dfLabel>(Layout.HudRespawn, "Counter");
-            Layout.HudRespawn.shopButton = Control<dfButton>(Layout.HudRespawn, "Shop");
+            Layout.HudRespawn.counterLabel = BootScene.Control<dfLabel>(Layout.HudRespawn, "Counter");
+            Layout.HudRespawn.shopButton = BootScene.Control<dfButton>(Layout.HudRespawn, "Shop");
 
             Layout.HUDSkills = Skills = Element<HUDSkills>("HUDSkills");
             for (int i = 0; i < 4; i++)
             {
                 SkillHUDItem item = BootScene.Child(Skills.gameObject, "Skill" + i).AddComponent<SkillHUDItem>();
-                item.icon = Control<dfTextureSprite>(item, "Icon");
-                item.level = Control<dfLabel>(item, "Level");
-                item.cooldown = Control<dfRadialSprite>(item, "Cooldown");
-                item.cooldownLabel = Control<dfLabel>(item, "CooldownCount");
-                item.oom = Control<dfSprite>(item, "OOM");
-                item.oomLabel = Control<dfLabel>(item, "Mana");
-                item.plus = Control<dfButton>(item, "Plus");
+                item.icon = BootScene.Control<dfTextureSprite>(item, "Icon");
+                item.level = BootScene.Control<dfLabel>(item, "Level");
+                item.cooldown = BootScene.Control<dfRadialSprite>(item, "Cooldown");
+                item.cooldownLabel = BootScene.Control<dfLabel>(item, "CooldownCount");
+                item.oom = BootScene.Control<dfSprite>(item, "OOM");
+                item.oomLabel = BootScene.Control<dfLabel>(item, "Mana");
+                item.plus = BootScene.Control<dfButton>(item, "Plus");
                 Skills.items.Add(item);
             }
 
@@ -62,30 +62,30 @@ namespace Example
             Layout.HudConsumables = Element<HUDConsumables>("HUDConsumables");
             Layout.BoostQueue = Element<HUDBoostQueue>("HUDBoostQueue");
             Layout.HUDQuickMessage = Element<HUDQuickMessage>("HUDQuickMessage");
-            Layout.HUDQuickMessage.labelMessage = Control<dfLabel>(Layout.HUDQuickMessage, "Message");
+            Layout.HUDQuickMessage.labelMessage = BootScene.Control<dfLabel>(Layout.HUDQuickMessage, "Message");
             Layout.HudScore = Element<HUDScore>("HUDScore");
-            Layout.HudScore.victory = Control<dfSprite>(Layout.HudScore, "Victory");
-            Layout.HudScore.defeat = Control<dfSprite>(Layout.HudScore, "Defeat");
+            Layout.HudScore.victory = BootScene.Control<dfSprite>(Layout.HudScore, "Victory");
+            Layout.HudScore.defeat = BootScene.Control<dfSprite>(Layout.HudScore, "Defeat");
             Layout.HUDSummary = Element<HUDElement>("HUDSummary");
             Layout.HUDSummary.Control.Hide();
 
             Results = Element<HUDResults>("HUDResults");
-            Results.BackgroundSprite = Control<dfSprite>(Results, "Background");
-            Results.timeSpriteText = Control<dfLabel>(Results, "Time");
-            Results.labelScoreTeamBlue = Control<dfLabel>(Results, "ScoreWest");
-            Results.labelScoreTeamRed = Control<dfLabel>(Results, "ScoreEast");
-            Results.labelTicketsTeamBlue = Control<dfLabel>(Results, "TicketsWest");
-            Results.labelTicketsTeamRed = Control<dfLabel>(Results, "TicketsEast");
+            Results.BackgroundSprite = BootScene.Control<dfSprite>(Results, "Background");
+            Results.timeSpriteText = BootScene.Control<dfLabel>(Results, "Time");
+            Results.labelScoreTeamBlue = BootScene.Control<dfLabel>(Results, "ScoreWest");
+            Results.labelScoreTeamRed = BootScene.Control<dfLabel>(Results, "ScoreEast");
+            Results.labelTicketsTeamBlue = BootScene.Control<dfLabel>(Results, "TicketsWest");
+            Results.labelTicketsTeamRed = BootScene.Control<dfLabel>(Results, "TicketsEast");
 
             Quit = Element<HUDQuitGame>("HUDQuitGame");
             QuitButton = BootScene.Child(layout, "QuitButton").AddComponent<dfButton>();
             QuitButton.Click += (control, args) => Quit.Show();
 
             BattleLog = Element<HUDBattleLog>("HUDBattleLog");
-            BattleLog.ToggleButton = Control<dfButton>(BattleLog, "Toggle");
+            BattleLog.ToggleButton = BootScene.Control<dfButton>(BattleLog, "Toggle");
             BattleLog.ToggleButton.Click += (control, args) => BattleLog.ToggleConsole();
-            BattleLog.ConsoleWindow = Control<dfPanel>(BattleLog, "Console");
-            var lines = Control<dfScrollPanel>(BattleLog.ConsoleWindow, "Lines");
+            BattleLog.ConsoleWindow = BootScene.Control<dfPanel>(BattleLog, "Console");
+            var lines = BootScene.Control<dfScrollPanel>(BattleLog.ConsoleWindow, "Lines");
             var recycle = lines.gameObject.AddComponent<dfRecycleScroll>();
             recycle.Container = lines;
             recycle.ItemPrefab = BootScene.Child(BattleLog.gameObject, "LinePrefab");
@@ -121,11 +121,6 @@ namespace Example
             GameObject go = BootScene.Child(Layout.gameObject, name);
             go.AddComponent<dfPanel>();
             return go.AddComponent<T>();
-        }
-
-        private static T Control<T>(Component parent, string name) where T : dfControl
-        {
-            return BootScene.Child(parent.gameObject, name).AddComponent<T>();
         }
 
         private static void SetField(object target, string name, object value)
