@@ -42,7 +42,8 @@ public class ConnectingDBState : GameState
         }
         string name = PlayerAccount.PlayerName;
         string uuid = PlayerAccount.PlayerUUID;
-        Call(() => PersistentSingleton<ServiceManager>.instance.UserService.LoginByDeviceId(uuid, name), OnUserRecieve);
+        ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
+        manager.Optimal(() => manager.UserService.LoginByDeviceId(uuid, name), OnUserRecieve, null);
     }
 
     /// <summary>Logs in as the user linked to the signed-in social account.</summary>
@@ -52,7 +53,8 @@ public class ConnectingDBState : GameState
         string socialId = social.UserID;
         bool gameCenter = social.CurrentPlatform == SocialPlatform.GameCenter;
         PlayerAccount.PlayerSocialID = socialId;
-        Call(() => PersistentSingleton<ServiceManager>.instance.UserService.LoginBySocialId(socialId, gameCenter), OnUserRecieve);
+        ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
+        manager.Optimal(() => manager.UserService.LoginBySocialId(socialId, gameCenter), OnUserRecieve, null);
     }
 
     /// <summary>
@@ -68,14 +70,6 @@ public class ConnectingDBState : GameState
         GameStateManager.GoToState(GameStateType.Login);
     }
 
-    private static void Call(System.Func<object> method, System.Action<object, AsyncTask> callback)
-    {
-        AsyncTask task = new AsyncTask();
-        task.TaskMethod = method;
-        task.Callback = callback;
-        PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
-    }
-
     private void OnUserRecieve(object result, AsyncTask task)
     {
         User user = result as User;
@@ -86,7 +80,8 @@ public class ConnectingDBState : GameState
         }
         ServiceManager.User = user;
         PlayerAccount.PlayerName = user.Username;
-        Call(() => PersistentSingleton<ServiceManager>.instance.UserService.GetUserProfile(user.UserId), OnUserProfileRecieve);
+        ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
+        manager.Optimal(() => manager.UserService.GetUserProfile(user.UserId), OnUserProfileRecieve, null);
     }
 
     private void OnUserProfileRecieve(object result, AsyncTask task)

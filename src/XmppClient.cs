@@ -145,9 +145,8 @@ public class XmppClient : PersistentSingleton<XmppClient>, IChatListener
     /// <summary>Looks the players' profiles up on the game server; OnUserProfilesSetup hands them on.</summary>
     private void LoadProfiles(List<XmppContact> contacts)
     {
-        AsyncTask task = new AsyncTask();
-        task.TaskMethod = () => PersistentSingleton<ServiceManager>.instance.UserService.GetUserProfilesByNames(contacts.Select(c => c.Name).ToList());
-        task.Callback = (result, t) =>
+        ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
+        manager.Optimal(() => manager.UserService.GetUserProfilesByNames(contacts.Select(c => c.Name).ToList()), (result, t) =>
         {
             List<UserProfileDTO> profiles = result as List<UserProfileDTO>;
             if (profiles == null)
@@ -162,8 +161,7 @@ public class XmppClient : PersistentSingleton<XmppClient>, IChatListener
             {
                 OnUserProfilesSetup(contacts);
             }
-        };
-        PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
+        }, null);
     }
 
     void IChatListener.OnPresence(string user, Presence presence)

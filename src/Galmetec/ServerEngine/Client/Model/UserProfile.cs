@@ -73,9 +73,8 @@ namespace Galmetec.ServerEngine.Client.Model
         public void SyncAvatarChange(string avatarId, Action<bool> done)
         {
             int userId = UserId;
-            AsyncTask task = new AsyncTask();
-            task.TaskMethod = () => PersistentSingleton<ServiceManager>.instance.UserService.SetAvatar(userId, avatarId);
-            task.Callback = (result, t) =>
+            ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
+            manager.Optimal(() => manager.UserService.SetAvatar(userId, avatarId), (result, t) =>
             {
                 bool success = result is bool && (bool)result;
                 if (success)
@@ -83,8 +82,7 @@ namespace Galmetec.ServerEngine.Client.Model
                     Avatar = avatarId;
                 }
                 done(success);
-            };
-            PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
+            }, null);
         }
     }
 }

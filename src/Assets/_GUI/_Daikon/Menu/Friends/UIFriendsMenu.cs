@@ -107,17 +107,15 @@ namespace Assets._GUI._Daikon.Menu.Friends
             {
                 return;
             }
-            AsyncTask task = new AsyncTask();
-            task.TaskMethod = () => PersistentSingleton<ServiceManager>.instance.UserService.GetUserProfilesByNames(new List<string> { username });
-            task.Callback = (result, t) =>
+            ServiceManager manager = PersistentSingleton<ServiceManager>.instance;
+            manager.Optimal(() => manager.UserService.GetUserProfilesByNames(new List<string> { username }), (result, t) =>
             {
                 SearchResults.Clear();
                 foreach (UserProfileDTO profile in (result as List<UserProfileDTO> ?? new List<UserProfileDTO>()).Where(p => p.Username != PlayerAccount.PlayerName))
                 {
                     AddRow(SearchItemPrefab, SearchResults).Setup(profile, SearchResults);
                 }
-            };
-            PersistentSingleton<ServiceManager>.instance.ServiceCallbackManager.AddTask(task);
+            }, null);
         }
 
         private void OnDestroy()
