@@ -30,11 +30,11 @@ public class BulletEffect : MonoBehaviour
 
     public bool IsExploded { get; private set; }
 
-    protected float Age => Time.time - _startTime;
+    protected float Age { get { return Time.time - _startTime; } }
 
-    protected virtual float HitRadius => radius;
+    protected virtual float HitRadius { get { return radius; } }
 
-    protected virtual bool CanExplode => true;
+    protected virtual bool CanExplode { get { return true; } }
 
     private void Awake()
     {

@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class EffectManager : Singleton<EffectManager>
 {
-    public Transform trans => transform;
+    public Transform trans { get { return transform; } }
 
     /// <summary>A negative liveTime keeps the effect until something ends it.</summary>
     public static T CreateFxEffect<T>(string fx, Transform parent, Vector3 position, Quaternion rotation, float liveTime = -1f) where T : Component

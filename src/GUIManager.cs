@@ -5,7 +5,7 @@ public class GUIManager : PersistentSingleton<GUIManager>
 {
     public UIMenuLayout MenuLayout;
 
-    public UIGameLayout GameLayout => UIGameLayout.instance;
+    public UIGameLayout GameLayout { get { return UIGameLayout.instance; } }
 
     /// <summary>The icon of an entity by the name of its lobby data.</summary>
     public static UnityEngine.Texture2D GetEntityIcon(string lobbyDataPackage)

@@ -35,22 +35,22 @@ public class NetworkManager : Singleton<NetworkManager>
     private bool _sendAll;
 
     /// <summary>The game master runs the match for all players: offline this program, online the room's master client.</summary>
-    public static bool IsGameMaster => isOfflineMode || (_connected != null && _connected.loadBalancingPeer.IsMasterClient);
+    public static bool IsGameMaster { get { return isOfflineMode || (_connected != null && _connected.loadBalancingPeer.IsMasterClient); } }
 
-    public static bool IsMultiplayer => !isOfflineMode;
+    public static bool IsMultiplayer { get { return !isOfflineMode; } }
 
-    public static bool IsConnected => _connected != null && _connected.loadBalancingPeer.IsConnected;
+    public static bool IsConnected { get { return _connected != null && _connected.loadBalancingPeer.IsConnected; } }
 
     /// <summary>The local clock, in seconds.</summary>
-    public static double CurrentTime => Time.time;
+    public static double CurrentTime { get { return Time.time; } }
 
     public PhotonGame PhotonGame { get; private set; }
     public ConnectionQualityAssesment ConnectionQuality { get; private set; }
-    public int ServerTimeInMilliSeconds => PhotonGame.loadBalancingPeer.ServerTimeInMilliSeconds;
+    public int ServerTimeInMilliSeconds { get { return PhotonGame.loadBalancingPeer.ServerTimeInMilliSeconds; } }
 
     /// <summary>The local player and the room it is in; null while not in a room.</summary>
-    public PlayerInfo LocalPlayer => PhotonGame.loadBalancingPeer.IsConnected ? new PlayerInfo { ID = PhotonGame.loadBalancingPeer.ActorNr, Name = PhotonGame.loadBalancingPeer.PlayerName } : null;
-    public Room CurrentRoom => PhotonGame.loadBalancingPeer.IsConnected ? new Room(PhotonGame.loadBalancingPeer) : null;
+    public PlayerInfo LocalPlayer { get { return PhotonGame.loadBalancingPeer.IsConnected ? new PlayerInfo { ID = PhotonGame.loadBalancingPeer.ActorNr, Name = PhotonGame.loadBalancingPeer.PlayerName } : null; } }
+    public Room CurrentRoom { get { return PhotonGame.loadBalancingPeer.IsConnected ? new Room(PhotonGame.loadBalancingPeer) : null; } }
 
     protected override void Awake()
     {

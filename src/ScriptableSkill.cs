@@ -15,7 +15,7 @@ public abstract class ScriptableSkill
     protected Skill skillParent;
     protected BulletEffect lastBullet;
 
-    public BulletEffect LastBullet => lastBullet;
+    public BulletEffect LastBullet { get { return lastBullet; } }
 
     /// <summary>The skill's hero is the local player's.</summary>
     protected bool SkillHeroIsLocal

@@ -41,30 +41,30 @@ public class Skill : MonoBehaviour
     public event BulletPosEvent onCurrentBulletExplode;
 
     public SkillData Data { get; private set; }
-    public string SkillName => Data.skillName;
-    public string LocalizedSkillName => Data.LocalizedSkillName ?? SkillName;
-    public SkillType Type => Data.type;
+    public string SkillName { get { return Data.skillName; } }
+    public string LocalizedSkillName { get { return Data.LocalizedSkillName ?? SkillName; } }
+    public SkillType Type { get { return Data.type; } }
     public int GlobalId { get; set; }
     public int Level { get; set; } = 1;
-    public int MaxLevel => Data.maxLevel;
-    public TargetType TargetingType => Data.targetType;
+    public int MaxLevel { get { return Data.maxLevel; } }
+    public TargetType TargetingType { get { return Data.targetType; } }
     public float Range { get; set; }
     public float ExplosionRange { get; set; }
     public float SecondaryRange { get; private set; }
     public float WorkTime { get; set; }
     public float CoolDown { get; private set; }
-    public float ManaCost => Data.manaCost;
+    public float ManaCost { get { return Data.manaCost; } }
     public Texture Icon { get; private set; }
-    public string[] FXEffects => Data.fx;
-    public string[] StackEffects => Data.stacks;
-    public string[] UsedSpawns => Data.spawns;
-    public BulletData[] Bullets => Data.bullets;
-    public BulletData Bullet => Data.bullets.Length > 0 ? Data.bullets[0] : null;
+    public string[] FXEffects { get { return Data.fx; } }
+    public string[] StackEffects { get { return Data.stacks; } }
+    public string[] UsedSpawns { get { return Data.spawns; } }
+    public BulletData[] Bullets { get { return Data.bullets; } }
+    public BulletData Bullet { get { return Data.bullets.Length > 0 ? Data.bullets[0] : null; } }
     public IEntityControllable Sender { get; private set; }
     public IAttackerControllable TrueSender { get; private set; }
     public ScriptableSkill ScriptableSkill { get; private set; }
-    public int NameHashCode => SkillName.GetHashCode();
-    public float CooldownLeft => Mathf.Max(0f, _cooldownEnd - Time.time);
+    public int NameHashCode { get { return SkillName.GetHashCode(); } }
+    public float CooldownLeft { get { return Mathf.Max(0f, _cooldownEnd - Time.time); } }
 
     /// <summary>Learnt, cooled down and paid for by the sender's mana.</summary>
     public bool IsReady

@@ -58,11 +58,11 @@ public class SkillData : IBaseItem
 
     public string[] spawns = new string[0];
 
-    public Id Id => new Id(skillName);
+    public Id Id { get { return new Id(skillName); } }
 
-    public ShopCategory Category => category;
+    public ShopCategory Category { get { return category; } }
 
-    public ItemTier ItemTier => itemTier;
+    public ItemTier ItemTier { get { return itemTier; } }
 
-    public Texture2D Icon => _icon ?? (_icon = new Texture2D(64, 64, TextureFormat.RGB24, false) { name = skillName });
+    public Texture2D Icon { get { return _icon ?? (_icon = new Texture2D(64, 64, TextureFormat.RGB24, false) { name = skillName }); } }
 }

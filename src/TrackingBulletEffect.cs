@@ -14,9 +14,9 @@ public class TrackingBulletEffect : BulletEffect
 
     public event Action<Vector3> onExplode;
 
-    protected override float HitRadius => forcedExplosionRange > 0f ? forcedExplosionRange : base.HitRadius;
+    protected override float HitRadius { get { return forcedExplosionRange > 0f ? forcedExplosionRange : base.HitRadius; } }
 
-    protected override bool CanExplode => Age >= minLifeTime;
+    protected override bool CanExplode { get { return Age >= minLifeTime; } }
 
     protected override void OnHit(IEntityControllable entity)
     {

@@ -47,19 +47,19 @@ namespace Assets._Manager
             }
         }
 
-        public Team LocalHeroTeam => _localHero.EntityTeam;
+        public Team LocalHeroTeam { get { return _localHero.EntityTeam; } }
 
-        public string PlayerName => PlayerAccount.PlayerName;
+        public string PlayerName { get { return PlayerAccount.PlayerName; } }
 
         public int ScoreWest { get; private set; }
 
         public int ScoreEast { get; private set; }
 
-        public IEnumerable<IHeroControllable> LocalPlayerTeam => Heroes.Where(h => h.EntityTeam == _localHero.EntityTeam);
+        public IEnumerable<IHeroControllable> LocalPlayerTeam { get { return Heroes.Where(h => h.EntityTeam == _localHero.EntityTeam); } }
 
-        public IEnumerable<IHeroControllable> LocalPlayerEnemyTeam => Heroes.Where(h => h.EntityTeam != _localHero.EntityTeam);
+        public IEnumerable<IHeroControllable> LocalPlayerEnemyTeam { get { return Heroes.Where(h => h.EntityTeam != _localHero.EntityTeam); } }
 
-        private static IEnumerable<IHeroControllable> Heroes => Singleton<EntityManager>.instance.GetEntitiesOfType(EType.Hero).Cast<IHeroControllable>();
+        private static IEnumerable<IHeroControllable> Heroes { get { return Singleton<EntityManager>.instance.GetEntitiesOfType(EType.Hero).Cast<IHeroControllable>(); } }
 
         public void UpdateScore()
         {

@@ -32,7 +32,7 @@ namespace Assets.game
 
         public Team Winner { get; private set; }
 
-        public float GameCurrentGuiTime => _startTime < 0f ? 0f : Time.time - _startTime;
+        public float GameCurrentGuiTime { get { return _startTime < 0f ? 0f : Time.time - _startTime; } }
 
         private void Start()
         {

@@ -27,10 +27,10 @@ namespace Assets._Controllable.BasicEntity
 
         public event Action<IAttackerControllable, IEntityControllable> OnAutoAttackRelease;
 
-        public float DamageBase => damage;
-        public float Damage => damage + BoostSum(BoostType.Attack);
-        public float AttackInterval => attackInterval;
-        public bool IsBlind => HasBoost(BoostType.Blind);
+        public float DamageBase { get { return damage; } }
+        public float Damage { get { return damage + BoostSum(BoostType.Attack); } }
+        public float AttackInterval { get { return attackInterval; } }
+        public bool IsBlind { get { return HasBoost(BoostType.Blind); } }
 
         public IEntityControllable AttackTarget
         {

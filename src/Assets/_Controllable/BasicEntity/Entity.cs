@@ -41,42 +41,42 @@ namespace Assets._Controllable.BasicEntity
         public event Action<IEntityControllable> onRespawn;
 
         public int Id { get; private set; }
-        public bool Inited => Controller != null;
+        public bool Inited { get { return Controller != null; } }
         public Texture2D Icon { get; set; }
-        public virtual int Lvl => 0;
-        public virtual float ExpProgress => 0f;
+        public virtual int Lvl { get { return 0; } }
+        public virtual float ExpProgress { get { return 0f; } }
         public EntityController Controller { get; private set; }
-        public string EntityName => entityName;
-        public Team EntityTeam => team;
-        public EType EntityType => entityType;
-        public bool IsMover => this is IMoverControllable;
-        public bool IsBuilding => entityType == EType.Tower;
-        public bool IsHero => entityType == EType.Hero;
-        public Quaternion Rotation => transform.rotation;
-        public Transform Trans => transform;
-        public float Radius => radius;
+        public string EntityName { get { return entityName; } }
+        public Team EntityTeam { get { return team; } }
+        public EType EntityType { get { return entityType; } }
+        public bool IsMover { get { return this is IMoverControllable; } }
+        public bool IsBuilding { get { return entityType == EType.Tower; } }
+        public bool IsHero { get { return entityType == EType.Hero; } }
+        public Quaternion Rotation { get { return transform.rotation; } }
+        public Transform Trans { get { return transform; } }
+        public float Radius { get { return radius; } }
         public float LostLife { get; set; }
-        public float Life => MaxLife - LostLife;
-        public float MaxLife => maxLife;
-        public float MaxBaseLife => maxLife;
-        public float ArmorBase => armor;
-        public float Armor => armor + BoostSum(BoostType.Armor);
-        public float MagicResistanceBase => magicResistance;
-        public float MagicResistance => magicResistance + BoostSum(BoostType.MagicResist);
-        public MainRendererComponent MainRendererComponent => GetComponentInChildren<MainRendererComponent>();
-        public Renderer MainRenderer => MainRendererComponent != null ? MainRendererComponent.mainRenderer : null;
-        public List<EntityBoost> NonEffectBoosts => GetBoosts(BoostType.None);
-        public List<EntityBoost> ArmorBoosts => GetBoosts(BoostType.Armor);
+        public float Life { get { return MaxLife - LostLife; } }
+        public float MaxLife { get { return maxLife; } }
+        public float MaxBaseLife { get { return maxLife; } }
+        public float ArmorBase { get { return armor; } }
+        public float Armor { get { return armor + BoostSum(BoostType.Armor); } }
+        public float MagicResistanceBase { get { return magicResistance; } }
+        public float MagicResistance { get { return magicResistance + BoostSum(BoostType.MagicResist); } }
+        public MainRendererComponent MainRendererComponent { get { return GetComponentInChildren<MainRendererComponent>(); } }
+        public Renderer MainRenderer { get { return MainRendererComponent != null ? MainRendererComponent.mainRenderer : null; } }
+        public List<EntityBoost> NonEffectBoosts { get { return GetBoosts(BoostType.None); } }
+        public List<EntityBoost> ArmorBoosts { get { return GetBoosts(BoostType.Armor); } }
         public Vector2 QuadTreePosition { get; private set; }
-        public Entity LocalEntity => this;
-        public IEntityControllable IEntity => this;
+        public Entity LocalEntity { get { return this; } }
+        public IEntityControllable IEntity { get { return this; } }
         public bool IsManualRespawning { get; set; }
-        public bool IsStunned => HasBoost(BoostType.Stunned);
-        public bool IsSilenced => HasBoost(BoostType.Silenced);
-        public bool IsNegativeSilenced => _boosts.Exists(b => b.type == BoostType.Silenced && !b.isPositive);
-        public bool IsWorldBaned => HasBoost(BoostType.WorldBane);
-        public bool IsForcedToMove => Controller.IsForcedToMove;
-        public bool IsCastingBlockedByBoostsOrDeath => _state == EntityState.Dead || IsStunned || IsSilenced;
+        public bool IsStunned { get { return HasBoost(BoostType.Stunned); } }
+        public bool IsSilenced { get { return HasBoost(BoostType.Silenced); } }
+        public bool IsNegativeSilenced { get { return _boosts.Exists(b => b.type == BoostType.Silenced && !b.isPositive); } }
+        public bool IsWorldBaned { get { return HasBoost(BoostType.WorldBane); } }
+        public bool IsForcedToMove { get { return Controller.IsForcedToMove; } }
+        public bool IsCastingBlockedByBoostsOrDeath { get { return _state == EntityState.Dead || IsStunned || IsSilenced; } }
 
         public EntityState State
         {

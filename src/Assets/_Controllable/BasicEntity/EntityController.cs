@@ -43,12 +43,12 @@ namespace Assets._Controllable.BasicEntity
 
         public Entity Entity { get; private set; }
 
-        public bool IsEntityMaster => NetworkManager.IsGameMaster;
+        public bool IsEntityMaster { get { return NetworkManager.IsGameMaster; } }
 
         /// <summary>The local player commands this entity (its hero).</summary>
-        public bool IsLocalInput => ReferenceEquals(Assets._Manager.PlayerManager.instance.LocalHero, Entity);
+        public bool IsLocalInput { get { return ReferenceEquals(Assets._Manager.PlayerManager.instance.LocalHero, Entity); } }
 
-        public bool IsForcedToMove => Time.time < _slideEnd || Time.time < _flyEnd;
+        public bool IsForcedToMove { get { return Time.time < _slideEnd || Time.time < _flyEnd; } }
 
         public virtual void Update()
         {

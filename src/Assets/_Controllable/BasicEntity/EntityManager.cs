@@ -22,7 +22,7 @@ namespace Assets._Controllable.BasicEntity
 
         public event Action<IHeroControllable> ScoreChangeCallback;
 
-        public IEnumerable<Entity> Entities => _entities.Values.Where(e => e != null);
+        public IEnumerable<Entity> Entities { get { return _entities.Values.Where(e => e != null); } }
 
         public int Register(Entity entity)
         {

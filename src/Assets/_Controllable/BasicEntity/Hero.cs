@@ -34,19 +34,19 @@ namespace Assets._Controllable.BasicEntity
 
         public event OnStanceChange onStanceChange;
 
-        public float AbilityPower => abilityPower + BoostSum(BoostType.AbilityPower);
-        public float MaxMana => maxMana;
+        public float AbilityPower { get { return abilityPower + BoostSum(BoostType.AbilityPower); } }
+        public float MaxMana { get { return maxMana; } }
         public float LostMana { get; set; }
-        public float Mana => MaxMana - LostMana;
+        public float Mana { get { return MaxMana - LostMana; } }
         public Score Score { get; } = new Score();
         public IWallet Wallet { get; set; } = new Wallet();
         public IInventory<ISlot<IBaseItem>> Inventory { get; set; } = new BaseInventory(6);
-        public string CharacterName => entityName;
-        public EnergyType SkillEnergyType => energyType;
-        public bool IsControlledByLocalInput => Controller.IsLocalInput;
+        public string CharacterName { get { return entityName; } }
+        public EnergyType SkillEnergyType { get { return energyType; } }
+        public bool IsControlledByLocalInput { get { return Controller.IsLocalInput; } }
         public float Experience { get; private set; }
-        public override int Lvl => _level;
-        public override float ExpProgress => Experience / (experiencePerLevel * _level);
+        public override int Lvl { get { return _level; } }
+        public override float ExpProgress { get { return Experience / (experiencePerLevel * _level); } }
 
         public float Gold
         {
@@ -55,13 +55,13 @@ namespace Assets._Controllable.BasicEntity
         }
 
         /// <summary>The item of each inventory slot by name, null when empty.</summary>
-        public string[] Items => Inventory.Slots.Select(s => s.Item == null ? null : s.ItemId.Value).ToArray();
+        public string[] Items { get { return Inventory.Slots.Select(s => s.Item == null ? null : s.ItemId.Value).ToArray(); } }
         public System.Random RandomGenerator { get; private set; }
         public float RespawnInterval { get; set; } = 5f;
-        public float TimeLeftToRespawn => State == EntityState.Dead ? Mathf.Max(0f, _deathTime + RespawnInterval - Time.time) : 0f;
-        public Vector3 ShootStartPosition => Position + Vector3.up;
-        public bool CanTeleport => !IsCastingBlockedByBoostsOrDeath;
-        public int AnimationState => Time.time < _animationEnd ? _animationState : 0;
+        public float TimeLeftToRespawn { get { return State == EntityState.Dead ? Mathf.Max(0f, _deathTime + RespawnInterval - Time.time) : 0f; } }
+        public Vector3 ShootStartPosition { get { return Position + Vector3.up; } }
+        public bool CanTeleport { get { return !IsCastingBlockedByBoostsOrDeath; } }
+        public int AnimationState { get { return Time.time < _animationEnd ? _animationState : 0; } }
 
         public int Stance
         {

@@ -28,7 +28,7 @@ namespace Assets._Controllable.BasicEntity
 
         public HeroAI heroAI;
 
-        public int QueuedSkills => _skillQueue.Count;
+        public int QueuedSkills { get { return _skillQueue.Count; } }
 
         public override void Update()
         {

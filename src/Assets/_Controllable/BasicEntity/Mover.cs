@@ -11,8 +11,8 @@ namespace Assets._Controllable.BasicEntity
     {
         public float moveSpeed = 5f;
 
-        public float MoveSpeedBaseValue => moveSpeed;
-        public float MoveSpeed => Mathf.Max(0f, moveSpeed + BoostSum(BoostType.MSpeed));
+        public float MoveSpeedBaseValue { get { return moveSpeed; } }
+        public float MoveSpeed { get { return Mathf.Max(0f, moveSpeed + BoostSum(BoostType.MSpeed)); } }
         public Vector3 MoveTargetPosition { get; set; }
         public IEntityControllable FollowTarget { get; set; }
         public Vector3 DirectionOfJoy { get; set; }

@@ -24,7 +24,7 @@ namespace Assets._Inventory.New
         public InventoryStatChangeHandler OnInventoryStatChanged { get; set; }
         public bool ItemsLocked { get; set; }
         public List<ISlot<IBaseItem>> Slots { get; set; }
-        public int Capacity => Slots.Count;
+        public int Capacity { get { return Slots.Count; } }
         public Statistics ItemStats { get; } = new Statistics();
 
         public ISlot<IBaseItem> CanAddItem(IBaseItem item)

@@ -14,7 +14,7 @@ namespace Assets._Network.Sender.BasicEntity
             _attacker = attacker;
         }
 
-        private int TargetId => _attacker.AttackTarget != null ? _attacker.AttackTarget.Id : -1;
+        private int TargetId { get { return _attacker.AttackTarget != null ? _attacker.AttackTarget.Id : -1; } }
 
         protected override void RecordChanges()
         {

@@ -25,7 +25,7 @@ namespace Assets._Network.Sender.BasicEntity
             _sendInterval = sendInterval;
         }
 
-        public Entity Entity => _entity;
+        public Entity Entity { get { return _entity; } }
 
         protected void OnPropertyChanged(EntityProperty property, object value, bool force = false)
         {
