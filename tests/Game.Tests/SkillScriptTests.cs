@@ -191,6 +191,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TakeNoPrisonersCastFromOutOfRangeWalksIntoRangeAndStrikes()
+        {
+            Match("Swordsman", 2.04f);
+            Use(1, _enemy.Position, 1.9f);
+            Assert.Equal("", GUIManager.instance.GameLayout.HUDQuickMessage.labelMessage.Text);
+            Assert.True(Lost(_enemy) > 0f);
+        }
+
+        [Fact]
         public void RaiseYourSwordsSharpensTheHeroAndSpeedsUpItsTeam()
         {
             Hero swordsman = Match("Swordsman", 5f);
@@ -387,6 +396,16 @@ namespace Game.Tests
             EngineLoop.Run(3f);
             Assert.False(raven.IsSilenced || ClickableObject.BlockAllClicks || BarShown);
             Assert.True(CameraController.instance.enabled);
+        }
+
+        [Fact]
+        public void GoldenCageHoldsAnEnemyWalkingOutForTheWholeCage()
+        {
+            Match("RavenWitch", -6f);
+            Use(2, V(-6), 1.05f);
+            _enemy.MoveTargetPosition = V(10);
+            EngineLoop.Run(2.5f);
+            Assert.InRange(_enemy.Position.x, -3.1f, -2.9f);
         }
 
         [Fact]

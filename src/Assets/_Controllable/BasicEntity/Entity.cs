@@ -133,6 +133,11 @@ namespace Assets._Controllable.BasicEntity
         protected virtual void Update()
         {
             Controller.Update();
+        }
+
+        /// <summary>The tree holds the entity where it is once it has moved in the frame.</summary>
+        private void LateUpdate()
+        {
             UpdateQTree(false);
         }
 

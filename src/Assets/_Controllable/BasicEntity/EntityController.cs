@@ -184,7 +184,7 @@ namespace Assets._Controllable.BasicEntity
             _bindCenter = center;
             _bindRadius = radius;
             _bindPull = pull;
-            _bindEnd = Time.time + duration;
+            _bindEnd = Mathf.Max(_bindEnd, Time.time + duration);
         }
 
         /// <summary>Knocks the entity up: it can't move or act for time seconds.</summary>
