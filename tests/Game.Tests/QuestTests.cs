@@ -343,16 +343,19 @@ namespace Game.Tests
         [Fact]
         public void EachRespawnWaveBringsTheDeadHeroesBackAndTheTimeLeftIsPublished()
         {
-            Hero hero = MatchTests.StartMatch();
+            // Not the Troll, whose passive raises it where it died.
+            Hero hero = MatchTests.StartMatch("IceMage");
             Hero enemy = MatchTests.Enemy(0, new Vector3(-8f, 0f, 0f));
             var published = new List<float>();
-            var quest = Start<SynchroRespawnQuest>(q => q.globalRespawnInterval = 4f);
+            var quest = Start<SynchroRespawnQuest>(q => q.globalRespawnInterval = 8f);
             quest.onRespawnTimeLeftChange += published.Add;
-            hero.RespawnInterval = 100f;
+            EngineLoop.Run(0.2f);
             hero.Controller.HandleHit(100000f, enemy, null);
-            EngineLoop.Run(2f);
+            // Past the hero's own RespawnInterval (5 s), before the wave at 8 s.
+            EngineLoop.Run(6f);
             Assert.Equal(EntityState.Dead, hero.State);
-            Assert.InRange(SynchroRespawnQuest.instance.GlobalRespawnTimeLeft + GameManager.instance.GameCurrentGuiTime, 3.85f, 4.15f);
+            Assert.InRange(SynchroRespawnQuest.instance.GlobalRespawnTimeLeft + GameManager.instance.GameCurrentGuiTime, 7.85f, 8.15f);
+            Assert.True(UIGameLayout.instance.HudRespawn.IsVisible);
 
             EngineLoop.Run(2.1f);
             Assert.NotEqual(EntityState.Dead, hero.State);

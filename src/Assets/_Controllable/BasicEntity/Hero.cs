@@ -13,7 +13,7 @@ namespace Assets._Controllable.BasicEntity
     /// A hero: mana and ability power, its skills by slot (the four of its data, then its passives),
     /// gold (its wallet's cash) and items (its inventory's), its score, its level (a level takes
     /// experiencePerLevel times the level; each gives a skill point), and respawn at its spawn point
-    /// RespawnInterval seconds after death.
+    /// RespawnInterval seconds after death (with the respawn waves of a SynchroRespawnQuest instead).
     /// </summary>
     public class Hero : Mover, IHeroControllable
     {
@@ -118,7 +118,7 @@ namespace Assets._Controllable.BasicEntity
             {
                 LostMana = Mathf.Clamp(LostMana - (manaRegen + BoostSum(BoostType.ManaRegen)) * Time.deltaTime, 0f, MaxMana);
             }
-            else if (Controller.IsEntityMaster && !IsManualRespawning && TimeLeftToRespawn <= 0f)
+            else if (Controller.IsEntityMaster && !IsManualRespawning && TimeLeftToRespawn <= 0f && SynchroRespawnQuest.instance == null)
             {
                 Controller.Respawn(SpawnPoint);
             }
