@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using _GUI._Daikon.HUD;
 using _GUI._Daikon.HUD.Item;
@@ -8,10 +9,11 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// The match's HUD as its scene holds it: the player panel, respawn counter, skill bar, target,
-    /// stats, consumables and boosts panels, quick message, score banner, results (clock and team
-    /// counters), quit prompt with its button, battle log with its toggle, the in-match summary and
-    /// the heroes' bar prefab; then the battle logger and the match's mode (a 30-second death match).
+    /// The match's HUD as its scene holds it: the player panel, respawn counter, skill bar (its
+    /// icon buttons cast), target, stats, consumables and boosts panels (with the boost item
+    /// prefab), quick message, score banner, results (clock and team counters), quit prompt with its
+    /// button, battle log with its toggle, the in-match summary and the heroes' bar prefab; then the
+    /// battle logger and the match's mode (a 30-second death match).
     /// </summary>
     public partial class MatchScene
     {
@@ -48,6 +50,7 @@ namespace Example
             {
                 SkillHUDItem item = BootScene.Child(Skills.gameObject, "Skill" + i).AddComponent<SkillHUDItem>();
                 item.icon = BootScene.Control<dfTextureSprite>(item, "Icon");
+                item.iconButton = BootScene.Control<dfButton>(item, "IconButton");
                 item.level = BootScene.Control<dfLabel>(item, "Level");
                 item.cooldown = BootScene.Control<dfRadialSprite>(item, "Cooldown");
                 item.cooldownLabel = BootScene.Control<dfLabel>(item, "CooldownCount");
@@ -61,6 +64,9 @@ namespace Example
             Layout.HUDStats = Element<HUDStats>("HUDStats");
             Layout.HudConsumables = Element<HUDConsumables>("HUDConsumables");
             Layout.BoostQueue = Element<HUDBoostQueue>("HUDBoostQueue");
+            GameObject boostItem = BootScene.Child(layout, "BoostItemPrefab");
+            boostItem.SetActive(false);
+            Layout.BoostQueue.itemPrefab = boostItem.AddComponent<dfTextureSprite>();
             Layout.HUDQuickMessage = Element<HUDQuickMessage>("HUDQuickMessage");
             Layout.HUDQuickMessage.labelMessage = BootScene.Control<dfLabel>(Layout.HUDQuickMessage, "Message");
             Layout.HudScore = Element<HUDScore>("HUDScore");
@@ -114,6 +120,19 @@ namespace Example
             GameObject mode = BootScene.Child(Root, "Mode");
             mode.AddComponent<InGameSettings>().gameMode = GameMode.DeathMatch;
             mode.AddComponent<DeathMatchQuest>().matchTime = 30f;
+        }
+
+        /// <summary>The skill bar as the player sees it: each skill's level and cooldown count (or ready).</summary>
+        public string DescribeSkillBar()
+        {
+            return string.Join(", ", Skills.items.Where(i => i.Skill != null).Select(i => i.Skill.SkillName + " " + i.level.Text
+                + (i.cooldown.gameObject.activeSelf ? " (" + i.cooldownLabel.Text + "s)" : " ready")));
+        }
+
+        /// <summary>The boosts panel as the player sees it: the icon of each item.</summary>
+        public string DescribeBoosts()
+        {
+            return string.Join(", ", Layout.BoostQueue.Control.Controls.Select(c => ((dfTextureSprite)c).Texture == null ? "?" : ((dfTextureSprite)c).Texture.name));
         }
 
         private T Element<T>(string name) where T : HUDElement

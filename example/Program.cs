@@ -142,9 +142,10 @@ namespace Example
 
         /// <summary>
         /// An offline match: the loading state loads the match scene, whose game manager puts the
-        /// local hero and the AI's enemies from the data on the map. The local hero attacks and
-        /// casts its skills through the input dispatcher while the HUD shows its panel and the
-        /// battle log; when the death match ends, the summary comes and its exit button leaves it.
+        /// local hero and the AI's enemies from the data on the map. The local hero attacks through
+        /// the input dispatcher and casts its skills with the HUD's skill buttons while the HUD shows
+        /// its panel, skill bar, boosts and the battle log; when the death match ends, the summary
+        /// comes and its exit button leaves it.
         /// </summary>
         private static void PlayOfflineMatch(BootScene boot)
         {
@@ -167,6 +168,7 @@ namespace Example
             }
             BattleLogger.DisplayBattleLog = true;
 
+            string boosts = "";
             for (int tick = 1; GameStateManager.Current.Type == GameStateType.PlayingGame; tick++)
             {
                 if (local.State != EntityState.Dead)
@@ -179,7 +181,8 @@ namespace Example
                     int slot = local.Skills.FindIndex(s => s.IsReady && s.Range + s.ExplosionRange > 0f);
                     if (target != null && slot >= 0 && local.HasInRange(target, local.Skills[slot].Range + local.Skills[slot].ExplosionRange))
                     {
-                        PlayerManager.InputDispatcher.UseSkill(slot, new SkillParams { targetEntity = target, targetPosition = target.Position, startPosition = local.Position, endPosition = target.Position });
+                        match.Skills.items[slot].iconButton.DoClick();
+                        Console.WriteLine(Time("Click " + local.Skills[slot].SkillName + " on the skill bar (target " + target.EntityName + ")"));
                     }
                 }
                 if (tick % 20 == 0 && match.Layout.HudScore != null && !match.Layout.HudScore.IsVisible)
@@ -189,6 +192,11 @@ namespace Example
                     Console.WriteLine(Time("HUD: " + panel.SelectedHero.EntityName + " level " + panel.level.Text + ", life " + panel.hpText.Text + ", mana " + panel.manaText.Text
                         + ", gold " + panel.gold.Text + ", K/D " + panel.kills.Text + "/" + panel.deaths.Text + ", clock " + match.Results.timeSpriteText.Text));
                     Console.WriteLine(Time("Battle log: " + (last == null ? "" : last.GetComponent<dfLabel>().Text)));
+                    Console.WriteLine(Time("Skill bar: " + match.DescribeSkillBar()));
+                }
+                if (match.DescribeBoosts() != boosts)
+                {
+                    Console.WriteLine(Time("Boosts panel: " + ((boosts = match.DescribeBoosts()).Length > 0 ? boosts : "(none)")));
                 }
                 EngineLoop.Run(0.5f);
             }

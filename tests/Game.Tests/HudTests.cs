@@ -294,6 +294,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClickingASkillButtonCastsTheSkillAtTheHerosAttackTarget()
+        {
+            MatchScene scene = Match();
+            Hero enemy = Enemy(0);
+            SkillHUDItem stoneToss = scene.Skills.items[1];
+            PlayerManager.InputDispatcher.AttackOrFollow(enemy);
+            Assert.True(stoneToss.iconButton.DoClick());
+            EngineLoop.Run(0.3f);
+            Assert.True(stoneToss.cooldown.gameObject.activeSelf);
+            Assert.Equal(3.5f, enemy.MoveSpeed, 2);
+        }
+
+        [Fact]
+        public void TheBoostsPanelShowsAnItemForEachBoostOfTheSelectedEntity()
+        {
+            MatchScene scene = Match();
+            dfControl boosts = scene.Layout.BoostQueue.Control;
+            Local.Gold = 200f;
+            PlayerManager.InputDispatcher.BuyItem(new Id("BlackthornNCoffe"), scene.Vendor.Id);
+            PlayerManager.InputDispatcher.UseItem(new Id("BlackthornNCoffe"), 0, new SkillParams());
+            Assert.Equal(new[] { "BlackthornNCoffe", "BlackthornNCoffe" }, boosts.Controls.Select(c => ((dfTextureSprite)c).Texture.name));
+
+            scene.Player.SelectEntity(Enemy(0));
+            Assert.Empty(boosts.Controls);
+            scene.Player.OnHeroStats();
+            Assert.Equal(2, boosts.Controls.Count);
+            EngineLoop.Run(8.1f);
+            Assert.Empty(boosts.Controls);
+        }
+
+        [Fact]
         public void AHerosBarShowsLifeMarksTeamColourAndTheHarmfulEffectWearingOff()
         {
             MatchScene scene = Match();

@@ -67,6 +67,7 @@ namespace Assets._Controllable.BasicEntity
         public Renderer MainRenderer { get { return MainRendererComponent != null ? MainRendererComponent.mainRenderer : null; } }
         public List<EntityBoost> NonEffectBoosts { get { return GetBoosts(BoostType.None); } }
         public List<EntityBoost> ArmorBoosts { get { return GetBoosts(BoostType.Armor); } }
+        public List<EntityBoost> Boosts { get { return new List<EntityBoost>(_boosts); } }
         public Vector2 QuadTreePosition { get; private set; }
         public Entity LocalEntity { get { return this; } }
         public IEntityControllable IEntity { get { return this; } }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using _GUI._Daikon.HUD.Item;
 using Assets._Controllable.BasicEntity;
+using Assets._Controller.Dispatcher;
 using Assets._Manager;
 using UnityEngine;
 
@@ -9,7 +10,7 @@ namespace _GUI._Daikon.HUD
     /// <summary>
     /// The skill bar of the selected hero: a button per skill slot showing its level, cooldown,
     /// mana cost and whether the hero lacks the mana; the local hero's plus buttons spend its skill
-    /// points.
+    /// points and its icon buttons cast.
     /// </summary>
     public class HUDSkills : HUDElement
     {
@@ -31,7 +32,24 @@ namespace _GUI._Daikon.HUD
                     PlayerManager.InputDispatcher.IncreaseSkillLvl(button.Slot);
                     UpdateSkillPlusButtons();
                 };
+                button.iconButton.Click += (control, args) => UseSkill(button.Slot);
             }
+        }
+
+        /// <summary>
+        /// The local hero casts the skill of the slot at its attack target (its position), or at
+        /// its own position when it has none.
+        /// </summary>
+        private void UseSkill(int slot)
+        {
+            var hero = _hero == null ? null : _hero.LocalEntity as Hero;
+            if (hero == null || !hero.IsControlledByLocalInput)
+            {
+                return;
+            }
+            IEntityControllable target = hero.AttackTarget;
+            Vector3 at = target == null ? hero.Position : target.Position;
+            PlayerManager.InputDispatcher.UseSkill(slot, new SkillParams { targetEntity = target, targetPosition = at, startPosition = hero.Position, endPosition = at, points = new[] { at } });
         }
 
         public void SelectEntity(IEntityControllable entity)
