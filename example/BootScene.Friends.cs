@@ -10,7 +10,8 @@ namespace Example
     /// <summary>
     /// The friends and the room lobby of the boot scene: the chat client; in the main menu the
     /// friends panel (friends, invitations, search) and the mini friends' rows, with the rows'
-    /// templates; a player's profile page; the room lobby with three slots per team.
+    /// templates; a player's profile page; the room lobby with three slots per team, the champion
+    /// cards' list and the start button.
     /// </summary>
     public partial class BootScene
     {
@@ -82,6 +83,9 @@ namespace Example
             UIRoomLobbyNavigation lobbyNavigation = scene.LobbyNavigation = Element<UIRoomLobbyNavigation>(lobby, "Navigation");
             lobbyNavigation.Menu = lobby;
             lobbyNavigation.BackButton = Control<dfButton>(lobbyNavigation, "Back");
+            lobby.ChampionCardsScrollList = Control<dfScrollPanel>(lobby, "ChampionCards");
+            lobby.startButton = Control<dfButton>(lobby, "Start");
+            lobby.startButton.Click += lobby.OnStartClick;
             dfAtlas atlas = Child(lobby.gameObject, "MenuAtlas").AddComponent<dfAtlas>();
             atlas.name = "MenuAtlas";
             for (int i = 0; i < 2 * 3; i++)
@@ -119,6 +123,12 @@ namespace Example
         {
             return string.Join("; ", RoomLobby.WestSlots.Concat(RoomLobby.EastSlots)
                 .Select(s => s.PlayerTeam + " " + (s.PlayerSlot + 1) + ": " + s.labelPlayerName.Text + (s.selectedCharBlood.IsVisible ? " (you)" : "")));
+        }
+
+        /// <summary>The lobby's champion cards and its start button as the player sees them.</summary>
+        public string DescribeLobbyCards()
+        {
+            return string.Join(", ", RoomLobby.ChampionCards.Select(c => ((dfButton)c).Text)) + (RoomLobby.startButton.IsVisible ? " | [Start]" : "");
         }
     }
 }

@@ -9,8 +9,9 @@ namespace Example
 {
     /// <summary>
     /// The main menu of the boot scene: the header (the player's panel and the matchmaking panel,
-    /// with the back navigation), the friends panel and the play menu, with the managers they call
-    /// and the popups of the common layout.
+    /// with the back navigation), the friends panel, the play button and the play menu (its first
+    /// child: quick game, custom game), with the managers they call and the popups of the common
+    /// layout.
     /// </summary>
     public partial class BootScene
     {
@@ -18,6 +19,9 @@ namespace Example
         public UIHeader Header;
         public UIMenuNavigation Navigation;
         public UIPlayMenu PlayMenu;
+        public dfButton PlayButton;
+        public dfButton QuickGameButton;
+        public dfButton CustomGameButton;
         public UIMiniFriendsMenu MiniFriends;
         public UITutorialPopup TutorialPopup;
 
@@ -53,6 +57,13 @@ namespace Example
 
             scene.PlayMenu = Menu<UIPlayMenu>(scene, UIMenuType.Play, GameStateType.MainMenu);
             scene.PlayMenu.ParentMenu = main;
+            main.InitialChild = scene.PlayMenu;
+            scene.PlayButton = Control<dfButton>(main, "Play");
+            scene.PlayButton.Click += (control, args) => UIMenuManager.GoToMenu(UIMenuType.Play);
+            scene.QuickGameButton = Control<dfButton>(scene.PlayMenu, "QuickGame");
+            scene.QuickGameButton.Click += scene.PlayMenu.OnQuickGameClick;
+            scene.CustomGameButton = Control<dfButton>(scene.PlayMenu, "CustomGame");
+            scene.CustomGameButton.Click += scene.PlayMenu.OnCustomGameClick;
 
             Component common = scene.Popup.transform.parent;
             scene.TutorialPopup = Element<Assets._OutGame._GUI._Daikon.Popup.UITutorialPopup>(common, "TutorialPopup");

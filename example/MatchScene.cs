@@ -54,7 +54,10 @@ namespace Example
             scene.Root.GetComponentInChildren<SkillManager>(true).skillPrefab = BootScene.Child(scene.Root, "SkillPrefab").AddComponent<Skill>();
 
             scene.Game = BootScene.Child(scene.Root, "GameManager").AddComponent<GameManager>();
-            scene.Game.localHeroName = localHeroName;
+            if (localHeroName != null)
+            {
+                GameManager.localHeroName = localHeroName;
+            }
             scene.Game.westSpawnPoint = WestBase;
             scene.Game.eastSpawnPoint = EastBase;
 

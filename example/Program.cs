@@ -11,6 +11,8 @@ using Assets.game;
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
 using GameServerStandIn;
+using MatchmakingClient;
+using QuickgameData;
 using XmppStandIn;
 using Galmetec.ServerEngine.Client.Model;
 using UnityEngine;
@@ -20,9 +22,10 @@ namespace Example
     /// <summary>
     /// The start: builds the boot scene, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
-    /// main menu's header, the friends panel, the room lobby, the profile's hero grid and a hero's
-    /// equipment page, and the region the probe chooses when the region settings are given); then
-    /// plays an offline match (or with --tutorial the tutorial map) and comes back to the main menu.
+    /// main menu's header, the friends panel, the profile's hero grid and a hero's equipment page,
+    /// and the region the probe chooses when the region settings are given); then plays from the
+    /// play menu (a quick game's search, the room lobby and its start) an offline match (or with
+    /// --tutorial the tutorial map) and comes back to the main menu.
     /// </summary>
     public static class Program
     {
@@ -71,7 +74,7 @@ namespace Example
             }
             Console.WriteLine("Server answered: user #" + profile.UserId + " \"" + profile.Username + "\", account level " + profile.AccountLevel);
             Console.WriteLine("Header: " + scene.DescribeHeader());
-            ShowFriendsAndLobby(scene);
+            ShowFriends(scene);
             ShowProfile(scene);
             if (tutorial)
             {
@@ -103,9 +106,9 @@ namespace Example
 
         /// <summary>
         /// Friends: two players of the server invite the player, who accepts them (one is online,
-        /// the other in a game), and searches and invites a third. Then the room lobby's slots.
+        /// the other in a game), and searches and invites a third.
         /// </summary>
-        private static void ShowFriendsAndLobby(BootScene scene)
+        private static void ShowFriends(BootScene scene)
         {
             string[] names = { "Ronja", "Tarn", "Vesna" };
             for (int i = 0; i < names.Length; i++)
@@ -134,15 +137,37 @@ namespace Example
             EngineLoop.Run(0.1f);
             Console.WriteLine("Search \"Vesna\": " + found.Username + ", level " + found.Level.Text + ", " + found.TextNotification.Text);
             Console.WriteLine("Friends panel: " + scene.DescribeFriends());
-            UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
-            Console.WriteLine("Screen: " + scene.Describe());
-            Console.WriteLine("Room lobby: " + scene.DescribeLobby());
-            UIMenuManager.GoToMenu(UIMenuType.MainMenu);
         }
 
         /// <summary>
-        /// An offline match: the loading state loads the match scene, whose game manager puts the
-        /// local hero and the AI's enemies from the data on the map. The local hero attacks and
+        /// The main menu's play button brings in the play menu. Its quick game searches a match:
+        /// the header shows the matchmaking server's status until the search is cancelled. Its
+        /// custom game brings in the room lobby, where a champion card chooses the hero and the
+        /// start button starts the match.
+        /// </summary>
+        private static void PlayFromTheMenu(BootScene scene)
+        {
+            scene.PlayButton.DoClick();
+            Console.WriteLine("Play clicked; screen: " + scene.Describe());
+            scene.QuickGameButton.DoClick();
+            QuickGameClient.Instance.ReceiveStatus(QuickgameStatus.SEARCHING, 65);
+            EngineLoop.Run(1.05f);
+            Console.WriteLine("Quick game: header " + scene.Header.labelText.Text + " " + scene.Header.labelETAText.Text + "; cancelling");
+            scene.Header.CancelMatchmakingButton.DoMouseDown();
+            Console.WriteLine("Header: " + (scene.Header.panelPlayer.IsVisible ? scene.DescribeHeader() : "matchmaking"));
+            scene.CustomGameButton.DoClick();
+            Console.WriteLine("Custom game clicked; screen: " + scene.Describe());
+            Console.WriteLine("Room lobby: " + scene.DescribeLobby());
+            Console.WriteLine("Champion cards: " + scene.DescribeLobbyCards());
+            dfButton card = (dfButton)scene.RoomLobby.ChampionCards[1];
+            Console.WriteLine("Choosing " + card.Text + ", clicking Start");
+            card.DoClick();
+            scene.RoomLobby.startButton.DoClick();
+        }
+
+        /// <summary>
+        /// An offline match, started from the room lobby: the loading state loads the match scene,
+        /// whose game manager puts the chosen hero and the AI's enemies from the data on the map. The local hero attacks and
         /// casts its skills through the input dispatcher while the HUD shows its panel and the
         /// battle log; when the death match ends, the summary comes and its exit button leaves it.
         /// </summary>
@@ -156,7 +181,7 @@ namespace Example
                     match = MatchScene.Build();
                 }
             };
-            GameStateManager.GoToState(GameStateType.LoadingGame);
+            PlayFromTheMenu(boot);
             EngineLoop.Run(0.1f);
             Console.WriteLine("Game state: " + GameStateManager.Current.Type);
             var local = (Hero)PlayerManager.instance.LocalHero;
@@ -179,7 +204,7 @@ namespace Example
                     int slot = local.Skills.FindIndex(s => s.IsReady && s.Range + s.ExplosionRange > 0f);
                     if (target != null && slot >= 0 && local.HasInRange(target, local.Skills[slot].Range + local.Skills[slot].ExplosionRange))
                     {
-                        PlayerManager.InputDispatcher.UseSkill(slot, new SkillParams { targetEntity = target, targetPosition = target.Position, startPosition = local.Position, endPosition = target.Position });
+                        PlayerManager.InputDispatcher.UseSkill(slot, new SkillParams { targetEntity = target, targetPosition = target.Position, startPosition = local.Position, endPosition = target.Position, points = new[] { local.Position, target.Position } });
                     }
                 }
                 if (tick % 20 == 0 && match.Layout.HudScore != null && !match.Layout.HudScore.IsVisible)

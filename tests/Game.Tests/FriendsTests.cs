@@ -107,7 +107,7 @@ namespace Game.Tests
             FriendsActivity row = Rows<FriendsActivity>(scene.Friends.FriendsList).Single();
 
             row.RemoveFriendButton.DoClick();
-            Assert.Equal("[MainMenu screen] [dialog: Do you want to remove friend: Ronja?]", scene.Describe());
+            Assert.Equal("[MainMenu screen] [Play screen] [dialog: Do you want to remove friend: Ronja?]", scene.Describe());
             Assert.Equal(new[] { "Ronja" }, ChatServer.Instance.Roster("Aria"));
 
             scene.Dialog.Buttons[0].DoClick();

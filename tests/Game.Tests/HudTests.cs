@@ -355,7 +355,7 @@ namespace Game.Tests
             EngineLoop.Run(2f);
             Assert.True(summary.exitButton.Parent.IsVisible);
             summary.exitButton.DoClick();
-            Assert.Equal("[MainMenu screen]", boot.Describe());
+            Assert.Equal("[MainMenu screen] [Play screen]", boot.Describe());
             Assert.Equal(GameStateType.MainMenu, GameStateManager.Current.Type);
             Assert.Empty(PlayerManager.CachedLocalPlayerTeam);
             Assert.Empty(EngineLoop.Exceptions);

@@ -4,6 +4,7 @@ using _GUI._Daikon.Menu;
 using _GUI._Daikon.Menu.Profile;
 using _GUI._Daikon.Popup;
 using Assets._OutGame;
+using Assets._Manager;
 using Example;
 using GameServerStandIn;
 using MatchmakingClient;
@@ -72,7 +73,7 @@ namespace Game.Tests
             }
             LogIn("Aria", scene);
 
-            Assert.Equal("[MainMenu screen]", scene.Describe());
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
             Assert.Equal("Aria", scene.Header.PlayerNameLabel.Text);
             Assert.Equal("3", scene.Header.PlayerLevelLabel.Text);
             Assert.Equal(0.4f, scene.Header.PlayerXPProgressBar.Value, 3);
@@ -146,21 +147,54 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayMenuSearchesAQuickGameOrOpensTheLobbyWhoseStartPlaysTheChosenHero()
+        {
+            BootScene scene = LogIn("Aria");
+            EngineLoop.LevelLoaded += level =>
+            {
+                if (level == "Game")
+                {
+                    MatchScene.Build();
+                }
+            };
+            scene.ProfileButton.DoClick();
+            scene.PlayButton.DoClick();
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
+
+            scene.QuickGameButton.DoClick();
+            QuickGameClient.Instance.ReceiveStatus(QuickgameStatus.FAKE_SEARCHING, 30);
+            Assert.Equal("Extending search for a match...", scene.Header.labelText.Text);
+            scene.Header.CancelMatchmakingButton.DoMouseDown();
+            Assert.False(QuickGameClient.Instance.IsSearching);
+
+            scene.CustomGameButton.DoClick();
+            Assert.Equal("[RoomLobby screen]", scene.Describe());
+            Assert.Equal(3, scene.RoomLobby.ChampionCards.Count);
+            Assert.True(scene.RoomLobby.startButton.IsVisible);
+            scene.RoomLobby.ChampionCards[1].DoClick();
+            scene.RoomLobby.startButton.DoClick();
+            EngineLoop.Run(0.1f);
+            Assert.Equal(GameStateType.PlayingGame, GameStateManager.Current.Type);
+            Assert.Equal("Dryad", PlayerManager.instance.LocalHero.EntityName);
+        }
+
+        [Fact]
         public void BackFromTheRoomLobbyReturnsToThePlayMenuKeepingTheHistory()
         {
             BootScene scene = LogIn("Aria");
             UIMenu details = ChildMenu(scene, "Details");
             details.gameObject.SetActive(true);
             details.BringIn();
-            scene.PlayMenu.BringIn();
             UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
             Assert.Equal("[RoomLobby screen]", scene.Describe());
 
             scene.LobbyNavigation.BackButton.DoMouseDown();
-            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
-            Assert.Same(details, scene.Navigation.LastPushed());
+            Assert.Same(scene.PlayMenu, scene.Navigation.LastPushed());
             Assert.False(UIRoomLobbyNavigation.BackToPlayMenu);
+            scene.Navigation.BackButton.DoMouseDown();
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
 
+            details.BringIn();
             UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
             UIMenuManager.GoToMenu(UIMenuType.MainMenu);
             Assert.Null(scene.Navigation.LastPushed());
@@ -324,7 +358,7 @@ namespace Game.Tests
             BootScene scene = BootScene.Build();
             EngineLoop.Run(0.2f);
 
-            Assert.Equal("[MainMenu screen]", scene.Describe());
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
             Assert.Equal("Aria", scene.Header.PlayerNameLabel.Text);
             Assert.False(PlayerAccount.UseSocial);
         }

@@ -77,6 +77,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RankMenusExitGoesBackToThePlayMenu()
+        {
+            BootScene scene = LogIn("Me");
+            OpenRankMenu(scene);
+            Assert.Equal("[MainMenu screen] [Rank screen]", scene.Describe());
+
+            scene.RankMenu.Exit.DoClick();
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
+        }
+
+        [Fact]
         public void RankArrowsStepBetweenTheFirstAndTheLastRank()
         {
             UIRankMenu menu = OpenRankMenu(LogIn("Me"));

@@ -15,8 +15,11 @@ namespace Assets.game
     /// </summary>
     public class GameManager : Singleton<GameManager>
     {
-        /// <summary>The local player's hero; empty for the first hero used in game.</summary>
-        public string localHeroName;
+        /// <summary>
+        /// The local player's hero, chosen in the room lobby for the next match; empty for the
+        /// first hero used in game.
+        /// </summary>
+        public static string localHeroName;
         public int enemyCount = 2;
         public bool enemiesControlledByAI = true;
         public Vector3 westSpawnPoint;
@@ -47,6 +50,13 @@ namespace Assets.game
                 ((HeroMasterController)hero.Controller).heroAI.IsHeroControlledByAI = enemiesControlledByAI;
             }
             GameStateManager.GoToState(GameStateType.PlayingGame);
+        }
+
+        /// <summary>The lobby's choice is for one match.</summary>
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            localHeroName = null;
         }
 
         public void StartGame()

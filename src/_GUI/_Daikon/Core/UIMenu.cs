@@ -70,7 +70,8 @@ namespace _GUI._Daikon.Core
                 }
             }
             Show();
-            if (CurrentChild == null && initialChild != null)
+            // Not when showing sent the player to another screen (the main menu without a user).
+            if (CurrentChild == null && initialChild != null && IsVisible)
             {
                 initialChild.BringIn();
             }

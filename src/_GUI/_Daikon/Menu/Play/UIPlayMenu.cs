@@ -3,7 +3,7 @@ using MatchmakingClient;
 
 namespace _GUI._Daikon.Menu.Play
 {
-    /// <summary>The play menu, from which the player searches a quick game.</summary>
+    /// <summary>The play menu, from which the player searches a quick game or opens the room lobby.</summary>
     public class UIPlayMenu : UIMenu
     {
         public static UIPlayMenu instance;
@@ -12,6 +12,19 @@ namespace _GUI._Daikon.Menu.Play
         {
             base.Awake();
             instance = this;
+        }
+
+        /// <summary>The quick-game button: searches a match, and the header shows the search.</summary>
+        public void OnQuickGameClick(dfControl control, dfMouseEventArgs mouseEvent)
+        {
+            QuickGameClient.Instance.Search();
+            UIHeader.instance.SwitchType(UIHeaderType.Matchmaking);
+        }
+
+        /// <summary>The custom-game button: the room lobby.</summary>
+        public void OnCustomGameClick(dfControl control, dfMouseEventArgs mouseEvent)
+        {
+            UIMenuManager.GoToMenu(UIMenuType.RoomLobby);
         }
 
         /// <summary>

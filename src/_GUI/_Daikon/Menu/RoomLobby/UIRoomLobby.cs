@@ -3,6 +3,8 @@ using System.Linq;
 using _GUI._Daikon.Core;
 using Assets._Client;
 using Assets._Network;
+using Assets._OutGame;
+using Assets.game;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.LoadBalancing;
 
@@ -50,11 +52,34 @@ namespace _GUI._Daikon.Menu.RoomLobby
         {
             base.Show();
             ShowSlots();
+            ShowChampionCards();
+        }
+
+        /// <summary>A card per hero the player owns; the card clicked chooses the hero for the match.</summary>
+        private void ShowChampionCards()
+        {
+            ChampionCardsScrollList.Clear();
+            ChampionCards.Clear();
+            foreach (Hero hero in PersistentSingleton<InitDataManager>.instance.OutGameHeroes.Where(h => h.IsAvilable && h.IsOwned))
+            {
+                dfButton card = ChampionCardsScrollList.AddControl<dfButton>();
+                card.Text = hero.GetEntityName();
+                string heroName = hero.HeroDefId;
+                card.Click += (control, args) => GameManager.localHeroName = heroName;
+                ChampionCards.Add(card);
+            }
+        }
+
+        /// <summary>The start button, shown to the game master: the match.</summary>
+        public void OnStartClick(dfControl control, dfMouseEventArgs mouseEvent)
+        {
+            GameStateManager.GoToState(GameStateType.LoadingGame);
         }
 
         public void ShowSlots()
         {
             Room room = NetworkManager.instance.CurrentRoom;
+            startButton.IsVisible = NetworkManager.IsGameMaster;
             foreach (PlayerLobbyListItemDaikon slot in WestSlots.Concat(EastSlots))
             {
                 PlayerInfo player = room == null ? null : RoomLobbyLogic.GetPlayerInSlot(room, slot.PlayerTeam, slot.PlayerSlot);
