@@ -3,7 +3,8 @@
 // room; an event one raises reaches each other peer of the room half its own round-trip time plus
 // half the other's later (settable RoundTripTime), on that peer's Service(). The server's clock is
 // the engine's (Time.time). The first peer in the room is its master client. Each peer joining gets
-// an actor number and shows its player name; the room's properties are cleared when it empties.
+// an actor number and shows its player name; one leaving tells the others (Leave, with its actor
+// number); the room's properties are cleared when it empties.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -58,8 +59,10 @@ namespace ExitGames.Client.Photon
             return true;
         }
 
+        /// <summary>Leaves the room; the others get a Leave event with this peer's actor number.</summary>
         public void Disconnect()
         {
+            OpRaiseEvent(LoadBalancing.EventCode.Leave, ActorNr);
             Room.Remove(this);
             _incoming.Clear();
             if (Room.Count == 0)
@@ -108,5 +111,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
     public static class EventCode
     {
         public const byte Join = 255;
+        public const byte Leave = 254;
     }
 }

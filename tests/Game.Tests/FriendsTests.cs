@@ -45,6 +45,14 @@ namespace Game.Tests
             ChatServer.Reset();
         }
 
+        /// <summary>Logs in with the network on: the player's peer is in the room.</summary>
+        private static BootScene LogInOnline()
+        {
+            Reset();
+            NetworkManager.isOfflineMode = false;
+            return LogIn();
+        }
+
         private static T[] Rows<T>(dfControl list) where T : Component
         {
             return list.GetComponentsInChildren<T>();
@@ -223,9 +231,7 @@ namespace Game.Tests
         [Fact]
         public void LobbySlotsShowThePlayersWithTheLocalOneHighlightedBotsAndEmptySlots()
         {
-            Reset();
-            NetworkManager.isOfflineMode = false;
-            BootScene scene = LogIn();
+            BootScene scene = LogInOnline();
             var rival = new PhotonPeer(null) { PlayerName = "Rival" };
             try
             {
@@ -254,6 +260,22 @@ namespace Game.Tests
             {
                 rival.Disconnect();
             }
+        }
+
+        [Fact]
+        public void APlayerLeavingTheRoomFreesHisLobbySlot()
+        {
+            BootScene scene = LogInOnline();
+            var rival = new PhotonPeer(null) { PlayerName = "Rival" };
+            rival.Connect();
+            EngineLoop.Frame();
+            scene.PlayButton.DoClick();
+            scene.CustomGameButton.DoClick();
+            Assert.Equal("Rival", scene.RoomLobby.EastSlots[0].labelPlayerName.Text);
+
+            rival.Disconnect();
+            EngineLoop.Frame();
+            Assert.Equal(LanguageManager.GetLocalizedString(LocalizationKey.POPUP_CONNECTING), scene.RoomLobby.EastSlots[0].labelPlayerName.Text);
         }
     }
 }

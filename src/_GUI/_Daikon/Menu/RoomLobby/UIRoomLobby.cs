@@ -12,8 +12,8 @@ namespace _GUI._Daikon.Menu.RoomLobby
 {
     /// <summary>
     /// The room lobby: a slot per player of each team, showing the room's players where the lobby
-    /// logic seats them (again as players join), its bots, or the free slots; the champion cards in
-    /// their scroll list, and the ready and start buttons.
+    /// logic seats them (again as players join or leave), its bots, or the free slots; the champion
+    /// cards in their scroll list, and the ready and start buttons.
     /// </summary>
     public class UIRoomLobby : UIMenu
     {
@@ -96,7 +96,7 @@ namespace _GUI._Daikon.Menu.RoomLobby
 
         private void OnEvent(EventData photonEvent)
         {
-            if (photonEvent.Code == EventCode.Join && IsVisible)
+            if ((photonEvent.Code == EventCode.Join || photonEvent.Code == EventCode.Leave) && IsVisible)
             {
                 ShowSlots();
             }
