@@ -20,7 +20,8 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// The start: builds the boot scene, runs the frame loop through the login with the name
+    /// The start: builds the boot scene, opens the login screen's quit prompt with Escape and
+    /// answers No, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
     /// main menu's header, the friends panel, the profile's hero grid and a hero's equipment page,
     /// and the region the probe chooses when the region settings are given); then plays from the
@@ -49,6 +50,10 @@ namespace Example
             Console.WriteLine("Language: " + scene.Language.LanguageCode + " (available: " + string.Join(", ", scene.Language.availableLanguages) + ")");
             Console.WriteLine("Screen: " + scene.Describe());
             Console.WriteLine("Suggested name: " + scene.Login.textFieldUsernameMobile.Text);
+            Input.SetKeyDown(KeyCode.Escape);
+            EngineLoop.Frame();
+            Console.WriteLine("Escape pressed; screen: " + scene.Describe() + "; answering No");
+            scene.Popup.Buttons[1].DoClick();
 
             if (args.Length > 0)
             {

@@ -1,5 +1,6 @@
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
+using Assets._Manager;
 using Example;
 using GameServerStandIn;
 using UnityEngine;
@@ -75,6 +76,16 @@ namespace Game.Tests
             scene.Popup.Buttons[0].DoClick();
             Assert.True(EngineLoop.QuitRequested);
             Assert.False(scene.Popup.IsVisible);
+        }
+
+        [Fact]
+        public void EscapeOnTheLoginScreenOpensTheQuitPrompt()
+        {
+            BootScene scene = Boot();
+            Input.SetKeyDown(KeyCode.Escape);
+            EngineLoop.Frame();
+
+            Assert.Equal("[Login screen] [popup: " + LanguageManager.GetLocalizedString(LocalizationKey.POPUP_DO_YOU_WANT_TO_QUIT) + "]", scene.Describe());
         }
 
         [Fact]

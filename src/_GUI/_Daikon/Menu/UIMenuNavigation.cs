@@ -84,10 +84,16 @@ namespace _GUI._Daikon.Menu
         /// <summary>
         /// Back by key is skipped while a dialog or the friends list is open, and at most once per
         /// use of the focus flag. On a pad it first backs out of sections past the first. During
-        /// matchmaking it cancels the search instead.
+        /// matchmaking it cancels the search instead. On the login screen it opens the quit prompt.
         /// </summary>
         public virtual void GoBackByKey()
         {
+            if (UILogin.instance != null && UILogin.instance.IsVisible)
+            {
+                UILogin.instance.ToggleQuitGame();
+                return;
+            }
+
             if (UITutorialDialog.instance.IsVisible || UIDialog.instance.IsVisible || UIMiniFriendsMenu.instance.MiniFriendsMenuContainer.IsVisible)
                 return;
 
