@@ -10,6 +10,7 @@ using Assets._Network.Tools;
 using Assets.game;
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
+using ExitGames.Client.Photon;
 using GameServerStandIn;
 using MatchmakingClient;
 using QuickgameData;
@@ -147,8 +148,8 @@ namespace Example
         /// <summary>
         /// The main menu's play button brings in the play menu. Its quick game searches a match:
         /// the header shows the matchmaking server's status until the search is cancelled. Its
-        /// custom game brings in the room lobby, where a champion card chooses the hero and the
-        /// start button starts the match.
+        /// custom game brings in the room lobby (where another player joins and leaves), where a
+        /// champion card chooses the hero and the start button starts the match.
         /// </summary>
         private static void PlayFromTheMenu(BootScene scene)
         {
@@ -163,6 +164,13 @@ namespace Example
             scene.CustomGameButton.DoClick();
             Console.WriteLine("Custom game clicked; screen: " + scene.Describe());
             Console.WriteLine("Room lobby: " + scene.DescribeLobby());
+            var guest = new PhotonPeer(null) { PlayerName = "Ronja" };
+            guest.Connect();
+            EngineLoop.Frame();
+            Console.WriteLine("Ronja joins the room: " + scene.DescribeLobby());
+            guest.Disconnect();
+            EngineLoop.Frame();
+            Console.WriteLine("Ronja leaves it: " + scene.DescribeLobby());
             Console.WriteLine("Champion cards: " + scene.DescribeLobbyCards());
             dfButton card = (dfButton)scene.RoomLobby.ChampionCards[1];
             Console.WriteLine("Choosing " + card.Text + ", clicking Start");
