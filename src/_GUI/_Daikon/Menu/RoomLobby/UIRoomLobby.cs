@@ -3,6 +3,8 @@ using System.Linq;
 using _GUI._Daikon.Core;
 using Assets._Client;
 using Assets._Network;
+using Assets._OutGame;
+using Assets.game;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.LoadBalancing;
 
@@ -10,8 +12,8 @@ namespace _GUI._Daikon.Menu.RoomLobby
 {
     /// <summary>
     /// The room lobby: a slot per player of each team, showing the room's players where the lobby
-    /// logic seats them (again as players join), its bots, or the free slots; the champion cards in
-    /// their scroll list, and the ready and start buttons.
+    /// logic seats them (again as players join or leave), its bots, or the free slots; the champion
+    /// cards in their scroll list, and the ready and start buttons.
     /// </summary>
     public class UIRoomLobby : UIMenu
     {
@@ -50,11 +52,34 @@ namespace _GUI._Daikon.Menu.RoomLobby
         {
             base.Show();
             ShowSlots();
+            ShowChampionCards();
+        }
+
+        /// <summary>A card per hero the player owns; the card clicked chooses the hero for the match.</summary>
+        private void ShowChampionCards()
+        {
+            ChampionCardsScrollList.Clear();
+            ChampionCards.Clear();
+            foreach (Hero hero in PersistentSingleton<InitDataManager>.instance.OutGameHeroes.Where(h => h.IsAvilable && h.IsOwned))
+            {
+                dfButton card = ChampionCardsScrollList.AddControl<dfButton>();
+                card.Text = hero.GetEntityName();
+                string heroName = hero.HeroDefId;
+                card.Click += (control, args) => GameManager.localHeroName = heroName;
+                ChampionCards.Add(card);
+            }
+        }
+
+        /// <summary>The start button, shown to the game master: the match.</summary>
+        public void OnStartClick(dfControl control, dfMouseEventArgs mouseEvent)
+        {
+            GameStateManager.GoToState(GameStateType.LoadingGame);
         }
 
         public void ShowSlots()
         {
             Room room = NetworkManager.instance.CurrentRoom;
+            startButton.IsVisible = NetworkManager.IsGameMaster;
             foreach (PlayerLobbyListItemDaikon slot in WestSlots.Concat(EastSlots))
             {
                 PlayerInfo player = room == null ? null : RoomLobbyLogic.GetPlayerInSlot(room, slot.PlayerTeam, slot.PlayerSlot);
@@ -71,7 +96,7 @@ namespace _GUI._Daikon.Menu.RoomLobby
 
         private void OnEvent(EventData photonEvent)
         {
-            if (photonEvent.Code == EventCode.Join && IsVisible)
+            if ((photonEvent.Code == EventCode.Join || photonEvent.Code == EventCode.Leave) && IsVisible)
             {
                 ShowSlots();
             }
