@@ -204,6 +204,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SalvagingAWornItemFreesItsSlotForTheNextHero()
+        {
+            BootScene scene = Open();
+            EquipmentSlot armor = scene.Equipment.Slots.First(s => s.ItemType == EquipmentItemType.Armor);
+            Drag(Find(scene, "PlateArmor"), armor.Slot);
+            Drag(Find(scene, "PlateArmor"), scene.Equipment.SalvageRibbon);
+            scene.Dialog.Buttons[1].DoClick();
+            EngineLoop.Frame();
+            Assert.True(armor.Mark.IsVisible);
+
+            scene.Navigation.BackButton.DoMouseDown();
+            scene.ProfileMenu.ProfileCharacterListItems.First(c => c.OutGameHero.HeroDefId == "Dryad").characterButton.DoMouseDown();
+            EngineLoop.Frame();
+            Drag(Find(scene, "ChainMail"), armor.Slot);
+            Assert.Equal(new[] { "ChainMail" }, scene.Equipment.CurrentHero.EquippedItems.Select(i => i.DefId));
+            Assert.False(armor.Mark.IsVisible);
+        }
+
+        [Fact]
         public void NamesTakeTheirTiersColoursAndIconsTheirElementOrGrey()
         {
             BootScene scene = Open(profile: p =>

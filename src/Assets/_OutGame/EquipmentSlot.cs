@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Galmetec.ServerEngine.Client.Model;
 
 namespace Assets._OutGame
@@ -10,6 +11,11 @@ namespace Assets._OutGame
 		public EquipmentItemType ItemType;
 		public dfControl Slot;
 		public dfControl Mark;
-		public bool IsEquipped;
+
+		/// <summary>Taken while an equipped item of the page is in it.</summary>
+		public bool IsEquipped
+		{
+			get { return EquipmentMenu.instance.InventoryDragableItems.Any(item => item.IsEquipped && item.equippedSlot == this); }
+		}
 	}
 }

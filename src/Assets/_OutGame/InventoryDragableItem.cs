@@ -133,7 +133,6 @@ namespace Assets._OutGame
 			}
 			if (equippedSlot != null)
 			{
-				equippedSlot.IsEquipped = false;
 				if (equippedSlot.Mark != null)
 				{
 					equippedSlot.Mark.Show();
@@ -151,7 +150,6 @@ namespace Assets._OutGame
 		{
 			isEquipped = true;
 			equippedSlot = slot;
-			slot.IsEquipped = true;
 			if (slot.Mark != null)
 			{
 				slot.Mark.Hide();
@@ -210,10 +208,6 @@ namespace Assets._OutGame
 
 		public void Remove()
 		{
-			if (equippedSlot != null)
-			{
-				equippedSlot.IsEquipped = false;
-			}
 			Control.Parent.RemoveControl(Control, true);
 		}
 	}
