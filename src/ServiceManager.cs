@@ -35,11 +35,31 @@ public class ServiceManager : PersistentSingleton<ServiceManager>
         ServiceCallbackManager.AddTask(new AsyncTask { TaskMethod = call, Callback = callback, State = state });
     }
 
-    /// <summary>The server grants the bonus once a day: the result is true when granted.</summary>
+    /// <summary>
+    /// The server grants the bonus once a day: the result is true when granted, and the profile
+    /// then takes the reagents the server holds, announced as a received profile (the header shows them).
+    /// </summary>
     public void AddBonusReagents(BonusType type, Action<object, AsyncTask> callback)
     {
         int userId = User.UserId;
-        Optimal(() => UserService.AddBonusReagents(userId, type.ToString()), callback, null);
+        Optimal(() => UserService.AddBonusReagents(userId, type.ToString()), (result, task) =>
+        {
+            if (result is bool && (bool)result)
+            {
+                Optimal(() => UserService.GetUserProfile(userId), OnBonusProfileRecieve, null);
+            }
+            callback(result, task);
+        }, null);
+    }
+
+    private void OnBonusProfileRecieve(object result, AsyncTask task)
+    {
+        UserProfile profile = result as UserProfile;
+        if (profile != null)
+        {
+            OutGameUserProfile.Reagents = profile.Reagents;
+            SetUserProfile(OutGameUserProfile);
+        }
     }
 
     public void SetUserProfile(UserProfile profile)

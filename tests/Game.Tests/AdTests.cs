@@ -51,6 +51,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGrantedBonusReachesTheProfileAndTheHeader()
+        {
+            BootScene scene = RankTests.LogIn("Me");
+            scene.DailyClaimButton.DoClick();
+            EngineLoop.Run(1.1f);
+            Assert.Equal("10", scene.Header.resourceMain.Text);
+            Advertisement.Ready = true;
+            Advertisement.Result = ShowResult.Finished;
+            scene.FreeReagentsButton.DoClick();
+            scene.WatchAdDialog.AdButton.DoClick();
+            EngineLoop.Run(0.1f);
+
+            Assert.Equal("15", scene.Header.resourceMain.Text);
+            Assert.All(ServiceManager.OutGameUserProfile.Reagents, reagent => Assert.Equal(15, reagent.Quantity));
+        }
+
+        [Fact]
         public void ASkippedAdShowsTheFailureAndGrantsNothing()
         {
             UIWatchAdDialog dialog = Open(adReady: true, ShowResult.Skipped);
