@@ -9,12 +9,13 @@ namespace Example
 {
     /// <summary>
     /// The friends and the room lobby of the boot scene: the chat client; in the main menu the
-    /// friends panel (friends, invitations, search) and the mini friends' rows, with the rows'
-    /// templates; a player's profile page; the room lobby with three slots per team.
+    /// friends panel (friends, invitations, search) and the mini friends' rows (opened by the
+    /// header's friends button), with the rows' templates; a player's profile page; the room lobby with three slots per team.
     /// </summary>
     public partial class BootScene
     {
         public UIFriendsMenu Friends;
+        public dfButton FriendsButton;
         public UIAccountMenu Account;
         public UIRoomLobby RoomLobby;
         public UIRoomLobbyNavigation LobbyNavigation;
@@ -64,6 +65,8 @@ namespace Example
             found.InGameStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "InGame");
             found.OfflineStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "Offline");
 
+            scene.FriendsButton = Control<dfButton>(scene.Header.panelPlayer, "Friends");
+            scene.FriendsButton.Click += (control, args) => scene.MiniFriends.Toggle();
             MiniFriendActivity mini = scene.MiniFriends.FriendItemPrefab = Template<MiniFriendActivity>(scene.MiniFriends, "FriendRow");
             mini.FriendNameLabel = Control<dfLabel>(mini, "Name");
             mini.ActiveIconControl = Control<dfSprite>(mini, "Active");
@@ -110,7 +113,7 @@ namespace Example
         {
             return "friends: " + string.Join("; ", Friends.FriendsList.GetComponentsInChildren<FriendsActivity>().Select(f => f.NameLabel.Text + " (" + f.StatusLabel.Text + ", level " + f.Level.Text + ")"))
                 + " | invitations: " + string.Join(", ", Friends.InvitationsList.GetComponentsInChildren<BecomeFriendInvitationListItem>().Select(i => i.UsernameLabel.Text))
-                + " | party panel: " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
+                + " | party panel (" + (MiniFriends.MiniFriendsMenuContainer.IsVisible ? "open" : "closed") + "): " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
                     .Select(m => m.FriendNameLabel.Text + (m.InGameIconControl.IsVisible ? " (in game)" : m.ActiveIconControl.IsVisible ? " (in party)" : "")));
         }
 

@@ -45,6 +45,12 @@ public class UIMiniFriendsMenu : UIElement
         MiniFriendsMenuContainer.Hide();
     }
 
+    /// <summary>The header's friends button opens the list or closes it.</summary>
+    public void Toggle()
+    {
+        MiniFriendsMenuContainer.IsVisible = !MiniFriendsMenuContainer.IsVisible;
+    }
+
     public void Enable()
     {
         Control.Enable();
@@ -88,10 +94,15 @@ public class UIMiniFriendsMenu : UIElement
         return MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>()).FirstOrDefault(row => row != null && row.User == contact);
     }
 
-    /// <summary>A friend who is added or comes online gets a row.</summary>
+    /// <summary>A friend who is added or comes online gets a row; one who goes offline leaves the party.</summary>
     private void OnContactShown(XmppContact contact)
     {
-        if (contact.Status == XmppStatus.Offline || FindRow(contact) != null)
+        if (contact.Status == XmppStatus.Offline)
+        {
+            RemoveFriendFromParty(contact);
+            return;
+        }
+        if (FindRow(contact) != null)
         {
             return;
         }

@@ -221,6 +221,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheHeadersFriendsButtonOpensTheMiniFriendsAndAFriendGoingOfflineLeavesTheParty()
+        {
+            Reset();
+            Friend("Ronja");
+            BootScene scene = LogIn();
+            dfControl container = scene.MiniFriends.MiniFriendsMenuContainer;
+            Assert.False(container.IsVisible);
+            scene.FriendsButton.DoClick();
+            Assert.True(container.IsVisible);
+            container.Controls.Single().GetComponent<MiniFriendActivity>().MainPanel.DoClick();
+            Assert.Equal("Ronja", scene.MiniFriends.Party.Single().Name);
+
+            ChatServer.Instance.SetPresence("Ronja", Presence.Offline);
+            Assert.Empty(scene.MiniFriends.Party);
+            Assert.Empty(container.Controls);
+            scene.FriendsButton.DoClick();
+            Assert.False(container.IsVisible);
+        }
+
+        [Fact]
         public void LobbySlotsShowThePlayersWithTheLocalOneHighlightedBotsAndEmptySlots()
         {
             Reset();
