@@ -10,7 +10,8 @@ namespace Example
     /// <summary>
     /// The friends and the room lobby of the boot scene: the chat client; in the main menu the
     /// friends panel (friends, invitations, search) and the mini friends' rows (opened by the
-    /// header's friends button), with the rows' templates; a player's profile page; the room lobby with three slots per team.
+    /// header's friends button), with the rows' templates; a player's profile page with its stats
+    /// rows; the room lobby with three slots per team.
     /// </summary>
     public partial class BootScene
     {
@@ -80,6 +81,14 @@ namespace Example
             account.NameLabel = Control<dfLabel>(account, "Name");
             account.LevelLabel = Control<dfLabel>(account, "Level");
             account.Avatar = Control<dfTextureSprite>(account, "Avatar");
+            account.StatsList = Control<dfScrollPanel>(account, "Stats");
+            GameObject prefabs = Child(account.gameObject, "Prefabs");
+            prefabs.SetActive(false);
+            UIAccountStatsItem stats = Element<UIAccountStatsItem>(prefabs.transform, "StatsRow");
+            stats.nameLabel = Control<dfLabel>(stats, "Name");
+            stats.valueLabel = Control<dfLabel>(stats, "Value");
+            stats.valueLabel.RelativePosition = new Vector3(300, 0);
+            account.StatsItemPrefab = stats.gameObject;
 
             UIRoomLobby lobby = scene.RoomLobby = Menu<UIRoomLobby>(scene, UIMenuType.RoomLobby, GameStateType.MainMenu);
             UIRoomLobbyNavigation lobbyNavigation = scene.LobbyNavigation = Element<UIRoomLobbyNavigation>(lobby, "Navigation");
@@ -115,6 +124,13 @@ namespace Example
                 + " | invitations: " + string.Join(", ", Friends.InvitationsList.GetComponentsInChildren<BecomeFriendInvitationListItem>().Select(i => i.UsernameLabel.Text))
                 + " | party panel (" + (MiniFriends.MiniFriendsMenuContainer.IsVisible ? "open" : "closed") + "): " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
                     .Select(m => m.FriendNameLabel.Text + (m.InGameIconControl.IsVisible ? " (in game)" : m.ActiveIconControl.IsVisible ? " (in party)" : "")));
+        }
+
+        /// <summary>A player's profile page as the player sees it: name, level and the stats rows.</summary>
+        public string DescribeAccount()
+        {
+            return Account.NameLabel.Text + ", level " + Account.LevelLabel.Text + " | " + string.Join(", ", Account.StatsList.Controls.Select(c => c.GetComponent<UIAccountStatsItem>())
+                .Select(row => row.nameLabel.Text.TrimEnd('.') + " " + row.valueLabel.Text));
         }
 
         /// <summary>The lobby's slots as the player sees them.</summary>

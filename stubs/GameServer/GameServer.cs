@@ -361,6 +361,7 @@ namespace GameServerStandIn
                 ["UserId"] = profile["UserId"],
                 ["Username"] = profile["Username"],
                 ["AccountLevel"] = profile["AccountLevel"],
+                ["AccountExperience"] = profile["AccountExperience"] ?? 0,
                 ["Avatar"] = profile["Avatar"] ?? "",
                 ["MatchCount"] = profile["MatchCount"] ?? 0,
                 ["Rank"] = profile["Rank"] ?? -1,

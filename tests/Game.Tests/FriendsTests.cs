@@ -7,6 +7,7 @@ using Assets.game;
 using ExitGames.Client.Photon;
 using Example;
 using GameServerStandIn;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using XmppStandIn;
 using Xunit;
@@ -119,10 +120,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProfileButtonOpensTheFriendsProfile()
+        public void ProfileButtonOpensTheFriendsProfileWithTheTotalsItHolds()
         {
             Reset();
             Friend("Ronja", Presence.Online, 7);
+            JObject ronja = RankTests.Player("Ronja", -1, wins: 5);
+            ronja["MatchCount"] = 12;
+            ronja["AccountExperience"] = 3120;
             BootScene scene = LogIn();
 
             Rows<FriendsActivity>(scene.Friends.FriendsList).Single().ProfileButton.DoClick();
@@ -131,6 +135,7 @@ namespace Game.Tests
             Assert.Equal("Ronja", scene.Account.NameLabel.Text);
             Assert.Equal("7", scene.Account.LevelLabel.Text);
             Assert.Equal("avatar_mage", scene.Account.Avatar.Texture.name);
+            Assert.Equal("Ronja, level 7 | Total Matches: 12, Total Wins: 5, Total Experience: 3120", scene.DescribeAccount());
         }
 
         [Fact]

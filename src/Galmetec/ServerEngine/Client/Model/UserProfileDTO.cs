@@ -9,6 +9,8 @@ namespace Galmetec.ServerEngine.Client.Model
 
         public int AccountLevel { get; set; }
 
+        public int AccountExperience { get; set; }
+
         public string Avatar { get; set; }
 
         public int MatchCount { get; set; }
