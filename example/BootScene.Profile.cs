@@ -4,6 +4,7 @@ using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu;
 using _GUI._Daikon.Menu.Champion;
 using _GUI._Daikon.Menu.Profile;
+using Assets._GUI._Daikon.Menu.Shop;
 using Assets._OutGame;
 using Galmetec.ServerEngine.Client.Model;
 using UnityEngine;
@@ -14,8 +15,9 @@ namespace Example
     /// <summary>
     /// The profile of the boot scene, reached by the main menu's profile button: the hero grid
     /// (role tabs, page arrows), the hero's menu with its equipment page (hero slots, inventory
-    /// grid 8 x 7 cells of 50, page ribbons, salvage and overflow ribbons), the shop it sends to,
-    /// the item colours and the prefabs the pages instantiate.
+    /// grid 8 x 7 cells of 50, page ribbons, salvage and overflow ribbons), the shop it sends to
+    /// (product ribbons and the selected product), the item colours and the prefabs the pages
+    /// instantiate.
     /// </summary>
     public partial class BootScene
     {
@@ -86,6 +88,18 @@ namespace Example
             scene.Shop = Menu<UIShopMenu>(scene, UIMenuType.ShopMenu, GameStateType.MainMenu);
             scene.Shop.ParentMenu = main;
             scene.Shop.HeroLabel = Control<dfLabel>(scene.Shop, "Hero");
+            scene.Shop.RibbonsContainer = Control<dfPanel>(scene.Shop, "Ribbons");
+            scene.Shop.ProductNameLabel = Control<dfLabel>(scene.Shop, "ProductName");
+            scene.Shop.ProductReagentsLabel = Control<dfLabel>(scene.Shop, "ProductReagents");
+            scene.Shop.ProductPriceLabel = Control<dfLabel>(scene.Shop, "ProductPrice");
+            GameObject shopRibbon = Child(prefabs, "ShopRibbon");
+            shopRibbon.AddComponent<dfButton>();
+            UIShopSkinRibbon shopRibbonItem = shopRibbon.AddComponent<UIShopSkinRibbon>();
+            shopRibbonItem.Ribbon = Control<dfSprite>(shopRibbonItem, "Ribbon");
+            shopRibbonItem.Ribbon.SpriteName = "shop_ribbon";
+            shopRibbonItem.ActiveRibbon = Control<dfSprite>(shopRibbonItem, "Active");
+            shopRibbonItem.Number = Control<dfLabel>(shopRibbonItem, "Number");
+            scene.Shop.RibbonPrefab = shopRibbon;
 
             CharacterMenuScreen character = scene.CharacterMenu = Menu<CharacterMenuScreen>(scene, UIMenuType.Character, GameStateType.MainMenu);
             character.ParentMenu = main;
@@ -164,6 +178,14 @@ namespace Example
             var cards = ProfileMenu.CharactersList.Controls.Where(c => c.IsVisible).Select(c => c.GetComponent<ProfileCharacterListItem>());
             return "page " + (ProfileMenu.actualPage + 1) + ": " + string.Join(", ", cards.Where(c => c != null).Select(c => c.nameLabel.Text + (c.lockMark.IsVisible ? " (locked)" : "")))
                 + (ProfileMenu.PagesChanger.nextButton.IsVisible ? ", next page ->" : "");
+        }
+
+        /// <summary>The shop as the player sees it: the hero, the ribbons (the selected one marked) and the selected product.</summary>
+        public string DescribeShop()
+        {
+            var ribbons = Shop.RibbonsContainer.Controls.Select(c => c.GetComponent<UIShopSkinRibbon>()).Select(r => r.Number.Text + (r.ActiveRibbon.IsVisible ? " (selected)" : ""));
+            return Shop.HeroLabel.Text + " | ribbons " + string.Join(", ", ribbons) + " | " + Shop.ProductNameLabel.Text + ", " + Shop.ProductReagentsLabel.Text + " reagents, store price "
+                + (Shop.ProductPriceLabel.Text.Length > 0 ? Shop.ProductPriceLabel.Text : "(not listed)");
         }
 
         /// <summary>The equipment page as the player sees it: the hero, its slots and the page of the inventory shown.</summary>

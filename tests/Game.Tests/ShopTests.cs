@@ -38,6 +38,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheShopOpenedFromTheProfileShowsARibbonPerProductAndTheSelectedOnesPrices()
+        {
+            BootScene scene = EquipmentTests.LogIn();
+            Store.Products["inventory.page"] = new StoreProduct { Price = "$1.99" };
+            scene.Shop.Products.Add(new InventoryPage());
+            scene.ProfileButton.DoClick();
+            scene.ProfileMenu.ProfileCharacterListItems[1].characterButton.DoMouseDown();
+            scene.Popup.Buttons[1].DoClick();
+            Assert.Equal("Swordsman | ribbons 1 (selected), 2 | Inventory Expander!, 150 reagents, store price $1.99", scene.DescribeShop());
+
+            scene.Shop.RibbonsContainer.Controls[1].DoClick();
+            Assert.Equal("Swordsman | ribbons 1, 2 (selected) | Inventory Expander!, 150 reagents, store price $1.99", scene.DescribeShop());
+        }
+
+        [Fact]
         public void AProductShowsItsNameItsStorePriceAndItsReagents()
         {
             EngineLoop.Reset();
