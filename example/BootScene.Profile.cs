@@ -180,6 +180,22 @@ namespace Example
                 + (ProfileMenu.PagesChanger.nextButton.IsVisible ? ", next page ->" : "");
         }
 
+        /// <summary>An item's control on the equipment page.</summary>
+        public InventoryDragableItem FindItem(string defId)
+        {
+            return Equipment.InventoryDragableItems.First(i => i && i.Item.DefId == defId);
+        }
+
+        /// <summary>Picks the item up and drops it at x, y of the target control, as the player drags it.</summary>
+        public static void Drag(InventoryDragableItem item, dfControl target, float x = 0, float y = 0)
+        {
+            item.Control.DoMouseDown();
+            Rect to = target.GetScreenRect(), parent = item.Control.Parent.GetScreenRect();
+            item.Control.RelativePosition = new Vector3(to.x + x - parent.x, to.y + y - parent.y);
+            item.Control.DoMouseUp();
+            EngineLoop.Frame();
+        }
+
         /// <summary>The shop as the player sees it: the hero, the ribbons (the selected one marked) and the selected product.</summary>
         public string DescribeShop()
         {

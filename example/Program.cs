@@ -13,7 +13,10 @@ using _GUI._Daikon.Menu;
 using GameServerStandIn;
 using XmppStandIn;
 using Galmetec.ServerEngine.Client.Model;
+using Billing;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 
 namespace Example
 {
@@ -21,7 +24,8 @@ namespace Example
     /// The start: builds the boot scene, runs the frame loop through the login with the name
     /// given as the first argument (or the suggested one), and prints what the player sees (the
     /// main menu's header, the friends panel, the room lobby, the profile's hero grid and a hero's
-    /// equipment page, and the region the probe chooses when the region settings are given); then
+    /// equipment page, and the region the probe chooses when the region settings are given), the
+    /// out-of-match jobs (ad bonus, salvage, shop, a friend's account page, mini friends); then
     /// plays an offline match (or with --tutorial the tutorial map) and comes back to the main menu.
     /// </summary>
     public static class Program
@@ -73,6 +77,7 @@ namespace Example
             Console.WriteLine("Header: " + scene.DescribeHeader());
             ShowFriendsAndLobby(scene);
             ShowProfile(scene);
+            ShowOutOfMatch(scene);
             if (tutorial)
             {
                 PlayTutorial();
@@ -102,6 +107,79 @@ namespace Example
         }
 
         /// <summary>
+        /// Out of the match: the ad bonus reaching the header; a worn item salvaged frees its slot
+        /// for the next hero; the shop opened from the profile for a hero the player lacks, with its
+        /// ribbons; a friend's account page with its stats rows; the mini friends panel opened by
+        /// the header's friends button, and a friend in the party going offline.
+        /// </summary>
+        private static void ShowOutOfMatch(BootScene scene)
+        {
+            if (scene.DailyReward.IsVisible)
+            {
+                Console.WriteLine("Daily reward window open; header reagents " + scene.Header.resourceMain.Text + "; claiming");
+                scene.DailyClaimButton.DoClick();
+                EngineLoop.Run(1.1f);
+            }
+            Console.WriteLine("Header: " + scene.DescribeHeader());
+            Advertisement.Ready = true;
+            Advertisement.Result = ShowResult.Finished;
+            scene.FreeReagentsButton.DoClick();
+            scene.WatchAdDialog.AdButton.DoClick();
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Ad watched to the end (reward shown: " + scene.WatchAdDialog.RewardControl.IsVisible + "); header: " + scene.DescribeHeader()
+                + "; profile reagents " + string.Join(", ", ServiceManager.OutGameUserProfile.Reagents.Select(r => r.Type + " " + r.Quantity)));
+            scene.WatchAdDialog.Hide();
+
+            scene.ProfileButton.DoClick();
+            scene.ProfileMenu.ProfileCharacterListItems.First(c => c.OutGameHero.HeroDefId == "Troll").characterButton.DoMouseDown();
+            EngineLoop.Run(0.1f);
+            Assets._OutGame.EquipmentSlot armor = scene.Equipment.Slots.First(s => s.ItemType == EquipmentItemType.Armor);
+            BootScene.Drag(scene.FindItem("PlateArmor"), armor.Slot);
+            Console.WriteLine("Plate Armor worn: " + scene.DescribeEquipment().Split(" | ")[1]);
+            BootScene.Drag(scene.FindItem("PlateArmor"), scene.Equipment.SalvageRibbon);
+            Console.WriteLine("Dropped on the salvage ribbon: " + scene.Describe() + "; confirming");
+            scene.Dialog.Buttons[1].DoClick();
+            EngineLoop.Run(0.1f);
+            Console.WriteLine("Salvaged: " + scene.DescribeEquipment().Split(" | ")[1] + "; header reagents " + scene.Header.resourceMain.Text);
+            scene.Navigation.BackButton.DoMouseDown();
+            scene.ProfileMenu.ProfileCharacterListItems.First(c => c.OutGameHero.HeroDefId == "Dryad").characterButton.DoMouseDown();
+            EngineLoop.Run(0.1f);
+            BootScene.Drag(scene.FindItem("ChainMail"), armor.Slot);
+            Console.WriteLine("Dryad wears Chain Mail: " + scene.DescribeEquipment().Split(" | ")[1]);
+            scene.Navigation.BackButton.DoMouseDown();
+            EngineLoop.Run(0.1f);
+
+            Store.Products["inventory.page"] = new StoreProduct { Id = "inventory.page", Price = "$1.99", PriceValue = 1.99m, Currency = "USD" };
+            Console.WriteLine("The device's store lists inventory.page at $1.99");
+            scene.ProfileMenu.ProfileCharacterListItems.First(c => c.OutGameHero.HeroDefId == "Swordsman").characterButton.DoMouseDown();
+            Console.WriteLine("Swordsman (locked): " + scene.Describe() + "; going to the shop");
+            scene.Popup.Buttons[1].DoClick();
+            Console.WriteLine("Screen: " + scene.Describe());
+            Console.WriteLine("Shop: " + scene.DescribeShop());
+            scene.Shop.RibbonsContainer.Controls[0].DoClick();
+            Console.WriteLine("Ribbon 1 clicked: " + scene.DescribeShop());
+            scene.Navigation.BackButton.DoMouseDown();
+            UIMenuManager.GoToMenu(UIMenuType.MainMenu);
+            EngineLoop.Run(0.1f);
+
+            scene.Friends.FriendsList.GetComponentsInChildren<FriendsActivity>().First(f => f.Username == "Ronja").ProfileButton.DoClick();
+            Console.WriteLine("Screen: " + scene.Describe());
+            Console.WriteLine("Account page: " + scene.DescribeAccount());
+            scene.Navigation.BackButton.DoMouseDown();
+
+            string MiniFriends() => scene.DescribeFriends().Split(" | ")[2] + "; party: " + string.Join(", ", scene.MiniFriends.Party.Select(c => c.Name));
+            scene.FriendsButton.DoClick();
+            Console.WriteLine("Header's friends button clicked: " + MiniFriends());
+            scene.MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>()).First(m => m.Username == "Ronja").MainPanel.DoClick();
+            Console.WriteLine("Ronja clicked: " + MiniFriends());
+            ChatServer.Instance.SetPresence("Ronja", Presence.Offline);
+            Console.WriteLine("Ronja goes offline: " + MiniFriends());
+            scene.FriendsButton.DoClick();
+            Console.WriteLine("Header's friends button clicked: " + MiniFriends());
+            EngineLoop.Run(0.1f);
+        }
+
+        /// <summary>
         /// Friends: two players of the server invite the player, who accepts them (one is online,
         /// the other in a game), and searches and invites a third. Then the room lobby's slots.
         /// </summary>
@@ -113,6 +191,9 @@ namespace Example
                 string name = names[i];
                 GameServer.Instance.LoginByDeviceId(name + "-device", name);
                 GameServer.Instance.Users.Last()["Profile"]["AccountLevel"] = 3 + i;
+                GameServer.Instance.Users.Last()["Profile"]["AccountExperience"] = UserProfile.GetAccountLevelExpRequired(3 + i) + 120;
+                GameServer.Instance.Users.Last()["Profile"]["MatchCount"] = 20 + 5 * i;
+                GameServer.Instance.Users.Last()["Profile"]["OverallMatchStatistics"] = new JObject { ["TotalWins"] = 11 + i };
                 ChatServer.Instance.SetPresence(name, name == "Tarn" ? Presence.Playing : Presence.Online);
                 if (name != "Vesna")
                 {

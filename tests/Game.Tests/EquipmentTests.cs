@@ -46,17 +46,12 @@ namespace Game.Tests
 
         private static InventoryDragableItem Find(BootScene scene, string defId)
         {
-            return scene.Equipment.InventoryDragableItems.First(i => i && i.Item.DefId == defId);
+            return scene.FindItem(defId);
         }
 
-        /// <summary>Picks the item up and drops it at x, y of the target control.</summary>
         private static void Drag(InventoryDragableItem item, dfControl target, float x = 0, float y = 0)
         {
-            item.Control.DoMouseDown();
-            Rect to = target.GetScreenRect(), parent = item.Control.Parent.GetScreenRect();
-            item.Control.RelativePosition = new Vector3(to.x + x - parent.x, to.y + y - parent.y);
-            item.Control.DoMouseUp();
-            EngineLoop.Frame();
+            BootScene.Drag(item, target, x, y);
         }
 
         private static void DragToCell(BootScene scene, string defId, int x, int y)
