@@ -167,15 +167,15 @@ namespace Example
             Console.WriteLine("Account page: " + scene.DescribeAccount());
             scene.Navigation.BackButton.DoMouseDown();
 
-            string MiniFriends() => scene.DescribeFriends().Split(" | ")[2] + "; party: " + string.Join(", ", scene.MiniFriends.Party.Select(c => c.Name));
+            Func<string> miniFriends = () => scene.DescribeFriends().Split(" | ")[2] + "; party: " + string.Join(", ", scene.MiniFriends.Party.Select(c => c.Name));
             scene.FriendsButton.DoClick();
-            Console.WriteLine("Header's friends button clicked: " + MiniFriends());
+            Console.WriteLine("Header's friends button clicked: " + miniFriends());
             scene.MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>()).First(m => m.Username == "Ronja").MainPanel.DoClick();
-            Console.WriteLine("Ronja clicked: " + MiniFriends());
+            Console.WriteLine("Ronja clicked: " + miniFriends());
             ChatServer.Instance.SetPresence("Ronja", Presence.Offline);
-            Console.WriteLine("Ronja goes offline: " + MiniFriends());
+            Console.WriteLine("Ronja goes offline: " + miniFriends());
             scene.FriendsButton.DoClick();
-            Console.WriteLine("Header's friends button clicked: " + MiniFriends());
+            Console.WriteLine("Header's friends button clicked: " + miniFriends());
             EngineLoop.Run(0.1f);
         }
 
