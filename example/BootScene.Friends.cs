@@ -9,13 +9,15 @@ namespace Example
 {
     /// <summary>
     /// The friends and the room lobby of the boot scene: the chat client; in the main menu the
-    /// friends panel (friends, invitations, search) and the mini friends' rows, with the rows'
-    /// templates; a player's profile page; the room lobby with three slots per team, the champion
-    /// cards' list and the start button.
+    /// friends panel (friends, invitations, search) and the mini friends' rows (opened by the
+    /// header's friends button), with the rows' templates; a player's profile page with its stats
+    /// rows; the room lobby with three slots per team, the champion cards' list and the start
+    /// button.
     /// </summary>
     public partial class BootScene
     {
         public UIFriendsMenu Friends;
+        public dfButton FriendsButton;
         public UIAccountMenu Account;
         public UIRoomLobby RoomLobby;
         public UIRoomLobbyNavigation LobbyNavigation;
@@ -65,6 +67,8 @@ namespace Example
             found.InGameStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "InGame");
             found.OfflineStatusControl = Control<dfSprite>(found.OnlineStatusPanel, "Offline");
 
+            scene.FriendsButton = Control<dfButton>(scene.Header.panelPlayer, "Friends");
+            scene.FriendsButton.Click += (control, args) => scene.MiniFriends.Toggle();
             MiniFriendActivity mini = scene.MiniFriends.FriendItemPrefab = Template<MiniFriendActivity>(scene.MiniFriends, "FriendRow");
             mini.FriendNameLabel = Control<dfLabel>(mini, "Name");
             mini.ActiveIconControl = Control<dfSprite>(mini, "Active");
@@ -78,6 +82,14 @@ namespace Example
             account.NameLabel = Control<dfLabel>(account, "Name");
             account.LevelLabel = Control<dfLabel>(account, "Level");
             account.Avatar = Control<dfTextureSprite>(account, "Avatar");
+            account.StatsList = Control<dfScrollPanel>(account, "Stats");
+            GameObject prefabs = Child(account.gameObject, "Prefabs");
+            prefabs.SetActive(false);
+            UIAccountStatsItem stats = Element<UIAccountStatsItem>(prefabs.transform, "StatsRow");
+            stats.nameLabel = Control<dfLabel>(stats, "Name");
+            stats.valueLabel = Control<dfLabel>(stats, "Value");
+            stats.valueLabel.RelativePosition = new Vector3(300, 0);
+            account.StatsItemPrefab = stats.gameObject;
 
             UIRoomLobby lobby = scene.RoomLobby = Menu<UIRoomLobby>(scene, UIMenuType.RoomLobby, GameStateType.MainMenu);
             UIRoomLobbyNavigation lobbyNavigation = scene.LobbyNavigation = Element<UIRoomLobbyNavigation>(lobby, "Navigation");
@@ -114,8 +126,15 @@ namespace Example
         {
             return "friends: " + string.Join("; ", Friends.FriendsList.GetComponentsInChildren<FriendsActivity>().Select(f => f.NameLabel.Text + " (" + f.StatusLabel.Text + ", level " + f.Level.Text + ")"))
                 + " | invitations: " + string.Join(", ", Friends.InvitationsList.GetComponentsInChildren<BecomeFriendInvitationListItem>().Select(i => i.UsernameLabel.Text))
-                + " | party panel: " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
+                + " | party panel (" + (MiniFriends.MiniFriendsMenuContainer.IsVisible ? "open" : "closed") + "): " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
                     .Select(m => m.FriendNameLabel.Text + (m.InGameIconControl.IsVisible ? " (in game)" : m.ActiveIconControl.IsVisible ? " (in party)" : "")));
+        }
+
+        /// <summary>A player's profile page as the player sees it: name, level and the stats rows.</summary>
+        public string DescribeAccount()
+        {
+            return Account.NameLabel.Text + ", level " + Account.LevelLabel.Text + " | " + string.Join(", ", Account.StatsList.Controls.Select(c => c.GetComponent<UIAccountStatsItem>())
+                .Select(row => row.nameLabel.Text.TrimEnd('.') + " " + row.valueLabel.Text));
         }
 
         /// <summary>The lobby's slots as the player sees them.</summary>

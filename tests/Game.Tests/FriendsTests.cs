@@ -7,6 +7,7 @@ using Assets.game;
 using ExitGames.Client.Photon;
 using Example;
 using GameServerStandIn;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using XmppStandIn;
 using Xunit;
@@ -127,10 +128,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProfileButtonOpensTheFriendsProfile()
+        public void ProfileButtonOpensTheFriendsProfileWithTheTotalsItHolds()
         {
             Reset();
             Friend("Ronja", Presence.Online, 7);
+            JObject ronja = RankTests.Player("Ronja", -1, wins: 5);
+            ronja["MatchCount"] = 12;
+            ronja["AccountExperience"] = 3120;
             BootScene scene = LogIn();
 
             Rows<FriendsActivity>(scene.Friends.FriendsList).Single().ProfileButton.DoClick();
@@ -139,6 +143,7 @@ namespace Game.Tests
             Assert.Equal("Ronja", scene.Account.NameLabel.Text);
             Assert.Equal("7", scene.Account.LevelLabel.Text);
             Assert.Equal("avatar_mage", scene.Account.Avatar.Texture.name);
+            Assert.Equal("Ronja, level 7 | Total Matches: 12, Total Wins: 5, Total Experience: 3120", scene.DescribeAccount());
         }
 
         [Fact]
@@ -226,6 +231,26 @@ namespace Game.Tests
             ChatServer.Instance.SetPresence("Ulf", Presence.Online);
             ChatServer.Instance.SetPresence("Tarn", Presence.Offline);
             Assert.Equal(new[] { "Ronja", "Ulf" }, container.Controls.Select(c => c.GetComponent<MiniFriendActivity>().Username));
+        }
+
+        [Fact]
+        public void TheHeadersFriendsButtonOpensTheMiniFriendsAndAFriendGoingOfflineLeavesTheParty()
+        {
+            Reset();
+            Friend("Ronja");
+            BootScene scene = LogIn();
+            dfControl container = scene.MiniFriends.MiniFriendsMenuContainer;
+            Assert.False(container.IsVisible);
+            scene.FriendsButton.DoClick();
+            Assert.True(container.IsVisible);
+            container.Controls.Single().GetComponent<MiniFriendActivity>().MainPanel.DoClick();
+            Assert.Equal("Ronja", scene.MiniFriends.Party.Single().Name);
+
+            ChatServer.Instance.SetPresence("Ronja", Presence.Offline);
+            Assert.Empty(scene.MiniFriends.Party);
+            Assert.Empty(container.Controls);
+            scene.FriendsButton.DoClick();
+            Assert.False(container.IsVisible);
         }
 
         [Fact]
