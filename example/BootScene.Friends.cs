@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu.RoomLobby;
@@ -11,8 +12,8 @@ namespace Example
     /// The friends and the room lobby of the boot scene: the chat client; in the main menu the
     /// friends panel (friends, invitations, search) and the mini friends' rows (opened by the
     /// header's friends button), with the rows' templates; a player's profile page with its stats
-    /// rows; the room lobby with three slots per team, the champion cards' list and the start
-    /// button.
+    /// rows; the room lobby with three slots per team, and the pad's two sections: the champion
+    /// cards' list, and the start button with the ready button (hidden).
     /// </summary>
     public partial class BootScene
     {
@@ -96,8 +97,17 @@ namespace Example
             lobbyNavigation.Menu = lobby;
             lobbyNavigation.BackButton = Control<dfButton>(lobbyNavigation, "Back");
             lobby.ChampionCardsScrollList = Control<dfScrollPanel>(lobby, "ChampionCards");
-            lobby.startButton = Control<dfButton>(lobby, "Start");
+            UISection lobbyButtons = Element<UISection>(lobby, "Buttons");
+            lobby.startButton = Control<dfButton>(lobbyButtons, "Start");
             lobby.startButton.Click += lobby.OnStartClick;
+            lobby.readyButton = Control<dfButton>(lobbyButtons, "Ready");
+            lobby.readyButton.Hide();
+            lobby.startButton.gameObject.AddComponent<UISectionControl>();
+            lobby.readyButton.gameObject.AddComponent<UISectionControl>();
+            UIRoomLobbySectionNavigation lobbySections = lobby.gameObject.AddComponent<UIRoomLobbySectionNavigation>();
+            lobbySections.sections = new[] { lobby.ChampionCardsScrollList.gameObject.AddComponent<UISection>(), lobbyButtons };
+            lobbySections.PreviousSectionButtonTypes = new List<PadController.ControllerButtons>();
+            lobbySections.NextSectionButtonTypes = new List<PadController.ControllerButtons>();
             dfAtlas atlas = Child(lobby.gameObject, "MenuAtlas").AddComponent<dfAtlas>();
             atlas.name = "MenuAtlas";
             for (int i = 0; i < 2 * 3; i++)

@@ -14,10 +14,10 @@ namespace Example
 {
     /// <summary>
     /// The profile of the boot scene, reached by the main menu's profile button: the hero grid
-    /// (role tabs, page arrows), the hero's menu with its equipment page (hero slots, inventory
-    /// grid 8 x 7 cells of 50, page ribbons, salvage and overflow ribbons), the shop it sends to
-    /// (product ribbons and the selected product), the item colours and the prefabs the pages
-    /// instantiate.
+    /// (role tabs, page arrows), the hero's menu (role tabs that the pad's shoulder buttons step)
+    /// with its equipment page (hero slots, inventory grid 8 x 7 cells of 50, page ribbons, salvage
+    /// and overflow ribbons), the shop it sends to (product ribbons and the selected product), the
+    /// item colours and the prefabs the pages instantiate.
     /// </summary>
     public partial class BootScene
     {
@@ -104,6 +104,12 @@ namespace Example
             CharacterMenuScreen character = scene.CharacterMenu = Menu<CharacterMenuScreen>(scene, UIMenuType.Character, GameStateType.MainMenu);
             character.ParentMenu = main;
             profile.onCharacterClickMenu = character;
+            FilterPanel roles = character.filterPanel = Element<FilterPanel>(character, "Roles");
+            roles.leftFilter = Control<dfCheckbox>(roles, "Power");
+            roles.middleFilter = Control<dfCheckbox>(roles, "Range");
+            roles.rightFilter = Control<dfCheckbox>(roles, "Melee");
+            roles.leftFilter.GroupContainer = roles.middleFilter.GroupContainer = roles.rightFilter.GroupContainer = roles.GetComponent<dfControl>();
+            character.gameObject.AddComponent<UICharacterMenuSectionNavigation>();
             character.CharacterNameLabel = Control<dfLabel>(character, "Name");
             character.CharacterNameSlot = Control<dfSprite>(character, "NamePlate");
             character.HeroModel = Child(character.gameObject, "HeroModel");

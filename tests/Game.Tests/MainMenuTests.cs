@@ -179,6 +179,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnThePadTheLobbyRingsTheChampionCardsFromTheLastAndItsNextSectionIsTheStartButton()
+        {
+            BootScene scene = LogIn("Aria");
+            InputManager.InputType = InputType.Pad;
+            scene.CustomGameButton.DoClick();
+            EngineLoop.Frame();
+            List<dfControl> cards = scene.RoomLobby.ChampionCards;
+            Assert.Same(cards[2], dfGUIManager.ActiveControl);
+            Assert.Same(cards[2], cards[0].GetComponent<UISectionControl>().SelectOnLeft);
+
+            Press(KeyCode.JoystickButton0);
+            Assert.Same(scene.RoomLobby.startButton, dfGUIManager.ActiveControl);
+        }
+
+        [Fact]
         public void BackFromTheRoomLobbyReturnsToThePlayMenuKeepingTheHistory()
         {
             BootScene scene = LogIn("Aria");
@@ -289,39 +304,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShoulderButtonsCycleTheFilterTabsAndWrapAround()
+        public void ShoulderButtonsCycleTheCharacterPagesFilterTabsAndWrapAround()
         {
-            Boot();
+            BootScene scene = EquipmentTests.Open();
             InputManager.InputType = InputType.Pad;
-            GameObject go = new GameObject("CharacterMenu");
-            go.SetActive(false);
-            go.AddComponent<dfPanel>().Hide();
-            UICharacterMenu menu = go.AddComponent<UICharacterMenu>();
-            menu.filterPanel = BootScene.Child(go, "Filters").AddComponent<FilterPanel>();
-            dfPanel group = menu.filterPanel.gameObject.AddComponent<dfPanel>();
-            dfCheckbox Tab(string name)
-            {
-                dfCheckbox tab = BootScene.Child(group.gameObject, name).AddComponent<dfCheckbox>();
-                tab.GroupContainer = group;
-                return tab;
-            }
-            menu.filterPanel.leftFilter = Tab("Left");
-            menu.filterPanel.middleFilter = Tab("Middle");
-            menu.filterPanel.rightFilter = Tab("Right");
-            var navigation = go.AddComponent<UICharacterMenuSectionNavigation>();
-            navigation.PreviousSectionButtonTypes = new List<PadController.ControllerButtons>();
-            navigation.NextSectionButtonTypes = new List<PadController.ControllerButtons>();
-            go.SetActive(true);
-            menu.filterPanel.middleFilter.IsChecked = true;
-            menu.Show();
+            FilterPanel tabs = scene.CharacterMenu.filterPanel;
 
             Press(KeyCode.JoystickButton4);
-            Assert.True(menu.filterPanel.leftFilter.IsChecked);
-            Press(KeyCode.JoystickButton4);
-            Assert.True(menu.filterPanel.rightFilter.IsChecked);
+            Assert.Equal(new[] { false, false, true }, new[] { tabs.leftFilter.IsChecked, tabs.middleFilter.IsChecked, tabs.rightFilter.IsChecked });
             Press(KeyCode.JoystickButton5);
-            Assert.True(menu.filterPanel.leftFilter.IsChecked);
-            Assert.False(menu.filterPanel.rightFilter.IsChecked);
+            Assert.Equal(new[] { true, false, false }, new[] { tabs.leftFilter.IsChecked, tabs.middleFilter.IsChecked, tabs.rightFilter.IsChecked });
         }
 
         [Fact]

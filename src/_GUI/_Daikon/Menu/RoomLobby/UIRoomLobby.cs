@@ -50,9 +50,9 @@ namespace _GUI._Daikon.Menu.RoomLobby
 
         public override void Show()
         {
+            ShowChampionCards();
             base.Show();
             ShowSlots();
-            ShowChampionCards();
         }
 
         /// <summary>A card per hero the player owns; the card clicked chooses the hero for the match.</summary>
@@ -64,6 +64,7 @@ namespace _GUI._Daikon.Menu.RoomLobby
             {
                 dfButton card = ChampionCardsScrollList.AddControl<dfButton>();
                 card.Text = hero.GetEntityName();
+                card.gameObject.AddComponent<UISectionControl>();
                 string heroName = hero.HeroDefId;
                 card.Click += (control, args) => GameManager.localHeroName = heroName;
                 ChampionCards.Add(card);
