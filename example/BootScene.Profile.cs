@@ -58,10 +58,7 @@ namespace Example
             profile.ambientSparks = Child(profile.gameObject, "Sparks").AddComponent<ParticleSystem>();
             profile.placeholderChars = new List<string> { "Vampire", "Golem", "Siren" };
             profile.DisableWhenTurningPage = new List<dfControl>();
-            FilterPanel filters = profile.filterPanel = Element<FilterPanel>(profile, "Roles");
-            filters.leftFilter = Control<dfCheckbox>(filters, "Power");
-            filters.middleFilter = Control<dfCheckbox>(filters, "Range");
-            filters.rightFilter = Control<dfCheckbox>(filters, "Melee");
+            profile.filterPanel = RoleTabs(profile);
             PageChanger pager = profile.PagesChanger = Element<PageChanger>(profile, "Pages");
             pager.ProfileMenu = profile;
             pager.previousButton = Control<dfButton>(pager, "Previous");
@@ -104,10 +101,7 @@ namespace Example
             CharacterMenuScreen character = scene.CharacterMenu = Menu<CharacterMenuScreen>(scene, UIMenuType.Character, GameStateType.MainMenu);
             character.ParentMenu = main;
             profile.onCharacterClickMenu = character;
-            FilterPanel roles = character.filterPanel = Element<FilterPanel>(character, "Roles");
-            roles.leftFilter = Control<dfCheckbox>(roles, "Power");
-            roles.middleFilter = Control<dfCheckbox>(roles, "Range");
-            roles.rightFilter = Control<dfCheckbox>(roles, "Melee");
+            FilterPanel roles = character.filterPanel = RoleTabs(character);
             roles.leftFilter.GroupContainer = roles.middleFilter.GroupContainer = roles.rightFilter.GroupContainer = roles.GetComponent<dfControl>();
             character.gameObject.AddComponent<UICharacterMenuSectionNavigation>();
             character.CharacterNameLabel = Control<dfLabel>(character, "Name");
@@ -168,6 +162,16 @@ namespace Example
             var tutorialPopup = (Assets._OutGame._GUI._Daikon.Popup.UITutorialPopup)scene.TutorialPopup;
             tutorialPopup.Text = Control<dfLabel>(tutorialPopup, "Text");
             tutorialPopup.OkButton = Control<dfButton>(tutorialPopup, "OK");
+        }
+
+        /// <summary>A menu's three role tabs: power, range, melee.</summary>
+        private static FilterPanel RoleTabs(UIMenu menu)
+        {
+            FilterPanel filters = Element<FilterPanel>(menu, "Roles");
+            filters.leftFilter = Control<dfCheckbox>(filters, "Power");
+            filters.middleFilter = Control<dfCheckbox>(filters, "Range");
+            filters.rightFilter = Control<dfCheckbox>(filters, "Melee");
+            return filters;
         }
 
         private static T Place<T>(Component parent, string name, float x, float y, float width, float height) where T : dfControl
