@@ -131,13 +131,16 @@ namespace Example
             return row;
         }
 
-        /// <summary>The friends panel's rows, the invitations and the mini friends' rows as the player sees them.</summary>
+        /// <summary>
+        /// The friends panel's rows, the invitations and the mini friends' rows as the player sees
+        /// them; a row's marks are read from its friend, as the closed panel shows no icon.
+        /// </summary>
         public string DescribeFriends()
         {
             return "friends: " + string.Join("; ", Friends.FriendsList.GetComponentsInChildren<FriendsActivity>().Select(f => f.NameLabel.Text + " (" + f.StatusLabel.Text + ", level " + f.Level.Text + ")"))
                 + " | invitations: " + string.Join(", ", Friends.InvitationsList.GetComponentsInChildren<BecomeFriendInvitationListItem>().Select(i => i.UsernameLabel.Text))
                 + " | party panel (" + (MiniFriends.MiniFriendsMenuContainer.IsVisible ? "open" : "closed") + "): " + string.Join(", ", MiniFriends.MiniFriendsMenuContainer.Controls.Select(c => c.GetComponent<MiniFriendActivity>())
-                    .Select(m => m.FriendNameLabel.Text + (m.InGameIconControl.IsVisible ? " (in game)" : m.ActiveIconControl.IsVisible ? " (in party)" : "")));
+                    .Select(m => m.FriendNameLabel.Text + (m.User.Status == XmppStatus.Playing ? " (in game)" : MiniFriends.Party.Contains(m.User) ? " (in party)" : "")));
         }
 
         /// <summary>A player's profile page as the player sees it: name, level and the stats rows.</summary>

@@ -45,6 +45,11 @@ namespace Example
             scene.Login.buttonOK = Child(scene.Login.panelMobile.gameObject, "OK").AddComponent<dfButton>();
             scene.Login.buttonOK.Click += scene.Login.OnOK;
             scene.Login.panelMobile.Hide();
+            // The login's own back navigation: Escape there opens the quit prompt.
+            UIMenuNavigation loginNavigation = Element<UIMenuNavigation>(scene.Login, "Navigation");
+            loginNavigation.Menu = scene.Login;
+            loginNavigation.BackButton = Control<dfButton>(loginNavigation, "Back");
+            loginNavigation.BackButton.Hide();
 
             GameObject common = Child(scene.Root, "CommonLayout");
             UICommonLayout commonLayout = common.AddComponent<UICommonLayout>();

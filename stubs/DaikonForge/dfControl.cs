@@ -83,9 +83,10 @@ public class dfControl : MonoBehaviour
         set { _languageManager = value; }
     }
 
+    // A control inside a hidden parent is hidden too; setting it changes the control's own flag.
     public bool IsVisible
     {
-        get { return _isVisible; }
+        get { return _isVisible && (Parent == null || Parent.IsVisible); }
         set
         {
             if (_isVisible == value)

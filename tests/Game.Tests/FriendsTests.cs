@@ -213,6 +213,7 @@ namespace Game.Tests
             Friend("Tarn");
             Friend("Ulf", Presence.Offline);
             BootScene scene = LogIn();
+            scene.FriendsButton.DoClick();
             dfControl container = scene.MiniFriends.MiniFriendsMenuContainer;
             MiniFriendActivity Row(string name) => container.Controls.Select(c => c.GetComponent<MiniFriendActivity>()).Single(r => r.Username == name);
             Assert.Equal(new[] { "Ronja", "Tarn" }, container.Controls.Select(c => c.GetComponent<MiniFriendActivity>().Username));

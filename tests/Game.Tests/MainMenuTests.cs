@@ -194,6 +194,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InTheLobbyEscapeGoesBackAndOnThePadBFirstReturnsToTheCardsThenGoesBack()
+        {
+            BootScene scene = LogIn("Aria");
+            scene.CustomGameButton.DoClick();
+            EngineLoop.Frame();
+            Press(KeyCode.Escape);
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
+
+            InputManager.InputType = InputType.Pad;
+            scene.CustomGameButton.DoClick();
+            EngineLoop.Frame();
+            UIRoomLobbySectionNavigation sections = scene.RoomLobby.GetComponent<UIRoomLobbySectionNavigation>();
+            Press(KeyCode.JoystickButton0);
+            Assert.Equal(1, sections.CurrentSection);
+            Press(KeyCode.JoystickButton1);
+            Assert.Equal(0, sections.CurrentSection);
+            Assert.Equal("[RoomLobby screen]", scene.Describe());
+            Press(KeyCode.JoystickButton1);
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
+        }
+
+        [Fact]
         public void BackFromTheRoomLobbyReturnsToThePlayMenuKeepingTheHistory()
         {
             BootScene scene = LogIn("Aria");

@@ -10,12 +10,6 @@ namespace _GUI._Daikon.Menu.RoomLobby
     {
         public static bool BackToPlayMenu;
 
-        /// <summary>Only while the lobby shows do its back button and keys act.</summary>
-        public override bool IsVisible
-        {
-            get { return base.IsVisible && Menu != null && Menu.IsVisible; }
-        }
-
         public override void GoBack()
         {
             BackToPlayMenu = true;
