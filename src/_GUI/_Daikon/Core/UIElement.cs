@@ -22,7 +22,7 @@ namespace _GUI._Daikon.Core
             }
         }
 
-        public virtual bool IsVisible
+        public bool IsVisible
         {
             get { return Control != null && Control.IsVisible; }
         }
