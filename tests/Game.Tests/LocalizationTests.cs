@@ -102,13 +102,18 @@ namespace Game.Tests
         {
             BootScene scene = Boot();
             BootScene.Child(scene.Root, "HUD").AddComponent<dfLanguageManager>();
+            int loaded = 0;
+            LanguageManager.LanguageLoaded += () => loaded++;
+            // The shipped file is too short to be taken; it is not asked for again.
+            scene.Language.LoadLangauge(true, dfLanguageCode.RU);
+            EngineLoop.Run(0.1f);
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             string file = Path.Combine(dir, "Data", "languages6", "RU.csv");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "KEY,RU\nPOPUP_CONNECTING,Подключение\n" + string.Concat(Enumerable.Range(0, 3000).Select(i => "PAD" + i + ",padding padding padding padding\n")));
             UpdateManager.baseDataUrl = new Uri(dir + "/").AbsoluteUri;
-            int loaded = 0;
-            LanguageManager.LanguageLoaded += () => loaded++;
+            EngineLoop.Run(0.1f);
+            Assert.Equal(0, loaded);
             scene.Language.LoadLangauge(true, dfLanguageCode.RU);
             EngineLoop.Run(0.1f);
             Assert.Equal(1, loaded);

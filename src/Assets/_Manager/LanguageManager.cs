@@ -742,8 +742,7 @@ namespace Assets._Manager
 
 		/// <summary>
 		/// Forced-load callback. The text must be longer than 90000 characters to be accepted.
-		/// Shorter text, including a cached copy, is treated as corrupted and the load is requested
-		/// again with the same arguments.
+		/// Shorter text, including a cached copy, is treated as corrupted and not loaded.
 		/// </summary>
 		private void OnForceLocalizationDownload(string url, WWW www)
 		{
@@ -778,8 +777,9 @@ namespace Assets._Manager
 				}
 				else
 				{
-					Debug.LogWarning("Language file is corrupted! Redownloading...");
-					LoadLangauge(currentForceLoad, currentLanguageCode);
+					// The server's file changes only daily, so downloading it again would bring the
+					// same text.
+					Debug.LogWarning("Language file is corrupted!");
 				}
 			}
 			else
