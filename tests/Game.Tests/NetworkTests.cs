@@ -128,6 +128,16 @@ namespace Game.Tests
             sender.Clear();
             peer.UpdateProperties(sender.modified);
             Assert.Equal(0, peer.Count);
+
+            // A removal still unsent when the list is cleared reaches the peer too.
+            sender.Add("d");
+            sender.Add("e");
+            peer.UpdateProperties(sender.modified);
+            sender.modified.Clear();
+            sender.RemoveAt(0);
+            sender.Clear();
+            peer.UpdateProperties(sender.modified);
+            Assert.Equal(0, peer.Count);
         }
 
         [Fact]

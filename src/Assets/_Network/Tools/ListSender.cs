@@ -27,8 +27,8 @@ namespace Assets._Network.Tools
 
         public void Clear()
         {
-            modified.Clear();
-            // Every existing key is recorded as null so the peer removes them all.
+            // Every existing key is recorded as null so the peer removes them all; the nulls
+            // already recorded for removed keys stay.
             foreach (var pair in list.internalDictionary)
             {
                 modified[pair.Key] = null;
