@@ -1072,8 +1072,8 @@ namespace Assets._Manager
 			var locNumber = -1;
 			foreach (Match matchElement in regexMatches)
 			{
-				int.TryParse(matchElement.Groups[descNumLocKey].Value, out locNumber);
-				if (locNumber < 0)
+				// A placeholder that is not a number is left as it is.
+				if (!int.TryParse(matchElement.Groups[descNumLocKey].Value, out locNumber) || locNumber < 0)
 				{
 					continue;
 				}
