@@ -108,6 +108,7 @@ namespace Assets._Network.Tools
                     request.Timeout = 2000;
                     var response = (HttpWebResponse)request.GetResponse();
                     timer.Stop();
+                    response.Close();
                     return timer.Elapsed.TotalMilliseconds;
                 }
                 catch (Exception e)
