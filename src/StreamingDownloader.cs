@@ -53,11 +53,10 @@ public class StreamingDownloader : IDisposable
         // The host may carry a port (host:port); port 80 otherwise.
         Uri address = new Uri("http://" + host);
         IPAddress ipAddress;
-        // A host name resolves to the first address returned; an IPv6-only result will not match
-        // the InterNetwork socket.
+        // A host name resolves to its first IPv4 address, to match the InterNetwork socket.
         if (!IPAddress.TryParse(address.Host, out ipAddress))
         {
-            ipAddress = Dns.GetHostAddresses(address.Host)[0];
+            ipAddress = Array.Find(Dns.GetHostAddresses(address.Host), a => a.AddressFamily == AddressFamily.InterNetwork);
         }
 
         EndPoint remoteEP = new IPEndPoint(ipAddress, address.Port);
