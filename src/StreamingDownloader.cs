@@ -28,7 +28,16 @@ public class StreamingDownloader : IDisposable
 
         if (startDownload)
         {
-            StartDownload();
+            // A failed start closes the socket here, since the caller gets no object to dispose.
+            try
+            {
+                StartDownload();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
     }
 
@@ -143,7 +152,10 @@ public class StreamingDownloader : IDisposable
 
     public void Dispose()
     {
-        client.Close();
+        if (client != null)
+        {
+            client.Close();
+        }
     }
 
     /// <summary>
