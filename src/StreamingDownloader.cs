@@ -195,8 +195,10 @@ public class StreamingDownloader : IDisposable
 
         public override byte[] ReadBytes(int count)
         {
-            read += count;
-            return base.ReadBytes(count);
+            // Counts the bytes returned, which are fewer than asked at the end of the stream.
+            var result = base.ReadBytes(count);
+            read += result.Length;
+            return result;
         }
 
         public override string ReadString()
