@@ -676,6 +676,8 @@ namespace Assets._Manager
 
         private dfLanguageCode currentLanguageCode;
         private bool currentForceLoad;
+        // Set while a corrupted forced file is asked for again, so that it is asked for once.
+        private bool redownloadingCorruptedFile;
 
 		/// <summary>
 		/// On success, the list is cached under "LanguagesAvailable". On failure, the cached copy
@@ -742,7 +744,9 @@ namespace Assets._Manager
 
 		/// <summary>
 		/// Forced-load callback. The text must be longer than 90000 characters to be accepted.
-		/// Shorter text, including a cached copy, is treated as corrupted and not loaded.
+		/// Shorter text, including a cached copy, is treated as corrupted and the load is requested
+		/// again once with the same arguments; the server's file changes only daily, so a second
+		/// short copy is not loaded.
 		/// </summary>
 		private void OnForceLocalizationDownload(string url, WWW www)
 		{
@@ -760,6 +764,7 @@ namespace Assets._Manager
 					}
 					
 					_isLanguageFileLoaded = true;
+					redownloadingCorruptedFile = false;
 					// The list of managers is kept so that OnLanguageLoadedToDfLanguageManager can
 					// tell when the last one has finished.
 					_localDFLanguageManagers = FindObjectsOfType<dfLanguageManager>().ToList();
@@ -775,10 +780,15 @@ namespace Assets._Manager
 					// place, because it resolves through the same tables.
 					PersistentSingleton<InitDataManager>.instance.LoadLocalizationData();
 				}
+				else if (!redownloadingCorruptedFile)
+				{
+					redownloadingCorruptedFile = true;
+					Debug.LogWarning("Language file is corrupted! Redownloading...");
+					LoadLangauge(currentForceLoad, currentLanguageCode);
+				}
 				else
 				{
-					// The server's file changes only daily, so downloading it again would bring the
-					// same text.
+					redownloadingCorruptedFile = false;
 					Debug.LogWarning("Language file is corrupted!");
 				}
 			}
