@@ -124,6 +124,12 @@ namespace ScriptableSkills
 
         private void SpawnCage()
         {
+            // A channel already finished, e.g. by death within the first second, spawns no cage.
+            if (skillEndTime <= 0f)
+            {
+                return;
+            }
+
             var entities = QuadTreeFinder.FindCircle(targetPos.ToVec2XZ(),
                 skillParent.ExplosionRange);
 

@@ -409,6 +409,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GoldenCageOfAWitchDeadWithinItsFirstSecondSpawnsNoCage()
+        {
+            Hero raven = Match("RavenWitch", -6f);
+            Use(2, V(-6), 0.1f);
+            raven.Controller.HandleHit(10000f, _enemy, null);
+            EngineLoop.Run(1f);
+            Assert.Equal(0f, Lost(_enemy));
+            Assert.True(CameraController.instance.enabled && !BarShown);
+        }
+
+        [Fact]
         public void OmniTurnsTheAttackToTheNearestOtherEnemy()
         {
             Hero raven = Match("RavenWitch", -6f);
