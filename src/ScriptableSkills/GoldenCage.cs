@@ -79,6 +79,8 @@ namespace ScriptableSkills
             customSwipes = (int)CustomizationValue(2);
 
             skillParent.WorkTime += customWorkTime;
+            selfSilence.activeTime += customWorkTime;
+            selfRoot.activeTime += customWorkTime;
             maxSwipeCount += customSwipes;
         }
 

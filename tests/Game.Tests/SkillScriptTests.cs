@@ -420,6 +420,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GoldenCagesWorkTimeTalentRootsAndSilencesTheWitchForTheLongerChannel()
+        {
+            Hero raven = Match("RavenWitch", -6f);
+            raven.GetSkill(2).customization = new[] { 0f, 2f };
+            raven.GetSkill(2).PostInitialize();
+            Use(2, V(-6), 5f);
+            Assert.True(raven.HasBoost(BoostType.Snare) && raven.IsSilenced && BarShown);
+            EngineLoop.Run(1.1f);
+            Assert.False(raven.HasBoost(BoostType.Snare) || raven.IsSilenced || BarShown);
+        }
+
+        [Fact]
         public void OmniTurnsTheAttackToTheNearestOtherEnemy()
         {
             Hero raven = Match("RavenWitch", -6f);
