@@ -33,6 +33,8 @@ namespace ScriptableSkills
 		public override bool Activate () {
 			
 			healFactor = CalcStr ( healFactorStr );
+			// A Mini flask halves the heal, e.g. a factor of 0.3 becomes 0.15.
+			if( flask == PotionFlask.Mini ) { healFactor *= 0.5f; }
 			
 			// Self-heal, e.g. a factor of 0.3 on 1000 max life restores 300.
 			hero.Controller.HandleSupport ( hero.MaxLife * healFactor, hero, skillParent );

@@ -511,6 +511,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMiniGreenHealingPotionHealsHalf()
+        {
+            Hero troll = Match("Troll", 5f);
+            InitDataManager.instance.GetSkillByName("GreenHealingPotion").statistics.First(s => s.type == SkillDescriptionStatisticType.PotionFlask).value = "Mini";
+            troll.Controller.HandleHit(600f, _enemy, null);
+            float life = troll.Life;
+            UseItem(troll, "GreenHealingPotion");
+            Assert.Equal(life + 0.15f * 850f, troll.Life, 2);
+        }
+
+        [Fact]
         public void BlackthornNCoffeeRaisesAbilityPowerAndSpeedForEightSeconds()
         {
             Hero dryad = Match("Dryad", 5f);
