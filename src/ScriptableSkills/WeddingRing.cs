@@ -67,7 +67,7 @@ namespace ScriptableSkills
         public override bool Activate(Vector3 pos)
         {
             dmgDealt = 0f;
-            dmg = ScaleToAP(CalcStr(dmgStr));
+            dmg = ScaleToAP(CalcStr(dmgStr)) * customDmg;
             dmgRaven = ScaleToAP(CalcStr(dmgRavenStr));
             slowFactor = CalcStr(slowFactorStr);
 

@@ -378,6 +378,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WeddingRingsDamageTalentRaisesItsShakes()
+        {
+            Hero raven = Match("RavenWitch", -6f);
+            raven.GetSkill(1).customization = new[] { 0.5f };
+            raven.GetSkill(1).PostInitialize();
+            Use(1, V(-6f, 3f), 1.05f);
+            Assert.Equal(Magic(34.5f * 1.5f), Lost(_enemy), 2);
+        }
+
+        [Fact]
         public void GoldenCageRootsTheWitchThenCagesHitsAndBindsEnemiesAndEachSwipeHitsAgain()
         {
             Hero raven = Match("RavenWitch", -6f);
