@@ -57,9 +57,8 @@ namespace ScriptableSkills
             var enemyList = EntityManager.instance.GetEntitiesOfType(EType.MOBA);
             foreach (Entity enemy in enemyList)
             {
-                // Every MOBA entity other than the hero is slowed by a third of its base move
-                // speed, with no team check.
-                if (enemy.Id != hero.Id)
+                // Every MOBA entity of another team is slowed by a third of its base move speed.
+                if (enemy.EntityTeam != hero.EntityTeam)
                 {
                     slow.val = -0.33f * ((Mover)enemy).MoveSpeedBaseValue;
                     enemy.Controller.HandleEntityBoost(slow);

@@ -234,6 +234,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WorldBreakLeavesTheAlliesSpeed()
+        {
+            Match("Swordsman", -7f);
+            Hero ally = Ally("Dryad", V(-8f, 2f));
+            Use(3, V(0), 0.2f);
+            Assert.Equal(5f, ally.MoveSpeed);
+        }
+
+        [Fact]
         public void DaggerOfThornsStopsAtTheFirstEnemyAndTheDryadSightSharpensAttacksFromAfar()
         {
             Hero dryad = Match("Dryad", -4f);
