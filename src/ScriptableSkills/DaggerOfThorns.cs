@@ -32,7 +32,7 @@ namespace ScriptableSkills
         }
         public override void PostInitialize()
         {
-            // Delayed by one second, so attacks started before then meet a null dryadSightBoost.
+            // Delayed by one second, so attacks started before then get no dryad sight.
             skillParent.RunFunAfterTime(
                 new Skill.AfterTimeRunFun(InitDryadSight),
                 1f);
@@ -62,7 +62,7 @@ namespace ScriptableSkills
         {
             // Attacking from beyond 5.5 units grants bonus attack of 15% of base damage; e.g. base
             // 60 gives 9.
-            if (target != null && !hero.HasInRange(target, 5.5f))
+            if (target != null && dryadSightBoost != null && !hero.HasInRange(target, 5.5f))
             {
                 dryadSightBoost.val = 0.15f * hero.DamageBase;
                 hero.Controller.HandleEntityBoost(dryadSightBoost);

@@ -184,7 +184,7 @@ namespace ScriptableSkills
 					);
 					// Adds Autodestroy when the prefab lacks it, so the marker disappears when the
 					// trap ends.
-					var autoDestroy = fxObject.GetComponent<Autodestroy>() ?? fxObject.gameObject.AddComponent<Autodestroy>();
+					var autoDestroy = fxObject.GetOrAddComponent<Autodestroy>();
 					autoDestroy.liveTime = this.puzzleEndTime - Time.time;
 
 					if (
