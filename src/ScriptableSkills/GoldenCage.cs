@@ -79,6 +79,8 @@ namespace ScriptableSkills
             customSwipes = (int)CustomizationValue(2);
 
             skillParent.WorkTime += customWorkTime;
+            selfSilence.activeTime += customWorkTime;
+            selfRoot.activeTime += customWorkTime;
             maxSwipeCount += customSwipes;
         }
 
@@ -124,6 +126,12 @@ namespace ScriptableSkills
 
         private void SpawnCage()
         {
+            // A channel already finished, e.g. by death within the first second, spawns no cage.
+            if (skillEndTime <= 0f)
+            {
+                return;
+            }
+
             var entities = QuadTreeFinder.FindCircle(targetPos.ToVec2XZ(),
                 skillParent.ExplosionRange);
 

@@ -234,6 +234,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WorldBreakLeavesTheAlliesSpeed()
+        {
+            Match("Swordsman", -7f);
+            Hero ally = Ally("Dryad", V(-8f, 2f));
+            Use(3, V(0), 0.2f);
+            Assert.Equal(5f, ally.MoveSpeed);
+        }
+
+        [Fact]
         public void DaggerOfThornsStopsAtTheFirstEnemyAndTheDryadSightSharpensAttacksFromAfar()
         {
             Hero dryad = Match("Dryad", -4f);
@@ -378,6 +387,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WeddingRingsDamageTalentRaisesItsShakes()
+        {
+            Hero raven = Match("RavenWitch", -6f);
+            raven.GetSkill(1).customization = new[] { 0.5f };
+            raven.GetSkill(1).PostInitialize();
+            Use(1, V(-6f, 3f), 1.05f);
+            Assert.Equal(Magic(34.5f * 1.5f), Lost(_enemy), 2);
+        }
+
+        [Fact]
         public void GoldenCageRootsTheWitchThenCagesHitsAndBindsEnemiesAndEachSwipeHitsAgain()
         {
             Hero raven = Match("RavenWitch", -6f);
@@ -406,6 +425,29 @@ namespace Game.Tests
             _enemy.MoveTargetPosition = V(10);
             EngineLoop.Run(2.5f);
             Assert.InRange(_enemy.Position.x, -3.1f, -2.9f);
+        }
+
+        [Fact]
+        public void GoldenCageOfAWitchDeadWithinItsFirstSecondSpawnsNoCage()
+        {
+            Hero raven = Match("RavenWitch", -6f);
+            Use(2, V(-6), 0.1f);
+            raven.Controller.HandleHit(10000f, _enemy, null);
+            EngineLoop.Run(1f);
+            Assert.Equal(0f, Lost(_enemy));
+            Assert.True(CameraController.instance.enabled && !BarShown);
+        }
+
+        [Fact]
+        public void GoldenCagesWorkTimeTalentRootsAndSilencesTheWitchForTheLongerChannel()
+        {
+            Hero raven = Match("RavenWitch", -6f);
+            raven.GetSkill(2).customization = new[] { 0f, 2f };
+            raven.GetSkill(2).PostInitialize();
+            Use(2, V(-6), 5f);
+            Assert.True(raven.HasBoost(BoostType.Snare) && raven.IsSilenced && BarShown);
+            EngineLoop.Run(1.1f);
+            Assert.False(raven.HasBoost(BoostType.Snare) || raven.IsSilenced || BarShown);
         }
 
         [Fact]
@@ -485,6 +527,17 @@ namespace Game.Tests
             Assert.Equal(life + 0.45f * 850f, troll.Life, 2);
             Assert.Equal(850f * 0.0375f, troll.BoostSum(BoostType.LifeRegen), 2);
             Assert.Equal(300f * 0.0375f, troll.BoostSum(BoostType.ManaRegen), 2);
+        }
+
+        [Fact]
+        public void AMiniGreenHealingPotionHealsHalf()
+        {
+            Hero troll = Match("Troll", 5f);
+            InitDataManager.instance.GetSkillByName("GreenHealingPotion").statistics.First(s => s.type == SkillDescriptionStatisticType.PotionFlask).value = "Mini";
+            troll.Controller.HandleHit(600f, _enemy, null);
+            float life = troll.Life;
+            UseItem(troll, "GreenHealingPotion");
+            Assert.Equal(life + 0.15f * 850f, troll.Life, 2);
         }
 
         [Fact]
