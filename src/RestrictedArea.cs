@@ -52,8 +52,9 @@ public class RestrictedArea : MonoBehaviour
 	private void Update()
 	{
 
-		// Runs every checkInterval seconds, but on every frame while input is disabled.
-		if (lastCheck + checkInterval > Time.time && InputManager.instance.enabled) return;
+		// Runs every checkInterval seconds, but not while input is disabled: a lock checks again when
+		// it ends.
+		if (lastCheck + checkInterval > Time.time || !InputManager.instance.enabled) return;
 
 		lastCheck = Time.time;
 		CheckHeroPosition();

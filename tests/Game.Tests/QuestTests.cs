@@ -274,6 +274,23 @@ namespace Game.Tests
             Assert.True(MathSupport.IsInPoly(area.areaPoints.Select(p => new Vector2(p.position.x, p.position.z)).ToArray(), new Vector2(hero.Position.x, hero.Position.z)));
         }
 
+        [Fact]
+        public void AHeroHeldOutsideTheRestrictedAreaIsLockedOnceSoTheMessageEndsWithTheLock()
+        {
+            Hero hero = MatchTests.StartMatch();
+            Area(-14f, -6f).enabled = true;
+            // Outside from the first check at 0.5 s until 1 s.
+            for (int i = 0; i < 60; i++)
+            {
+                hero.Position = new Vector3(-5f, 0f, 0f);
+                EngineLoop.Frame();
+            }
+            Assert.False(InputOn);
+            EngineLoop.Run(1.6f);
+            Assert.True(InputOn);
+            Assert.Equal("", Message);
+        }
+
         private static EntityActivator[] Activators(int count) =>
             Enumerable.Range(0, count).Select(i => New<EntityActivator>(new Vector3(-20f, 0f, 30f + 3 * i), a => a.name = "PowerUp" + i)).ToArray();
 
