@@ -47,7 +47,7 @@ public class ChannelingHUDItem : MonoBehaviour
 		_finishTime = Time.time + _channelingTime; 
 
 		// Rounds up, so 2.3 seconds shows "3". The label never reads 0 while time remains.
-		TimeLabel.Text = Mathf.CeilToInt(_channelingTime).ToString();
+		TimeLabel.Text = Mathf.CeilToInt(_channelingTime - _forcedProgress).ToString();
 	}
 
 	public void Update()
@@ -58,7 +58,7 @@ public class ChannelingHUDItem : MonoBehaviour
 			// frame first.
 			if(ProgressBar.Value < 1)
 			{
-				ProgressBar.Value = (Time.time - (_starTime + _forcedProgress)) / _channelingTime;
+				ProgressBar.Value = (Time.time - (_starTime - _forcedProgress)) / _channelingTime;
 				TimeLabel.Text = Mathf.CeilToInt(_starTime + _channelingTime - _forcedProgress- Time.time).ToString();
 			}
 			else

@@ -294,6 +294,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheChannelingBarStartsAheadByItsForcedProgress()
+        {
+            MatchScene scene = Match();
+            ChannelingHUDItem bar = scene.Channeling;
+            bar.StartChanneling(2f, Local.GetSkill(0), 1f);
+            Assert.Equal("1", bar.TimeLabel.Text);
+            EngineLoop.Run(0.5f);
+            Assert.InRange(bar.ProgressBar.Value, 0.74f, 0.77f);
+            Assert.Equal("1", bar.TimeLabel.Text);
+            EngineLoop.Run(0.6f);
+            Assert.False(bar.GetComponent<dfPanel>().IsVisible);
+        }
+
+        [Fact]
         public void ClickingASkillButtonCastsTheSkillAtTheHerosAttackTarget()
         {
             MatchScene scene = Match();
