@@ -294,6 +294,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFreshSkillButtonSetInactiveTakesTheInactiveMaterial()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Skill");
+            go.SetActive(false);
+            SkillHUDItem item = go.AddComponent<SkillHUDItem>();
+            item.icon = go.AddComponent<dfTextureSprite>();
+            var material = item.icon.Material = new Material(Shader.Find("Icon"));
+            item.shaderInactive = Shader.Find("Grey");
+            go.SetActive(true);
+            Assert.Null(item.icon.Material);
+
+            item.IsActive = false;
+            Assert.Same(material, item.icon.Material);
+            Assert.Same(item.shaderInactive, material.shader);
+        }
+
+        [Fact]
         public void TheChannelingBarStartsAheadByItsForcedProgress()
         {
             MatchScene scene = Match();

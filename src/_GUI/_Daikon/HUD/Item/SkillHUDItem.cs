@@ -333,6 +333,8 @@ namespace _GUI._Daikon.HUD.Item
             {
                 materialInactive = icon.Material;
             }
+            // Starts active, so the first IsActive = false applies the inactive material.
+            IsActive = true;
         }
     }
 }
