@@ -43,7 +43,7 @@ namespace Assets._Controller.Executor
 
             if (controller == null)
             {
-                Debug.LogError("[HeroCommandExecutor]No controller " + entity.Controller.GetType());
+                Debug.LogError("[HeroCommandExecutor]No controller " + entityId);
                 return;
             }
 
@@ -105,7 +105,7 @@ namespace Assets._Controller.Executor
                     VendorEntity vendor = vendorEntity as VendorEntity;
                     if (vendor == null)
                     {
-                        DebugManager.LogError("Buy Item, vendor == NULL, id: " + vendorId + "type: " + vendorEntity.EntityType);
+                        DebugManager.LogError("Buy Item, vendor == NULL, id: " + vendorId + " type: " + (vendorEntity == null ? "none" : vendorEntity.EntityType.ToString()));
                     }
 
                     controller.BuyItem(itemId, vendor);
