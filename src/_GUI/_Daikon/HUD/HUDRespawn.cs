@@ -61,6 +61,7 @@ namespace _GUI._Daikon.HUD
 				else
 				{
 					timeInSeconds --;					
+					newTimeInSeconds = -1;
 				}
 				var hero = PersistentSingleton<GUIManager>.instance.GameLayout.HudPlayer.SelectedHero;
 				// Stops early once the selected hero is alive again.
