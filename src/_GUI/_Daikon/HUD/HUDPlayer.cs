@@ -172,6 +172,10 @@ namespace _GUI._Daikon.HUD
 			{
 				((selectedEntity as IAttackerControllable).LocalEntity as Attacker).onAttackTargetChanged -= OnSelectedAttackerTargetChange;
 			}
+			if (selectedHero != null)
+			{
+				selectedHero.LocalEntity.RemoveOnLevelUpDelegate(OnSelectedHeroLevelUp);
+			}
 			selectedEntity = null;
 		}
 
