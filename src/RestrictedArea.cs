@@ -156,9 +156,9 @@ public class RestrictedArea : MonoBehaviour
 				}
 			}
 
-			// U runs from 0 to 1 across the vertex index, so with 3 points the top vertices get 0,
-			// 1 and 2.
-			float xCoord = indCounter / ((float)(areaPoints.Count - 1));
+			// U runs from 0 to 1 across the points, so with 3 points the top vertices get 0, 0.5
+			// and 1.
+			float xCoord = i / ((float)(areaPoints.Count - 1));
 			coords[indCounter++] = new Vector2(xCoord, 1.0f);
 
 			pos.y -= areaHeight;
