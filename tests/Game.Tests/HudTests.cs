@@ -294,6 +294,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFreshSkillButtonSetInactiveTakesTheInactiveMaterial()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Skill");
+            go.SetActive(false);
+            SkillHUDItem item = go.AddComponent<SkillHUDItem>();
+            item.icon = go.AddComponent<dfTextureSprite>();
+            var material = item.icon.Material = new Material(Shader.Find("Icon"));
+            item.shaderInactive = Shader.Find("Grey");
+            go.SetActive(true);
+            Assert.Null(item.icon.Material);
+
+            item.IsActive = false;
+            Assert.Same(material, item.icon.Material);
+            Assert.Same(item.shaderInactive, material.shader);
+        }
+
+        [Fact]
+        public void TheChannelingBarStartsAheadByItsForcedProgress()
+        {
+            MatchScene scene = Match();
+            ChannelingHUDItem bar = scene.Channeling;
+            bar.StartChanneling(2f, Local.GetSkill(0), 1f);
+            Assert.Equal("1", bar.TimeLabel.Text);
+            EngineLoop.Run(0.5f);
+            Assert.InRange(bar.ProgressBar.Value, 0.74f, 0.77f);
+            Assert.Equal("1", bar.TimeLabel.Text);
+            EngineLoop.Run(0.6f);
+            Assert.False(bar.GetComponent<dfPanel>().IsVisible);
+        }
+
+        [Fact]
         public void ClickingASkillButtonCastsTheSkillAtTheHerosAttackTarget()
         {
             MatchScene scene = Match();
