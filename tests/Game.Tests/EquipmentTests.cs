@@ -218,6 +218,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APendingSalvageHidesOnlyItsOwnItemAndTakesItFromTheHeroItCameFrom()
+        {
+            BootScene scene = Open(profile: p =>
+            {
+                JArray items = (JArray)p["Inventory"]["Items"];
+                JToken copy = items.First(i => (string)i["DefId"] == "PlateArmor").DeepClone();
+                copy["Id"] = "copy";
+                copy["PageNo"] = 1;
+                items.Add(copy);
+            });
+            EquipmentMenu menu = scene.Equipment;
+            Drag(Find(scene, "PlateArmor"), menu.Slots[0].Slot);
+            Drag(Find(scene, "PlateArmor"), menu.SalvageRibbon);
+            scene.Dialog.Buttons[1].DoClick();
+
+            // The reply comes on the next frame: the other plate armor still shows, and the worn one
+            // leaves the Troll although the Dryad is chosen by then.
+            menu.RibbonsContainer.Controls[1].DoClick();
+            Assert.Equal(new[] { "PlateArmor" }, Shown(menu.GetPageControl(1)));
+            scene.Navigation.BackButton.DoMouseDown();
+            scene.ProfileMenu.ProfileCharacterListItems.First(c => c.OutGameHero.HeroDefId == "Dryad").characterButton.DoMouseDown();
+            EngineLoop.Frame();
+            Assert.Empty(ServiceManager.OutGameUserProfile.Heroes["Troll"]);
+        }
+
+        [Fact]
         public void NamesTakeTheirTiersColoursAndIconsTheirElementOrGrey()
         {
             BootScene scene = Open(profile: p =>

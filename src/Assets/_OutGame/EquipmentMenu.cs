@@ -574,11 +574,11 @@ namespace Assets._OutGame
 					continue;
 
 
-				// While a salvage request is pending, items with the same definition as the
-				// salvaged one are not recreated on the page.
+				// While a salvage request is pending, the salvaged item is not recreated on the
+				// page.
 				if (_currentlySalvagedItem != null)
 				{
-					if (_currentlySalvagedItem.Item.DefId == item.DefId)
+					if (_currentlySalvagedItem.Item.Id == item.Id)
 						continue;
 				}
 
@@ -1214,7 +1214,7 @@ namespace Assets._OutGame
 					_currentlySalvagedItem.equippedSlot.Mark.Show();
 					_currentlySalvagedItem.isEquipped = false;
 					_currentlySalvagedItem.equippedSlot = null;
-					CurrentHero.RemoveEquipmentItem(_currentlySalvagedItem.Item, false);
+					_currentlySalvagedItemFromHero.RemoveEquipmentItem(_currentlySalvagedItem.Item, false);
 					if (_currentlySalvagedItem.itemType == Galmetec.ServerEngine.Client.Model.EquipmentItemType.Armor)
 					{
 						SetupSkin(string.Empty, CharacterMenu.LastLoadedSkinWeapon);
