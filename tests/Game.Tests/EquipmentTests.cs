@@ -244,6 +244,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APageGivenNoHeroKeepsItsHero()
+        {
+            BootScene scene = Open();
+            scene.Equipment.InitWithHeroInitValues(null);
+            Assert.Equal("Troll", scene.Equipment.CurrentHero.HeroDefId);
+        }
+
+        [Fact]
         public void NamesTakeTheirTiersColoursAndIconsTheirElementOrGrey()
         {
             BootScene scene = Open(profile: p =>

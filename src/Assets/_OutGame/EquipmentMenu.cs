@@ -1071,9 +1071,6 @@ namespace Assets._OutGame
 			InitInventory();
 			base.InitWithHeroInitValues(hero);
 
-			hero.OnEquipemntItemAddRecieve += OnBindDone;
-			hero.OnEquipmentItemRemoveRecieve += OnUnBindDone;
-
 			inventoryChanged = false;
 
 			loadedPages.Clear();
@@ -1084,6 +1081,9 @@ namespace Assets._OutGame
 			if (hero == null)
 				return;
 			this.hero = hero;
+
+			hero.OnEquipemntItemAddRecieve += OnBindDone;
+			hero.OnEquipmentItemRemoveRecieve += OnUnBindDone;
 
 			foreach (Galmetec.ServerEngine.Client.Model.Item equippedItem in hero.EquippedItems)
 			{
