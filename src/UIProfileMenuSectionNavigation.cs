@@ -35,8 +35,9 @@ public class UIProfileMenuSectionNavigation : UISectionNavigation {
 		}
 		UISection heroesListSection = ProfileMenu.CharactersList.GetComponent<UISection>();
 		if(heroesListSection.selectedChild == null || !heroesListSection.selectedChild.GetComponent<dfControl>().IsVisible) {
-			// FirstOrDefault returns null when no icon is visible, so an empty grid throws here.
-			heroesListSection.selectedChild = ProfileMenu.CharactersList.Controls.FirstOrDefault(a => a.GetComponent<dfControl>().IsVisible).GetComponent<UISectionControl>();
+			// FirstOrDefault returns null when no icon is visible; the grid then has no selection.
+			dfControl firstVisible = ProfileMenu.CharactersList.Controls.FirstOrDefault(a => a.GetComponent<dfControl>().IsVisible);
+			heroesListSection.selectedChild = firstVisible == null ? null : firstVisible.GetComponent<UISectionControl>();
 		}
 		dfList<dfControl> visibleCharacters = ProfileMenu.CharactersList.Controls.Where(a => a.IsVisible && a.GetComponent<UISectionControl>()	!= null);
 		for (int i = 0; i < visibleCharacters.Count; i++) {
@@ -138,9 +139,10 @@ public class UIProfileMenuSectionNavigation : UISectionNavigation {
 	/// </summary>
 	bool checkingTriggers = false;
 	IEnumerator SelectFirstHero () {
-		// Waits until layout has run so the selected icon's visibility is current.
+		// Waits until layout has run so the selected icon's visibility is current. A grid with no
+		// visible icon has nothing to select.
 		yield return new WaitForEndOfFrame();
-		if(ProfileMenu.IsVisible) {
+		if(ProfileMenu.IsVisible && ProfileMenu.CharactersList.GetComponent<UISection>().selectedChild != null) {
 			ProfileMenu.CharactersList.GetComponent<UISection>().selectedChild.Select();
 		}
 	}

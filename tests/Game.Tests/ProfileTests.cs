@@ -47,6 +47,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnThePadARoleWithNoHeroesLeavesTheShouldersToTurnToTheNextRole()
+        {
+            BootScene scene = EquipmentTests.LogIn();
+            InitDataManager data = PersistentSingleton<InitDataManager>.instance;
+            data.Heroes = data.Heroes.Take(2).ToArray();
+            InputManager.InputType = InputType.Pad;
+            scene.ProfileMenu.filterPanel.middleFilter.IsChecked = true;
+            scene.ProfileButton.DoClick();
+            EngineLoop.Frame();
+            Assert.Empty(Cards(scene));
+
+            Input.SetKeyDown(KeyCode.JoystickButton0 + (int)PadController.ControllerButtons.RB);
+            EngineLoop.Run(0.1f);
+            Assert.Equal(new[] { "Troll", "Swordsman" }, Cards(scene));
+            Assert.Same(scene.ProfileMenu.ProfileCharacterListItems[0].GetComponent<dfControl>(), dfGUIManager.ActiveControl);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
         public void AHeroThePlayerLacksOffersTheShopOnThatHero()
         {
             BootScene scene = EquipmentTests.LogIn();
