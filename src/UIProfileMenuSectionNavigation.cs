@@ -54,6 +54,7 @@ public class UIProfileMenuSectionNavigation : UISectionNavigation {
 			SetUpConnections(currentSectionControl, i, visibleCharacters);
 		}
 		// Rebuilds the section so the onSelect subscriptions cover the current children.
+		ProfileMenu.CharactersList.GetComponent<UISection>().Deinitialize();
 		ProfileMenu.CharactersList.GetComponent<UISection>().Initialize();
 		
 		StartCoroutine(SelectFirstHero());

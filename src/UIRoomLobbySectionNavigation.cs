@@ -40,6 +40,7 @@ public class UIRoomLobbySectionNavigation : UISectionNavigation {
 		first.GetComponent<UISectionControl>().SelectOnLeft = last.Control;
 		last.GetComponent<UISectionControl>().SelectOnRight = first.Control;
 		roomLobbyMenu.ChampionCardsScrollList.GetComponent<UISection>().selectedChild = last;
+		roomLobbyMenu.ChampionCardsScrollList.GetComponent<UISection>().Deinitialize();
 		roomLobbyMenu.ChampionCardsScrollList.GetComponent<UISection>().Initialize();
 
 		StartCoroutine(SelectFirstHero());
