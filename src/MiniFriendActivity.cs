@@ -58,8 +58,8 @@ public class MiniFriendActivity : UIElement
             Debug.Log("Player is not online you can't invite him!");
             return;
         }
-        // When the parent menu refuses the add, the else branch removes the friend and hides the
-        // marker, leaving _isAddedToParty true.
+        // When the parent menu refuses the add, the else branch removes the friend, hides the
+        // marker and clears _isAddedToParty.
         _isAddedToParty = !_isAddedToParty;
         if (_isAddedToParty && _parentMenu.AddFriendToParty(_user, XmppStatus.Online))
         {
@@ -67,6 +67,7 @@ public class MiniFriendActivity : UIElement
         }
         else
         {
+            _isAddedToParty = false;
             this._parentMenu.RemoveFriendFromParty(_user);
             this.ActiveIconControl.Hide();
         }
