@@ -125,6 +125,7 @@ public class MiniFriendActivity : UIElement
                 InGameIconControl.Show();
                 // A friend who starts playing leaves the party and the row moves to the bottom of
                 // the list.
+                _isAddedToParty = false;
                 this._parentMenu.RemoveFriendFromParty(_user);
                 this._parentMenu.PutItemOnBottom(_mainPanel);
                 break;

@@ -235,6 +235,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFriendBackFromAGameJoinsThePartyAgainOnTheFirstClick()
+        {
+            Reset();
+            Friend("Ronja");
+            BootScene scene = LogIn();
+            scene.FriendsButton.DoClick();
+            MiniFriendActivity row = scene.MiniFriends.MiniFriendsMenuContainer.Controls[0].GetComponent<MiniFriendActivity>();
+            row.MainPanel.DoClick();
+            ChatServer.Instance.SetPresence("Ronja", Presence.Playing);
+            ChatServer.Instance.SetPresence("Ronja", Presence.Online);
+
+            row.MainPanel.DoClick();
+            Assert.Equal("Ronja", scene.MiniFriends.Party.Single().Name);
+            Assert.True(row.ActiveIconControl.IsVisible);
+        }
+
+        [Fact]
         public void TheHeadersFriendsButtonOpensTheMiniFriendsAndAFriendGoingOfflineLeavesTheParty()
         {
             Reset();
