@@ -169,6 +169,7 @@ public class MiniFriendActivity : UIElement
     /// </summary>
     public void Unselect()
     {
+        _isAddedToParty = false;
         this.DisplayQueue(false);
         this.SetupActivity(this._currentStatus, false);
     }
