@@ -260,7 +260,7 @@ namespace Assets._OutGame
 			if (pos.x <= -1 || pos.y <= -1)
 				return new Vector2(-1, -1);
 
-			for (int i = Mathf.Max(((int)startPos.y - (int)size.y), 0); i >= (int)startPos.y; i--)
+			for (int i = Mathf.Min(((int)startPos.y + (int)size.y - 1), (int)pos.y - 1); i >= (int)startPos.y; i--)
 			{
 				for (int j = (int)startPos.x; j >= 0; j--)
 				{
