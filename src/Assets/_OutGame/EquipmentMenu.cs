@@ -1539,7 +1539,7 @@ namespace Assets._OutGame
 			// Moves first, while the held item is still set, because MoveItem does nothing without
 			// one.
 			MoveItem(holdItem, position);
-			holdItem.Control.RemoveControl(holdItem.Control, false);
+			holdItem.Control.Parent.RemoveControl(holdItem.Control, false);
 
 			GridsControls[Page].AddControl(holdItem.Control);
 
