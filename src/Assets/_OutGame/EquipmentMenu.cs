@@ -260,7 +260,7 @@ namespace Assets._OutGame
 			if (pos.x <= -1 || pos.y <= -1)
 				return new Vector2(-1, -1);
 
-			for (int i = Mathf.Max(((int)startPos.y - (int)size.y), 0); i >= (int)startPos.y; i--)
+			for (int i = Mathf.Min(((int)startPos.y + (int)size.y - 1), (int)pos.y - 1); i >= (int)startPos.y; i--)
 			{
 				for (int j = (int)startPos.x; j >= 0; j--)
 				{
@@ -574,11 +574,11 @@ namespace Assets._OutGame
 					continue;
 
 
-				// While a salvage request is pending, items with the same definition as the
-				// salvaged one are not recreated on the page.
+				// While a salvage request is pending, the salvaged item is not recreated on the
+				// page.
 				if (_currentlySalvagedItem != null)
 				{
-					if (_currentlySalvagedItem.Item.DefId == item.DefId)
+					if (_currentlySalvagedItem.Item.Id == item.Id)
 						continue;
 				}
 
@@ -1071,9 +1071,6 @@ namespace Assets._OutGame
 			InitInventory();
 			base.InitWithHeroInitValues(hero);
 
-			hero.OnEquipemntItemAddRecieve += OnBindDone;
-			hero.OnEquipmentItemRemoveRecieve += OnUnBindDone;
-
 			inventoryChanged = false;
 
 			loadedPages.Clear();
@@ -1084,6 +1081,9 @@ namespace Assets._OutGame
 			if (hero == null)
 				return;
 			this.hero = hero;
+
+			hero.OnEquipemntItemAddRecieve += OnBindDone;
+			hero.OnEquipmentItemRemoveRecieve += OnUnBindDone;
 
 			foreach (Galmetec.ServerEngine.Client.Model.Item equippedItem in hero.EquippedItems)
 			{
@@ -1214,7 +1214,7 @@ namespace Assets._OutGame
 					_currentlySalvagedItem.equippedSlot.Mark.Show();
 					_currentlySalvagedItem.isEquipped = false;
 					_currentlySalvagedItem.equippedSlot = null;
-					CurrentHero.RemoveEquipmentItem(_currentlySalvagedItem.Item, false);
+					_currentlySalvagedItemFromHero.RemoveEquipmentItem(_currentlySalvagedItem.Item, false);
 					if (_currentlySalvagedItem.itemType == Galmetec.ServerEngine.Client.Model.EquipmentItemType.Armor)
 					{
 						SetupSkin(string.Empty, CharacterMenu.LastLoadedSkinWeapon);
@@ -1539,7 +1539,7 @@ namespace Assets._OutGame
 			// Moves first, while the held item is still set, because MoveItem does nothing without
 			// one.
 			MoveItem(holdItem, position);
-			holdItem.Control.RemoveControl(holdItem.Control, false);
+			holdItem.Control.Parent.RemoveControl(holdItem.Control, false);
 
 			GridsControls[Page].AddControl(holdItem.Control);
 
