@@ -169,9 +169,9 @@ public class UIRankMenu : UIMenu
 
 	private void OnNextClick(dfControl dfControl, dfMouseEventArgs mouseevent)
 	{
-		// += also changes the field before clamping; CorrectRank then keeps it between MaxRank and
-		// MinRank.
-		_currentlySelectedRank = CorrectRank(_currentlySelectedRank += 1);
+		// CorrectRank keeps the next rank between MaxRank and MinRank; DisplayRank selects it
+		// unless a request is still pending.
+		DisplayRank(CorrectRank(_currentlySelectedRank + 1));
 
 		if (_currentlySelectedRank >= UserProfile.MinRank)
 		{
@@ -181,7 +181,6 @@ public class UIRankMenu : UIMenu
 		{
 			ShowLeftArrows();			
 		}
-		DisplayRank(_currentlySelectedRank);
 		FriendsDisplayPanel.SelectedIndex = 0;
 	}
 
@@ -195,7 +194,7 @@ public class UIRankMenu : UIMenu
 
 	private void OnPreviousClick(dfControl dfControl, dfMouseEventArgs mouseevent)
 	{
-		_currentlySelectedRank = CorrectRank(_currentlySelectedRank -= 1);
+		DisplayRank(CorrectRank(_currentlySelectedRank - 1));
 
 		if (_currentlySelectedRank <= UserProfile.MaxRank)
 		{
@@ -205,7 +204,6 @@ public class UIRankMenu : UIMenu
 		{
 			ShowRightArrows();			
 		}
-		DisplayRank(_currentlySelectedRank);
 		FriendsDisplayPanel.SelectedIndex = 0;
 	}
 

@@ -105,6 +105,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ArrowsClickedWhileARankIsLoadingLeaveTheRankItLoads()
+        {
+            BootScene scene = LogIn("Me");
+            Player("Ann", 1, 3);
+            Player("Cid", 2, 9);
+            scene.RankButton.DoClick();
+            UIRankMenu menu = scene.RankMenu;
+            menu.Next.DoClick();
+            EngineLoop.Frame();
+            Assert.Equal("First to achieve rank  1", menu.DescriptionLabel.Text);
+            Assert.False(menu.Previous.IsVisible);
+
+            menu.Next.DoClick();
+            EngineLoop.Frame();
+            Assert.Equal(new[] { "1.Cid 9" }, Rows(menu));
+        }
+
+        [Fact]
         public void NoAnswerFromTheServerShowsTheErrorAndTheRankIsAskedAgainLater()
         {
             BootScene scene = LogIn("Me");
