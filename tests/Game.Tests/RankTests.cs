@@ -161,5 +161,24 @@ namespace Game.Tests
             Assert.Equal("Your rank compared to your friends", menu.DescriptionLabel.Text);
             Assert.Equal(new[] { "3.Ann 8", "5.Me 4 (you)", " ? Bob 1" }, Rows(menu));
         }
+
+        [Fact]
+        public void FriendsAtTheContactLimitFillEveryRowWithoutTheOneThatDoesNotFit()
+        {
+            GameServer.Reset();
+            ChatServer.Reset();
+            Player("Me", 9);
+            UIRankMenu menu = OpenRankMenu(LogIn("Me", resetServer: false));
+            for (int i = 0; i < XmppClient.MaxNumberOfContacts; i++)
+            {
+                Player("F" + i, 3);
+                ChatServer.Instance.Subscribe("F" + i, "Me");
+                ChatServer.Instance.Approve("Me", "F" + i);
+            }
+            EngineLoop.Frame();
+            menu.PositionWithFriendsButton.DoClick();
+            Assert.Equal(50, Rows(menu).Length);
+            Assert.DoesNotContain("9.Me 0 (you)", Rows(menu));
+        }
     }
 }
