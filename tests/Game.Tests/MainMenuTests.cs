@@ -85,6 +85,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackFromTheLoadingStateTheMenuChangeIsRaisedFromNone()
+        {
+            BootScene scene = LogIn("Aria");
+            var changes = new List<string>();
+            UIMenuManager.instance.onMenuChange += (from, to) => changes.Add(from + " > " + to);
+            GameStateManager.GoToState(GameStateType.LoadingGame);
+            GameStateManager.GoToState(GameStateType.MainMenu);
+
+            Assert.Equal(new[] { "None > MainMenu" }, changes);
+            Assert.Equal("[MainMenu screen] [Play screen]", scene.Describe());
+        }
+
+        [Fact]
         public void MainMenuWithoutAUserGoesToTheConnectingState()
         {
             BootScene scene = Boot();

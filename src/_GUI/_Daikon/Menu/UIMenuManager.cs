@@ -32,14 +32,14 @@ namespace _GUI._Daikon.Menu
 	    }
 
 		/// <summary>
-		/// onMenuChange is raised before the lookup and reads Current.Type, so Current must already
-		/// be set when there are subscribers. Returns null without a layout or without a menu of
+		/// onMenuChange is raised before the lookup, from Current's type (None while Current is
+		/// unset, as after the loading state). Returns null without a layout or without a menu of
 		/// that type.
 		/// </summary>
 		public static UIMenu GoToMenu(UIMenuType type)
 		{
 			if (instance.onMenuChange != null)		   
-			    instance.onMenuChange(Current.Type, type);
+			    instance.onMenuChange(Current != null ? Current.Type : UIMenuType.None, type);
 				
 			if (GUIManager.instance.MenuLayout == null)
 				return null;
