@@ -73,6 +73,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithoutARewardParentInTheSceneTheWindowStaysHidden()
+        {
+            EngineLoop.Reset();
+            GameObject go = new GameObject("DailyReward");
+            go.AddComponent<dfPanel>();
+            DailyRewardMenu daily = go.AddComponent<DailyRewardMenu>();
+            daily.ScrollPanel = BootScene.Child(go, "Days").AddComponent<dfScrollPanel>();
+            EngineLoop.Frame();
+
+            Assert.Empty(EngineLoop.Exceptions);
+            Assert.False(daily.IsVisible);
+        }
+
+        [Fact]
         public void AfterMoreThanADayTheMainMenuReconnectsAndTheNextDayIsGranted()
         {
             BootScene scene = LogInAfter(0);

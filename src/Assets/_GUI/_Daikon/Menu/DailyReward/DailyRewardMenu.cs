@@ -39,16 +39,15 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
 
         protected override void Start()
         {
-            this.ConnectToCommonSkin();
-
-            // The menu starts hidden; base.Start runs only when a DailyRewardParent exists in the
-            // scene.
+            // The menu starts hidden; it moves onto the DailyRewardParent and base.Start runs only
+            // when one exists in the scene.
             Hide();
             DailyRewardParent parent = FindObjectOfType<DailyRewardParent>();
             if (parent == null)
             {
                 return;
             }
+            this.ConnectToCommonSkin();
             base.Start();
         }
 
