@@ -87,6 +87,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWindowShownTwiceThenHiddenOrDestroyedNoLongerTakesTheRewardOffTheHeader()
+        {
+            DailyRewardMenu daily = LogInAfter(0).DailyReward;
+            int balance = int.Parse(daily.ReagentsLabel.Text) + 10;
+            foreach (Action close in new Action[] { daily.Hide, daily.DestroyDaily })
+            {
+                daily.Show();
+                close();
+                EngineLoop.Frame();
+                PersistentSingleton<ServiceManager>.instance.SetUserProfile(ServiceManager.OutGameUserProfile);
+                Assert.Equal(balance, int.Parse(daily.ReagentsLabel.Text));
+            }
+        }
+
+        [Fact]
         public void AfterMoreThanADayTheMainMenuReconnectsAndTheNextDayIsGranted()
         {
             BootScene scene = LogInAfter(0);

@@ -55,6 +55,15 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
         {
             base.Hide();
             ScrollPanel.Clear();
+            PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve -= ReagentsLabelOnTextChanged;
+        }
+
+        private void OnDestroy()
+        {
+            if (PersistentSingleton<ServiceManager>.instance != null)
+            {
+                PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve -= ReagentsLabelOnTextChanged;
+            }
         }
 
         private void ConnectToCommonSkin()
@@ -73,6 +82,7 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
             // stored in currentDay.
             CreateItems(ServiceManager.OutGameUserProfile.ConsecutiveLogins);
             RemoveDailyReagents();
+            PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve -= ReagentsLabelOnTextChanged;
             PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve += ReagentsLabelOnTextChanged;
         }
 
