@@ -220,6 +220,7 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
         {
             var tween = this.Tween;
             tween.Length = 1f;
+            tween.TweenValueChanged -= TweenValueChanged;
             tween.TweenValueChanged += TweenValueChanged;
             tween.Play();
         }
