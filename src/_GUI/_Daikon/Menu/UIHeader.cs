@@ -283,7 +283,7 @@ namespace _GUI._Daikon.Menu
 
         /// <summary>
         /// Shows the mean quantity over all reagent types, rounded down. Example: 10, 15 and 20
-        /// give 45 / 3 = 15. An empty list divides by zero, giving NaN for a float.
+        /// give 45 / 3 = 15. An empty list shows 0.
         /// </summary>
         private void RefreshReagentsValue()
         {
@@ -294,7 +294,7 @@ namespace _GUI._Daikon.Menu
                 reagentsTotal += reagent.Quantity;
             }
 
-            reagentsTotal /= ServiceManager.OutGameUserProfile.Reagents.Count;
+            reagentsTotal /= Math.Max(1, ServiceManager.OutGameUserProfile.Reagents.Count);
 
             resourceMain.Text = ((int)Math.Floor(reagentsTotal)).ToString();
         }
