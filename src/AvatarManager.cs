@@ -34,10 +34,9 @@ public class AvatarManager : Singleton<AvatarManager>
             // reset the default image if needed
             if (value == null)
             {
-                // A null value is swapped for the default here, but the comparison below still
-                // uses the null value, so setting null leaves _current null and fires the change.
-                if (_current == null || _current.AvatarId != DefaultAvatarId)
-                    _current = AvailableAvatars.Find(obj => obj.AvatarId == DefaultAvatarId);
+                // A null value stands for the default, so setting null while the default is current
+                // changes nothing.
+                value = AvailableAvatars.Find(obj => obj.AvatarId == DefaultAvatarId);
             }
 
             // Reference comparison, so an equal but different AvatarModel instance still counts as
