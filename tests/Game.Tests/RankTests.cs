@@ -105,6 +105,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ArrowsClickedWhileARankIsLoadingLeaveTheRankItLoads()
+        {
+            BootScene scene = LogIn("Me");
+            Player("Ann", 1, 3);
+            Player("Cid", 2, 9);
+            scene.RankButton.DoClick();
+            UIRankMenu menu = scene.RankMenu;
+            menu.Next.DoClick();
+            EngineLoop.Frame();
+            Assert.Equal("First to achieve rank  1", menu.DescriptionLabel.Text);
+            Assert.False(menu.Previous.IsVisible);
+
+            menu.Next.DoClick();
+            EngineLoop.Frame();
+            Assert.Equal(new[] { "1.Cid 9" }, Rows(menu));
+        }
+
+        [Fact]
         public void NoAnswerFromTheServerShowsTheErrorAndTheRankIsAskedAgainLater()
         {
             BootScene scene = LogIn("Me");
@@ -142,6 +160,25 @@ namespace Game.Tests
             menu.PositionWithFriendsButton.DoClick();
             Assert.Equal("Your rank compared to your friends", menu.DescriptionLabel.Text);
             Assert.Equal(new[] { "3.Ann 8", "5.Me 4 (you)", " ? Bob 1" }, Rows(menu));
+        }
+
+        [Fact]
+        public void FriendsAtTheContactLimitFillEveryRowWithoutTheOneThatDoesNotFit()
+        {
+            GameServer.Reset();
+            ChatServer.Reset();
+            Player("Me", 9);
+            UIRankMenu menu = OpenRankMenu(LogIn("Me", resetServer: false));
+            for (int i = 0; i < XmppClient.MaxNumberOfContacts; i++)
+            {
+                Player("F" + i, 3);
+                ChatServer.Instance.Subscribe("F" + i, "Me");
+                ChatServer.Instance.Approve("Me", "F" + i);
+            }
+            EngineLoop.Frame();
+            menu.PositionWithFriendsButton.DoClick();
+            Assert.Equal(50, Rows(menu).Length);
+            Assert.DoesNotContain("9.Me 0 (you)", Rows(menu));
         }
     }
 }

@@ -39,16 +39,15 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
 
         protected override void Start()
         {
-            this.ConnectToCommonSkin();
-
-            // The menu starts hidden; base.Start runs only when a DailyRewardParent exists in the
-            // scene.
+            // The menu starts hidden; it moves onto the DailyRewardParent and base.Start runs only
+            // when one exists in the scene.
             Hide();
             DailyRewardParent parent = FindObjectOfType<DailyRewardParent>();
             if (parent == null)
             {
                 return;
             }
+            this.ConnectToCommonSkin();
             base.Start();
         }
 
@@ -56,6 +55,15 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
         {
             base.Hide();
             ScrollPanel.Clear();
+            PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve -= ReagentsLabelOnTextChanged;
+        }
+
+        private void OnDestroy()
+        {
+            if (PersistentSingleton<ServiceManager>.instance != null)
+            {
+                PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve -= ReagentsLabelOnTextChanged;
+            }
         }
 
         private void ConnectToCommonSkin()
@@ -74,6 +82,7 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
             // stored in currentDay.
             CreateItems(ServiceManager.OutGameUserProfile.ConsecutiveLogins);
             RemoveDailyReagents();
+            PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve -= ReagentsLabelOnTextChanged;
             PersistentSingleton<ServiceManager>.instance.onUserProfileRecieve += ReagentsLabelOnTextChanged;
         }
 
@@ -211,6 +220,7 @@ namespace Assets._GUI._Daikon.Menu.DailyReward
         {
             var tween = this.Tween;
             tween.Length = 1f;
+            tween.TweenValueChanged -= TweenValueChanged;
             tween.TweenValueChanged += TweenValueChanged;
             tween.Play();
         }
