@@ -17,7 +17,7 @@ public class MovingSpawnSender : Assets._Network.Sender.BasicEntity.MoverSender
     private void SendInitValues()
     {
         // An owner id of -1 means the spawn has no owner.
-        OnPropertyChanged((EntityProperty) 35, spawn.SpawnOwner != null ? spawn.SpawnOwner.Id : -1, true);
+        OnPropertyChanged(EntityProperty.OwnerID, spawn.SpawnOwner != null ? spawn.SpawnOwner.Id : -1, true);
         OnPropertyChanged(EntityProperty.Scale, spawn.transform.localScale, true);
         OnPropertyChanged(EntityProperty.Commands, spawn.Commands, true);
         OnPropertyChanged(EntityProperty.LookAtPosition, spawn.LookAtPosition, true);
@@ -33,8 +33,7 @@ public class MovingSpawnSender : Assets._Network.Sender.BasicEntity.MoverSender
     public override void GetAllProperties(Hashtable toSendHashtable)
     {
         base.GetAllProperties(toSendHashtable);
-        // The cast to object lets the branch pick between the owner id and -1 as one boxed value.
-        toSendHashtable[EntityProperty.OwnerID] = spawn.SpawnOwner != null ? (object)spawn.SpawnOwner.Id : -1;
+        toSendHashtable[EntityProperty.OwnerID] = spawn.SpawnOwner != null ? spawn.SpawnOwner.Id : -1;
         toSendHashtable[EntityProperty.Scale] = spawn.transform.localScale;
         toSendHashtable[EntityProperty.Commands] = spawn.Commands;
         toSendHashtable[EntityProperty.LookAtPosition] = spawn.LookAtPosition;
