@@ -31,55 +31,55 @@ public class UIColors : Singleton<UIColors>
     /// Grey tint for items that can't be used; usable items get opaque white, which leaves the
     /// texture unchanged.
     /// </summary>
-    private static Color32 IncompatibleColor = new Color32((byte) 99, (byte) 99, (byte) 99, (byte) byte.MaxValue);
-    private static Color32 CompatibleColor = new Color32((byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue);
+    private static Color32 IncompatibleColor = new Color32(99, 99, 99, byte.MaxValue);
+    private static Color32 CompatibleColor = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 
     public void SetUpLabelGradient(Item item, dfLabel label)
     {
         // Both colours start as all-zero and are always overwritten; a tier outside Tier0 to Tier3
         // throws instead.
-        Color32 color32_1 = new Color32();
-        Color32 color32_2 = new Color32();
+        Color32 topColor = new Color32();
+        Color32 bottomColor = new Color32();
         switch (item.ProficiencyTier)
         {
             case EquipmentItemProficiencyTier.Tier0:
-                color32_1 = (Color32) this.SteelTierTopColor;
-                color32_2 = (Color32) this.SteelTierBottomColor;
+                topColor = this.SteelTierTopColor;
+                bottomColor = this.SteelTierBottomColor;
                 break;
             case EquipmentItemProficiencyTier.Tier1:
-                color32_1 = (Color32) this.SilverTierTopColor;
-                color32_2 = (Color32) this.SilverTierBottomColor;
+                topColor = this.SilverTierTopColor;
+                bottomColor = this.SilverTierBottomColor;
                 break;
             case EquipmentItemProficiencyTier.Tier2:
                 // Tier2 uses gold only for random items; non-random Tier2 items share the set
                 // colours with Tier3.
                 if (item.IsRandom)
                 {
-                    color32_1 = (Color32) this.GoldTierTopColor;
-                    color32_2 = (Color32) this.GoldTierBottomColor;
+                    topColor = this.GoldTierTopColor;
+                    bottomColor = this.GoldTierBottomColor;
                     break;
                 }
-                color32_1 = (Color32) this.SetTierTopColor;
-                color32_2 = (Color32) this.SetTierBottomColor;
+                topColor = this.SetTierTopColor;
+                bottomColor = this.SetTierBottomColor;
                 break;
             case EquipmentItemProficiencyTier.Tier3:
-                color32_1 = (Color32) this.SetTierTopColor;
-                color32_2 = (Color32) this.SetTierBottomColor;
+                topColor = this.SetTierTopColor;
+                bottomColor = this.SetTierBottomColor;
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
         }
-        label.Color = color32_1;
-        label.BottomColor = color32_2;
+        label.Color = topColor;
+        label.BottomColor = bottomColor;
     }
 
     public void SetupIconTint(Item item, dfTextureSprite sprite)
     {
         // The tint needs both the main and mask properties on the material; if either is missing,
         // the icon keeps its current material.
-        if (item == null || (UnityEngine.Object) sprite == (UnityEngine.Object) null || (!sprite.Material.HasProperty(this.MainTexturePropertyName) || !sprite.Material.HasProperty(this.MaskTexturePropertyName)))
+        if (item == null || sprite == null || (!sprite.Material.HasProperty(this.MainTexturePropertyName) || !sprite.Material.HasProperty(this.MaskTexturePropertyName)))
         {
-            Debug.LogWarning((object) "Couldn't tint item!");
+            Debug.LogWarning("Couldn't tint item!");
         }
         else
         {
@@ -104,28 +104,28 @@ public class UIColors : Singleton<UIColors>
                     mainTexture = this.OfFireMapTexture;
                     break;
             }
-            this.SetTint(sprite, item.Texture, (Texture) mainTexture);
+            this.SetTint(sprite, item.Texture, mainTexture);
         }
     }
 
     public void ClearTint(Item item, dfTextureSprite sprite)
     {
-        this.SetTint(sprite, item.Texture, (Texture) item.Texture);
+        this.SetTint(sprite, item.Texture, item.Texture);
     }
 
     public void SetIncompatibleTint(Item item, dfTextureSprite sprite)
     {
-        sprite.Material.SetTexture(this.MainTexturePropertyName, (Texture) item.Texture);
+        sprite.Material.SetTexture(this.MainTexturePropertyName, item.Texture);
         // With no mask texture, only the grey sprite colour marks the item as unusable.
-        sprite.Material.SetTexture(this.MaskTexturePropertyName, (Texture) null);
-        sprite.Color = (Color) UIColors.IncompatibleColor;
+        sprite.Material.SetTexture(this.MaskTexturePropertyName, null);
+        sprite.Color = UIColors.IncompatibleColor;
     }
 
     public void SetTint(dfTextureSprite sprite, Texture mainTexture, Texture maskTexture)
     {
         sprite.Material.SetTexture(this.MainTexturePropertyName, mainTexture);
         sprite.Material.SetTexture(this.MaskTexturePropertyName, maskTexture);
-        sprite.Color = (Color) UIColors.CompatibleColor;
+        sprite.Color = UIColors.CompatibleColor;
     }
 
     public void SetCompatibilityTint(Item item, bool isCompatible, dfTextureSprite sprite)
