@@ -16,7 +16,7 @@ public class UICharacterMenuSectionNavigation : UISectionNavigation
         {
             // The component is looked up once and cached; a destroyed reference compares equal to
             // null, so it is looked up again.
-            if ((Object) this.characterMenu == (Object) null)
+            if (this.characterMenu == null)
                 this.characterMenu = this.GetComponent<UICharacterMenu>();
             return this.characterMenu;
         }
@@ -43,7 +43,7 @@ public class UICharacterMenuSectionNavigation : UISectionNavigation
         base.ShowSection();
         for (int index = 0; index < this.filterPanelButtons.Count; ++index)
         {
-            if ((bool) this.filterPanelButtons[index].IsChecked)
+            if (this.filterPanelButtons[index].IsChecked)
             {
                 this.currentPanel = index;
                 break;
