@@ -382,7 +382,7 @@ public class BattleLogger : Singleton<BattleLogger>
             return "[null]";
 
         // Minutes include whole hours, e.g. 3725.5 s gives "[62:05.500]".
-        System.TimeSpan timeSpan = System.TimeSpan.FromSeconds((float)GameManager.instance.GameCurrentGuiTime);
+        System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(GameManager.instance.GameCurrentGuiTime);
 
         string formattedTime = ColorForText(string.Format(formatLogTime, timeSpan.Minutes + timeSpan.Hours * 60, timeSpan.Seconds, timeSpan.Milliseconds), color_time);
         return formattedTime;

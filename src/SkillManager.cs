@@ -148,7 +148,7 @@ public class SkillManager : Singleton<SkillManager>
                 skill.Activate();
                 break;
             case Skill.TargetType.Entity:
-                skill.Activate(skillRunData.entityTarget as IEntityControllable);
+                skill.Activate(skillRunData.entityTarget);
                 break;
             case Skill.TargetType.Pos:
                 // Pos reads only the first position, and Line needs at least two; Curve passes the
@@ -159,7 +159,7 @@ public class SkillManager : Singleton<SkillManager>
                 skill.Activate(skillRunData.positionData[0], skillRunData.positionData[1]);
                 break;
             case Skill.TargetType.Curve:
-                skill.Activate(skillRunData.positionData as Vector3[]);
+                skill.Activate(skillRunData.positionData);
                 break;
         }
     }

@@ -382,7 +382,7 @@ public class UIRankMenu : UIMenu
 		for (int i = 0, count = Mathf.Min(usersList.Count, RankScrollListItemLimit); i < count; i++)
 		{
 			topRankView = TopRankScrollPanel.Controls[i].GetComponent<TopRankListItem>();
-			topRankView.Setup(usersList[i], ranksAsItemPositions ? (int)usersList[i].Rank : i + 1, usersList[i].UserId == ServiceManager.OutGameUserProfile.UserId);
+			topRankView.Setup(usersList[i], ranksAsItemPositions ? usersList[i].Rank : i + 1, usersList[i].UserId == ServiceManager.OutGameUserProfile.UserId);
 		}
 	}
 
