@@ -12,7 +12,7 @@ public class ChannelingHUDItem : MonoBehaviour
 	private float _channelingTime;
 	private float _forcedProgress;
 	private float _progressUnit;
-	private float _starTime;
+	private float _startTime;
 	private bool _calculateProgress;
 	private float _finishTime;
 
@@ -43,7 +43,7 @@ public class ChannelingHUDItem : MonoBehaviour
 	{
 		_calculateProgress = true;
 		// Both times are in Time.time seconds.
-		_starTime = Time.time ;
+		_startTime = Time.time ;
 		_finishTime = Time.time + _channelingTime; 
 
 		// Rounds up, so 2.3 seconds shows "3". The label never reads 0 while time remains.
@@ -58,8 +58,8 @@ public class ChannelingHUDItem : MonoBehaviour
 			// frame first.
 			if(ProgressBar.Value < 1)
 			{
-				ProgressBar.Value = (Time.time - (_starTime - _forcedProgress)) / _channelingTime;
-				TimeLabel.Text = Mathf.CeilToInt(_starTime + _channelingTime - _forcedProgress- Time.time).ToString();
+				ProgressBar.Value = (Time.time - (_startTime - _forcedProgress)) / _channelingTime;
+				TimeLabel.Text = Mathf.CeilToInt(_startTime + _channelingTime - _forcedProgress- Time.time).ToString();
 			}
 			else
 			{
