@@ -273,14 +273,14 @@ public class FriendSearchAcceptListItem : MonoBehaviour
 
     public void ShowInvitePanel()
     {
-        StartCoroutine(DelayedShoInvitePanel());
+        StartCoroutine(DelayedShowInvitePanel());
     }
 
     /// <summary>
     /// Layout is applied at the end of the frame, after the row is set up, rather than during the
     /// call that asked for it.
     /// </summary>
-    IEnumerator DelayedShoInvitePanel()
+    IEnumerator DelayedShowInvitePanel()
     {
         yield return new WaitForEndOfFrame();
         SetupLayout();
