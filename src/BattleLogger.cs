@@ -208,7 +208,7 @@ public class BattleLogger : Singleton<BattleLogger>
         float hpBefore = sender.Life;
 
         string senderName = GetIEntityControllableName(sender);
-        string attackerName = GetIAttackerControllable(attacker);
+        string attackerName = GetIAttackerControllableName(attacker);
 
         string log;
         // Relies on Unity object truth testing, so a destroyed skill counts as absent and the
@@ -240,7 +240,7 @@ public class BattleLogger : Singleton<BattleLogger>
         float hpBefore = sender.Life;
 
         string senderName = GetIEntityControllableName(sender);
-        string attackerName = GetIAttackerControllable(supporter);
+        string attackerName = GetIAttackerControllableName(supporter);
 
         string log;
 
@@ -333,7 +333,7 @@ public class BattleLogger : Singleton<BattleLogger>
             return;
 
         string targetName = GetIEntityControllableName(target);
-        string attackerName = GetIAttackerControllable(attacker);
+        string attackerName = GetIAttackerControllableName(attacker);
 
         string log = string.Format(formatLog_kill, ColorForText(targetName), ColorForText(attackerName));
         // The whole kill line is wrapped again in color_kill, so the inner name tags are nested
@@ -353,7 +353,7 @@ public class BattleLogger : Singleton<BattleLogger>
 
         return string.Format(formatLog_PlayerName, entity.EntityName, entity.EntityName);
     }
-    static string GetIAttackerControllable(IAttackerControllable attacker) 
+    static string GetIAttackerControllableName(IAttackerControllable attacker) 
     {
         if (attacker is IHeroControllable)
         {
