@@ -74,20 +74,20 @@ public class UIRankMenu : UIMenu
 	protected override void Start()
 	{
 		base.Start();
-		PersistentSingleton<XmppClient>.instance.OnUserProfilesSetup += OnAllUSerProfilesSetup;
+		PersistentSingleton<XmppClient>.instance.OnUserProfilesSetup += OnAllUserProfilesSetup;
 	}
 	private void OnDestroy()
 	{
 		if (PersistentSingleton<XmppClient>.instance != null)
 		{
-			PersistentSingleton<XmppClient>.instance.OnUserProfilesSetup -= OnAllUSerProfilesSetup;
+			PersistentSingleton<XmppClient>.instance.OnUserProfilesSetup -= OnAllUserProfilesSetup;
 		}
 	}
 
 	/// <summary>
 	/// Friends data arrives asynchronously; if the friends tab is open it is redrawn now.
 	/// </summary>
-	private void OnAllUSerProfilesSetup(List<XmppContact> contacts)
+	private void OnAllUserProfilesSetup(List<XmppContact> contacts)
 	{
 		_contactsDownloaded = true;
 		if (FriendsDisplayPanel.SelectedIndex == 1)
@@ -121,7 +121,7 @@ public class UIRankMenu : UIMenu
 		HideRankItems();
 		SetDescription(LanguageManager.GetLocalizedString(LocalizationKey.YOUR_RANK_WITH_FRIENDS));
 		SetupNavigationAvatar(AvatarManager.instance.DefaultAvatar.Texture);
-		// Only the loading state is shown until contacts arrive; OnAllUSerProfilesSetup then
+		// Only the loading state is shown until contacts arrive; OnAllUserProfilesSetup then
 		// completes the view.
 		if (!_contactsDownloaded)
 		{
