@@ -143,10 +143,9 @@ public class BattleLogger : Singleton<BattleLogger>
     /// </summary>
     void AddEventHandlers()
 	{
-        foreach (Entity entity in EntityManager.instance.Entities)
+        foreach (Entity sender in EntityManager.instance.Entities)
         {
-            Entity sender = entity;
-            EntityController controller = entity.Controller;
+            EntityController controller = sender.Controller;
             System.Action<float, IAttackerControllable, Skill> hit = (damage, attacker, skill) => Log_Hit(sender, damage, attacker, skill);
             System.Action<float, IAttackerControllable, Skill> support = (damage, supporter, skill) => Log_Support(sender, damage, supporter, skill);
             System.Action<EntityBoost> boostReceive = boost => Log_BoostReceive(sender, boost);
