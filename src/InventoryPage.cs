@@ -8,9 +8,6 @@ using UnityEngine;
 /// from stored data.
 /// </summary>
 public class InventoryPage : IOutGameShopProduct {
-    public InventoryPage() {
-    }
-
     /// <summary>
     /// Never set in this class, so it stays at its default zero vector.
     /// </summary>

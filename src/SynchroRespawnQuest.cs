@@ -19,11 +19,6 @@ public class SynchroRespawnQuest : Quest
     public event Action<float> onRespawnTimeLeftChange;
 
 
-    public SynchroRespawnQuest()
-    {
-        
-    }
-
     void Awake()
         {
         instance = this;

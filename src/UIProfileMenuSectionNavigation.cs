@@ -17,9 +17,6 @@ public class UIProfileMenuSectionNavigation : UISectionNavigation {
 
 	public UIProfileMenu ProfileMenu { get { if (profileMenu == null) { profileMenu = GetComponent<UIProfileMenu>(); } return profileMenu; } }
 
-	public UIProfileMenuSectionNavigation() : base() {
-	}
-
 	protected override void ShowSection() {
 		base.ShowSection();
 		RefreshAll();

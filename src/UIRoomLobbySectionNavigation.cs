@@ -10,9 +10,6 @@ using _GUI._Daikon.Menu.RoomLobby;
 public class UIRoomLobbySectionNavigation : UISectionNavigation {
 	private UIRoomLobby roomLobbyMenu;
 
-	public UIRoomLobbySectionNavigation() : base() {
-	}
-
 	protected override void Initialize() {
 		base.Initialize();
 		roomLobbyMenu = (UIRoomLobby)Menu;
