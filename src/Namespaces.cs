@@ -1,5 +1,4 @@
-// Namespaces that the files import and that hold none of their types yet.
-namespace Assets { }
+// Namespaces that the files import and that hold none of their types.
 namespace Client.Inventory { }
 namespace Assets.Scripts._Debug { }
 namespace Assets.ServiceEngine.ServerEngine.Client { }
@@ -19,13 +18,11 @@ namespace Assets._Controllable.Projectiles { }
 namespace Assets._Controllable.Skills { }
 namespace Assets._Communication { }
 namespace Assets._EntityLogic.ScriptableValues { }
-namespace Assets._Effects { }
 namespace Assets._Server.Data { }
 namespace Matrix { }
 namespace Assets._GUI._Common { }
 namespace GUITween { }
 namespace Assets._Photon { }
-namespace Client { }
 namespace Assets._Client.Utils { }
 namespace Assets._Client.Game.BasicGameplay { }
 namespace Assets._Common.Editor.BuildSystem { }
