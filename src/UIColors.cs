@@ -36,10 +36,9 @@ public class UIColors : Singleton<UIColors>
 
     public void SetUpLabelGradient(Item item, dfLabel label)
     {
-        // Both colours start as all-zero and are always overwritten; a tier outside Tier0 to Tier3
-        // throws instead.
-        Color32 topColor = new Color32();
-        Color32 bottomColor = new Color32();
+        // A tier outside Tier0 to Tier3 throws.
+        Color32 topColor;
+        Color32 bottomColor;
         switch (item.ProficiencyTier)
         {
             case EquipmentItemProficiencyTier.Tier0:
