@@ -52,9 +52,8 @@ public class RestrictedArea : MonoBehaviour
 	private void Update()
 	{
 
-		// Runs every checkInterval seconds, but not while input is disabled: a lock checks again when
-		// it ends.
-		if (lastCheck + checkInterval > Time.time || !InputManager.instance.enabled) return;
+		// Runs every checkInterval seconds, but on every frame while input is disabled.
+		if (lastCheck + checkInterval > Time.time && InputManager.instance.enabled) return;
 
 		lastCheck = Time.time;
 		CheckHeroPosition();
@@ -71,6 +70,9 @@ public class RestrictedArea : MonoBehaviour
 			// Moves back past the last inside position, away from the current one, by a distance
 			// equal to MoveSpeed.
 			PlayerManager.InputDispatcher.MoveToPositionOnMap(lastHeroPos + (lastHeroPos - hero.Position).normalized * hero.MoveSpeed);
+			// While the input is locked only the move back is sent again (turning the joystick off
+			// stops the hero and cancels the first one); no other message or lock starts.
+			if (!InputManager.instance.enabled) return;
 			PersistentSingleton<GUIManager>.instance.GameLayout.HUDQuickMessage.Show(lockInputTime, message);
 			// Each breach starts another lock; after it ends the position is checked again right
 			// away.

@@ -259,7 +259,7 @@ namespace Game.Tests
             Hero hero = MatchTests.StartMatch();
             RestrictedArea area = Area(-14f, -6f);
             area.enabled = true;
-            PlayerManager.InputDispatcher.MoveToPositionOnMap(new Vector3(0f, 0f, 0f));
+            InputManager.Controller.Joystick.Move(new Vector2(1f, 0f));
             for (int i = 0; i < 200 && InputOn; i++)
             {
                 EngineLoop.Frame();
@@ -268,10 +268,12 @@ namespace Game.Tests
             Assert.False(InputManager.Controller.Joystick.IsEnabled);
             Assert.Equal(area.message, Message);
             InputManager.Controller.Joystick.Move(new Vector2(1f, 0f));
-            EngineLoop.Run(2.1f);
+            EngineLoop.Run(1.9f);
+            Assert.False(InputOn);
+            Assert.True(MathSupport.IsInPoly(area.areaPoints.Select(p => new Vector2(p.position.x, p.position.z)).ToArray(), new Vector2(hero.Position.x, hero.Position.z)));
+            EngineLoop.Run(0.2f);
             Assert.True(InputOn);
             Assert.True(InputManager.Controller.Joystick.IsEnabled);
-            Assert.True(MathSupport.IsInPoly(area.areaPoints.Select(p => new Vector2(p.position.x, p.position.z)).ToArray(), new Vector2(hero.Position.x, hero.Position.z)));
         }
 
         [Fact]
