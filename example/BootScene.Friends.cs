@@ -4,6 +4,7 @@ using _GUI._Daikon.Core;
 using _GUI._Daikon.Menu.RoomLobby;
 using Assets._GUI._Daikon.Menu.Account;
 using Assets._GUI._Daikon.Menu.Friends;
+using Assets._Network;
 using UnityEngine;
 
 namespace Example
@@ -110,7 +111,7 @@ namespace Example
             lobbySections.NextSectionButtonTypes = new List<PadController.ControllerButtons>();
             dfAtlas atlas = Child(lobby.gameObject, "MenuAtlas").AddComponent<dfAtlas>();
             atlas.name = "MenuAtlas";
-            for (int i = 0; i < 2 * 3; i++)
+            for (int i = 0; i < 2 * RoomLobbyLogic.SlotsPerTeam; i++)
             {
                 PlayerLobbyListItemDaikon slot = Element<PlayerLobbyListItemDaikon>(lobby, "Slot" + i);
                 slot.labelPlayerName = Control<dfLabel>(slot, "Name");
@@ -119,7 +120,7 @@ namespace Example
                 slot.selectedCharBlood = Control<dfSprite>(slot, "Selected");
                 slot.BG = Control<dfSprite>(slot, "BG");
                 slot.lockedBG = Control<dfSprite>(slot, "Locked");
-                (i < 3 ? lobby.WestSlots : lobby.EastSlots).Add(slot);
+                (i < RoomLobbyLogic.SlotsPerTeam ? lobby.WestSlots : lobby.EastSlots).Add(slot);
             }
         }
 

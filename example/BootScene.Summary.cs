@@ -3,6 +3,7 @@ using _GUI._Daikon.Core;
 using _GUI._Daikon.Item;
 using Assets._GUI._Daikon.Menu.Summary;
 using Assets._GUI._Daikon.Popup;
+using Assets._Network;
 using UnityEngine;
 
 namespace Example
@@ -53,7 +54,7 @@ namespace Example
             winner = Child(panel.gameObject, "Winner").AddComponent<dfSprite>();
             loser = Child(panel.gameObject, "Loser").AddComponent<dfSprite>();
             rows = new List<HUDSummaryPlayerItem>();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < RoomLobbyLogic.SlotsPerTeam; i++)
             {
                 GameObject go = Child(panel.gameObject, "Player" + i);
                 HUDSummaryPlayerItem row = go.AddComponent<HUDSummaryPlayerItem>();
