@@ -31,7 +31,6 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             GameServer.Reset();
-            NetworkManager.isOfflineMode = false;
             UpdateManager.baseDataUrl = ShippedData;
             NetworkManager.isOfflineMode = false;
             foreach (string flag in new[] { "_isLanguageFileLoaded", "_isCharactersLanguageFileLoaded", "_isItemsLnaguageFileLoaded" })
