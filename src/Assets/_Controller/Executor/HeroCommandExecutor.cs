@@ -17,10 +17,6 @@ namespace Assets._Controller.Executor
 {
     class HeroCommandExecutor
     {
-        private const byte MapPositionKey = 3;
-        private const byte SkillIdKey = 5;
-        private const byte SkillLevelKey = 6;
-
         public static void ExecuteCommands(ExitGames.Client.Photon.Hashtable data, IPlayer player)
         {
             var action = (CommandAction) (byte) data[(byte) CommandKey.Action];
@@ -51,7 +47,7 @@ namespace Assets._Controller.Executor
             {
                 case CommandAction.MoveToPositionOnMap:
                 {
-                    var position = (Vector3)data[MapPositionKey];
+                    var position = (Vector3)data[(byte)CommandKey.Pos];
                     controller.MoveToPositionOnMap(position);
                 }
                     break;
@@ -77,7 +73,7 @@ namespace Assets._Controller.Executor
                     break;
                 case CommandAction.UseSkill:
                 {
-                    var skillId = (int) data[SkillIdKey];
+                    var skillId = (int) data[(byte)CommandKey.SkillId];
                     if (skillId == -1)
                     {
                         DebugManager.LogError("OneTimeSkill detected");
@@ -90,7 +86,7 @@ namespace Assets._Controller.Executor
                     break;
                 case CommandAction.IncreaseSkillLvl:
                 {
-                    var skillId = (int)data[SkillLevelKey];
+                    var skillId = (int)data[(byte)CommandKey.SkillLevel];
                     controller.IncreaseSkillLvl(skillId);
                 }
                     break;
