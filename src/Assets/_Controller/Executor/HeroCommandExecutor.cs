@@ -55,7 +55,7 @@ namespace Assets._Controller.Executor
                 {
                     var targetId = (int) data[(byte) CommandKey.TargetId];
                     var target = Singleton<EntityManager>.instance.GetEntity(targetId);
-                    controller.AttackOrFollow((IEntityControllable)target);
+                    controller.AttackOrFollow(target);
                 }
                     break;
                 case CommandAction.AttackNextTarget:
