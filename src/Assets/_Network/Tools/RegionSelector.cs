@@ -72,18 +72,16 @@ namespace Assets._Network.Tools
                 currentItem.TestThread.Start();
             }
 
-            foreach (var item in regions)
+            foreach (var currentItem in regions)
             {
-                RegionInfo currentItem = item;
                 // Waits up to 10 s per thread, one after another, so the worst case is 10 s times
                 // the number of regions.
                 currentItem.TestThread.Join(10000);
             }
 
             RegionInfo result = null;
-            foreach (var item in regions)
+            foreach (var currentItem in regions)
             {
-                RegionInfo currentItem = item;
                 if (result == null || currentItem.RequestTime < result.RequestTime)
                 {
                     result = currentItem;
