@@ -95,14 +95,14 @@ namespace Assets._Network.Sender.NewInventory
             get { return Inventory.Capacity; }
         }
 
-        public bool SwitchSlots(ISlot<IBaseItem> slotId1, ISlot<IBaseItem> slotId2)
+        public bool SwitchSlots(ISlot<IBaseItem> slot1, ISlot<IBaseItem> slot2)
         {
             // Both slots are recorded even when the swap fails, so the server gets their current
             // state either way.
-            var result = Inventory.SwitchSlots(slotId1, slotId2);
+            var result = Inventory.SwitchSlots(slot1, slot2);
 
-            UpdateSlot(slotId1);
-            UpdateSlot(slotId2);
+            UpdateSlot(slot1);
+            UpdateSlot(slot2);
 
             return result;
         }
