@@ -122,7 +122,7 @@ namespace Assets._Network.Tools
             {
                 // Jitter is the population standard deviation. For lags 40 and 60, the mean is 50,
                 // squares 100+100, 200/2=100, so the jitter is 10.
-                sum = _measurementsInLastSession.Select(i => (i - mean)).Select(verg => verg*verg).Sum();
+                sum = _measurementsInLastSession.Select(i => (i - mean)).Select(deviation => deviation*deviation).Sum();
             }
             catch (Exception)
             {
