@@ -46,10 +46,10 @@ namespace _GUI._Daikon.HUD
 		protected override void Start()
 		{
 			base.Start();
-			Singleton<GameManager>.instance.onGameStartEvent += OnLoadMapFInished;
+			Singleton<GameManager>.instance.onGameStartEvent += OnLoadMapFinished;
 		}
 		
-		private void OnLoadMapFInished()
+		private void OnLoadMapFinished()
 		{
 			var gameMode = InGameSettings.currentInstance.gameMode;
 			// Labels are reset to zero before the mode sets which ones are visible.
@@ -231,7 +231,7 @@ namespace _GUI._Daikon.HUD
 			
 			if (Singleton<GameManager>.instance)
 			{
-				Singleton<GameManager>.instance.onGameStartEvent -= OnLoadMapFInished;			
+				Singleton<GameManager>.instance.onGameStartEvent -= OnLoadMapFinished;			
 			}
 
 			// Clears the static reference so nothing keeps using a destroyed instance.
