@@ -45,7 +45,7 @@ namespace _GUI._Daikon.HUD.Item
 
         public dfLabel oomLabel;
         private int mana;
-        private bool isOMM;
+        private bool isOOM;
 
         private bool isActive;
 
@@ -240,24 +240,24 @@ namespace _GUI._Daikon.HUD.Item
         {
             get
             {
-                return this.isOMM;
+                return this.isOOM;
             }
 
             set
             {
-                this.isOMM = value;
+                this.isOOM = value;
 
                 if (this.oom != null)
                 {
                     // The out-of-mana overlay is not shown while the cooldown overlay is visible,
                     // and is not re-shown once the cooldown ends until IsOOM is set again.
-                    if (this.isOMM && (!oom.gameObject.activeSelf && !cooldown.gameObject.activeSelf))
+                    if (this.isOOM && (!oom.gameObject.activeSelf && !cooldown.gameObject.activeSelf))
                     {
                         this.oom.gameObject.SetActive(true);
                         this.oomLabel.gameObject.SetActive(true);
                     }
 
-                    if (!this.isOMM && oom.gameObject.activeSelf)
+                    if (!this.isOOM && oom.gameObject.activeSelf)
                     {
                         this.oom.gameObject.SetActive(false);
                         this.oomLabel.gameObject.SetActive(false);
