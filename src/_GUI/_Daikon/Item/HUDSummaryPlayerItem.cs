@@ -244,9 +244,9 @@ namespace _GUI._Daikon.Item
             List<ISlot<IBaseItem>> garmentSlots = this.hero.Inventory.GetSlotsByCategory(ShopCategory.Garment);
             List<ISlot<IBaseItem>> talismanSlots = this.hero.Inventory.GetSlotsByCategory(ShopCategory.Talisman);
 
-            this.setBuildItemTesture(garmentSlots, this.itemBuild2);
-            this.setBuildItemTesture(weaponSlots, this.itemBuild1);
-            this.setBuildItemTesture(talismanSlots, this.itemBuild3);
+            this.SetBuildItemTexture(garmentSlots, this.itemBuild2);
+            this.SetBuildItemTexture(weaponSlots, this.itemBuild1);
+            this.SetBuildItemTexture(talismanSlots, this.itemBuild3);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace _GUI._Daikon.Item
             return null;
         }
 
-        private void setBuildItemTesture(List<ISlot<IBaseItem>> slots, dfTextureSprite itemBuildTexture)
+        private void SetBuildItemTexture(List<ISlot<IBaseItem>> slots, dfTextureSprite itemBuildTexture)
         {
             Texture2D Icon = GetMaxTierItemIcon(slots);
 
