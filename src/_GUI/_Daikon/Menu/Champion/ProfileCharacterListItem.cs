@@ -20,10 +20,10 @@ namespace _GUI._Daikon.Menu.Champion
         {
             OutGameHero = hero;
             nameLabel.Text = hero.GetEntityName();
-            UpdateAvailbility();
+            UpdateAvailability();
         }
 
-        public void UpdateAvailbility()
+        public void UpdateAvailability()
         {
             IsAvailable = OutGameHero.IsOwned;
             lockMark.IsVisible = !IsAvailable;

@@ -211,7 +211,7 @@ namespace _GUI._Daikon.Menu.Profile
 				GetAllHeroes();
 			}
 
-			InitCharactersAvailbility();
+			InitCharactersAvailability();
 
 			// The filter panel is expected to raise filterChanged, which lays out the current
 			// page.
@@ -222,7 +222,7 @@ namespace _GUI._Daikon.Menu.Profile
 			base.Show();
 		}
 
-		void InitCharactersAvailbility()
+		void InitCharactersAvailability()
 		{
 			dfList<dfControl> listItems = CharactersList.Controls;
 			
@@ -232,7 +232,7 @@ namespace _GUI._Daikon.Menu.Profile
 				ProfileCharacterListItem charListItem = item.GetComponent<ProfileCharacterListItem>();
 				if (charListItem != null)
 				{
-					charListItem.UpdateAvailbility();
+					charListItem.UpdateAvailability();
 					charListItem.ResetGlow();
 				}
 			}
