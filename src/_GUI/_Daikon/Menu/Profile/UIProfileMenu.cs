@@ -88,7 +88,7 @@ namespace _GUI._Daikon.Menu.Profile
 			// Set before base.Start so the page size is fixed at 12 whatever the inspector holds.
 			maxHeroesOnPage = 12;
 			base.Start();
-			filterPanel.filterChanged += HandlefilterChanged;
+			filterPanel.filterChanged += HandleFilterChanged;
 			// Static access point for other menus; cleared in OnDestroy only if it still points at
 			// this object.
 			instance = this;
@@ -99,7 +99,7 @@ namespace _GUI._Daikon.Menu.Profile
 		{
 			if (filterPanel != null)
 			{
-				filterPanel.filterChanged -= HandlefilterChanged;
+				filterPanel.filterChanged -= HandleFilterChanged;
 			}
 
 			if (instance == this)
@@ -112,7 +112,7 @@ namespace _GUI._Daikon.Menu.Profile
 		/// Rebuilds the visible grid: collects items matching the selected roles, counts them for
 		/// paging, then shows only the slice for the current page.
 		/// </summary>
-		void HandlefilterChanged(bool power, bool range, bool melee)
+		void HandleFilterChanged(bool power, bool range, bool melee)
 		{
 			List<ProfileCharacterListItem> filteredHeroes = new List<ProfileCharacterListItem>();
 
