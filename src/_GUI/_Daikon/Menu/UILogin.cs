@@ -123,10 +123,10 @@ namespace _GUI._Daikon.Menu
         {
             if (IsVisible && !UIPopup.instance.IsVisible)
             {
-                var confimationButtons = new UIDialog.OnButtonClick[2];
-                confimationButtons[0] += OnYesClick;
-                confimationButtons[1] = null;
-                UIPopup.instance.Show(UIPopup.PopupType.DO_YOU_WANT_TO_QUIT, confimationButtons, FocusButtonOK, false, false);
+                var confirmationButtons = new UIDialog.OnButtonClick[2];
+                confirmationButtons[0] += OnYesClick;
+                confirmationButtons[1] = null;
+                UIPopup.instance.Show(UIPopup.PopupType.DO_YOU_WANT_TO_QUIT, confirmationButtons, FocusButtonOK, false, false);
             }
         }
 

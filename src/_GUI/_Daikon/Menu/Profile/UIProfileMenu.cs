@@ -306,12 +306,12 @@ namespace _GUI._Daikon.Menu.Profile
 			{
 				// Order matters: the first callback opens the hero anyway, the second goes to the
 				// shop.
-				UIDialog.OnButtonClick[] callbcaks = new UIDialog.OnButtonClick[]
+				UIDialog.OnButtonClick[] callbacks = new UIDialog.OnButtonClick[]
 				{
 					() => { onCharacterClickMenu.BringIn(item.OutGameHero); },
 					GoToShop			//for GO TO SHOP button
 				};
-				UIPopup.instance.Show(UIPopup.PopupType.DO_YOU_WANT_TO_GO_TO_SHOP, callbcaks, false, false);
+				UIPopup.instance.Show(UIPopup.PopupType.DO_YOU_WANT_TO_GO_TO_SHOP, callbacks, false, false);
 			}
 
 
