@@ -302,7 +302,7 @@ namespace _GUI._Daikon.Menu
         /// <summary>
         /// Reagent types the player does not own are skipped; quantities are not clamped at zero.
         /// </summary>
-        public void SubstractReagents(List<Reagent> reagents)
+        public void SubtractReagents(List<Reagent> reagents)
         {
             foreach (var reagentToSubtract in reagents)
             {
@@ -319,7 +319,7 @@ namespace _GUI._Daikon.Menu
         /// <summary>
         /// Takes the same amount from every owned reagent type.
         /// </summary>
-        public void SubstractReagents(int quantity)
+        public void SubtractReagents(int quantity)
         {
             foreach (var reagent in ServiceManager.OutGameUserProfile.Reagents)
             {
