@@ -24,9 +24,8 @@ namespace _GUI._Daikon.HUD
         {
             base.Awake();
             instance = this;
-            foreach (SkillHUDItem item in items)
+            foreach (SkillHUDItem button in items)
             {
-                SkillHUDItem button = item;
                 button.Plus.Click += (control, args) =>
                 {
                     PlayerManager.InputDispatcher.IncreaseSkillLvl(button.Slot);
