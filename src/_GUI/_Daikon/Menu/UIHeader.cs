@@ -304,9 +304,8 @@ namespace _GUI._Daikon.Menu
         /// </summary>
         public void SubtractReagents(List<Reagent> reagents)
         {
-            foreach (var reagentToSubtract in reagents)
+            foreach (var reagent in reagents)
             {
-                var reagent = reagentToSubtract;
                 var usedReagent =
                     ServiceManager.OutGameUserProfile.Reagents.FirstOrDefault((owned) => owned.ReagentType == reagent.ReagentType);
                 if (usedReagent != null)
