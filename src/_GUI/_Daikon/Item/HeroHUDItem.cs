@@ -41,7 +41,7 @@ namespace _GUI._Daikon.Item
                 // Bar split marks scale with max HP: 100 HP gives level 0, 250 HP gives level 3,
                 // values under 100 give a negative level.
                 int splitLevel = Mathf.FloorToInt((value - 100f) / 50f);
-                ((GUIHeroProgressBar)progressBar).SetSplitLevel(splitLevel);
+                progressBar.SetSplitLevel(splitLevel);
             }
         }
 
