@@ -23,11 +23,11 @@ namespace _GUI._Daikon.Menu
 			PersistentSingleton<GameStateManager>.instance.onStateChanged += OnStateChanged;
 		}
 
-	    private void OnStateChanged(GameStateType obj)
+	    private void OnStateChanged(GameStateType state)
 	    {
 	        // Entering the loading state forgets the current menu, so the next GoToMenu starts
 	        // fresh.
-	        if(obj == GameStateType.LoadingGame)
+	        if(state == GameStateType.LoadingGame)
 	            Current = null;
 	    }
 
