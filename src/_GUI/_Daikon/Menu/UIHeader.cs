@@ -203,7 +203,7 @@ namespace _GUI._Daikon.Menu
             CalculateExpStats();
         }
 
-        void UserProfileReceived(UserProfile obj)
+        void UserProfileReceived(UserProfile profile)
         {
             CalculateExpStats();
         }
