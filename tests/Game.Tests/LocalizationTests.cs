@@ -104,7 +104,7 @@ namespace Game.Tests
             int loaded = 0;
             LanguageManager.LanguageLoaded += () => loaded++;
             // The shipped file is too short to be taken; it is not asked for again.
-            scene.Language.LoadLangauge(true, dfLanguageCode.RU);
+            scene.Language.LoadLanguage(true, dfLanguageCode.RU);
             EngineLoop.Run(0.1f);
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             string file = Path.Combine(dir, "Data", "languages6", "RU.csv");
@@ -113,14 +113,14 @@ namespace Game.Tests
             UpdateManager.baseDataUrl = new Uri(dir + "/").AbsoluteUri;
             EngineLoop.Run(0.1f);
             Assert.Equal(0, loaded);
-            scene.Language.LoadLangauge(true, dfLanguageCode.RU);
+            scene.Language.LoadLanguage(true, dfLanguageCode.RU);
             EngineLoop.Run(0.1f);
             Assert.Equal(1, loaded);
             Assert.Equal(dfLanguageCode.RU, scene.Language.LanguageCode);
             Assert.Equal("Подключение", LanguageManager.GetLocalizedString(LocalizationKey.POPUP_CONNECTING));
 
             Directory.Delete(dir, true);
-            scene.Language.LoadLangauge(true, dfLanguageCode.RU);
+            scene.Language.LoadLanguage(true, dfLanguageCode.RU);
             EngineLoop.Run(0.1f);
             Assert.Equal(2, loaded);
             Assert.Equal("Подключение", LanguageManager.GetLocalizedString(LocalizationKey.POPUP_CONNECTING));

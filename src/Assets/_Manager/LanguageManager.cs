@@ -495,7 +495,7 @@ namespace Assets._Manager
 		/// dfLanguageManager. Otherwise the code works out the language code from settings, uses
 		/// any cached text, and downloads the file and the available-languages list.
 		/// </summary>
-		public void LoadLangauge(bool forceLoad = false, dfLanguageCode code = dfLanguageCode.EN)
+		public void LoadLanguage(bool forceLoad = false, dfLanguageCode code = dfLanguageCode.EN)
 		{
 			// Remembered so that the download callbacks can call this method again with the same
 			// arguments when a download fails.
@@ -738,7 +738,7 @@ namespace Assets._Manager
 			}
 			else
 			{
-				LoadLangauge(currentForceLoad, currentLanguageCode);
+				LoadLanguage(currentForceLoad, currentLanguageCode);
 			}
 		}
 
@@ -784,7 +784,7 @@ namespace Assets._Manager
 				{
 					redownloadingCorruptedFile = true;
 					Debug.LogWarning("Language file is corrupted! Redownloading...");
-					LoadLangauge(currentForceLoad, currentLanguageCode);
+					LoadLanguage(currentForceLoad, currentLanguageCode);
 				}
 				else
 				{
@@ -794,7 +794,7 @@ namespace Assets._Manager
 			}
 			else
 			{
-				LoadLangauge(currentForceLoad, currentLanguageCode);
+				LoadLanguage(currentForceLoad, currentLanguageCode);
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace Assets._Manager
 
 		private IEnumerator Start()
 		{
-			LanguageManager.instance.LoadLangauge();
+			LanguageManager.instance.LoadLanguage();
 			while (!LanguageManager.IsFilesLoaded())
 			{
 				yield return null;
