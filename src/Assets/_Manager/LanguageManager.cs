@@ -35,7 +35,7 @@ namespace Assets._Manager
 				return UpdateManager.DataDir + LanguageFolderName + 6 + "/";
 			}
 		}
-		public static string LaguagesAvailableFilename = "languagesAvailable.csv";
+		public static string LanguagesAvailableFilename = "languagesAvailable.csv";
 		public List<string> availableLanguages = new List<string>();
 
 		public List<dfFont> UpdaterFonts;
@@ -57,7 +57,7 @@ namespace Assets._Manager
 		private static bool _isCharactersLanguageFileLoaded;
 		private static bool _isItemsLnaguageFileLoaded;
 
-		private string _commonlocalizationText = string.Empty;
+		private string _commonLocalizationText = string.Empty;
 		private dfLanguageCode _languageCode;
 
 		#region Localized descriptions
@@ -524,7 +524,7 @@ namespace Assets._Manager
                             var cached = GalmetecPrefs.GetString(LanguageFileName);
                             if (!cached.IsEmptyOrNull())
                             {
-                                _commonlocalizationText = cached;
+                                _commonLocalizationText = cached;
                             }
                         }
                         AllFilesLoaded();
@@ -540,17 +540,17 @@ namespace Assets._Manager
                             var cached = GalmetecPrefs.GetString(LanguageFileName);
                             if (!cached.IsEmptyOrNull())
                             {
-                                _commonlocalizationText = cached;
+                                _commonLocalizationText = cached;
                                 var langManagers = FindObjectsOfType<dfLanguageManager>().ToList();
                                 foreach (var langManager in langManagers)
                                 {
                                     // Uses LanguageCode, which InitLanguage has just set.
-                                    langManager.LoadLanguage(LanguageCode, _commonlocalizationText);
+                                    langManager.LoadLanguage(LanguageCode, _commonLocalizationText);
                                 }
                             }
                         }
 
-                        FileDownloader.instance.DownloadFile(UpdateManager.baseDataUrl + LanguageFileServerPath + LaguagesAvailableFilename, OnAvailableLanguagesDownload, (int)CacheType.DailyChange);
+                        FileDownloader.instance.DownloadFile(UpdateManager.baseDataUrl + LanguageFileServerPath + LanguagesAvailableFilename, OnAvailableLanguagesDownload, (int)CacheType.DailyChange);
                         FileDownloader.instance.DownloadFile(UpdateManager.baseDataUrl + LanguageFileServerPath + LanguageFileName, OnCommonLocalizationDownload, (int)CacheType.DailyChange);
                     }
                 }
@@ -593,7 +593,7 @@ namespace Assets._Manager
 		{
 			get
 			{
-				return _commonlocalizationText;
+				return _commonLocalizationText;
 			}
 		}
 
@@ -752,7 +752,7 @@ namespace Assets._Manager
 		{
 			if (OnFileDownload(url, www, LanguageFileName))
 			{
-				if (_commonlocalizationText != null && _commonlocalizationText.Length > 90000)
+				if (_commonLocalizationText != null && _commonLocalizationText.Length > 90000)
 				{
 					if (www.text.Length > 300)
 					{
@@ -773,7 +773,7 @@ namespace Assets._Manager
 						// Subscribed before LoadLanguage is called, so a manager that completes
 						// immediately is still counted.
 						languageManager.OnLanguageLoaded += OnLanguageLoadedToDfLanguageManager;
-						languageManager.LoadLanguage(LanguageCode, _commonlocalizationText);
+						languageManager.LoadLanguage(LanguageCode, _commonLocalizationText);
 					}
 
 					// Hero and item localization data is reloaded after the common text is in
@@ -827,7 +827,7 @@ namespace Assets._Manager
 		{
 			if (www.error.IsEmptyOrNull())
 			{
-				_commonlocalizationText = www.text;
+				_commonLocalizationText = www.text;
 				GalmetecPrefs.SetString(prefKey, www.text);
 				GalmetecPrefs.Save();
 			}
@@ -836,7 +836,7 @@ namespace Assets._Manager
 				if (GalmetecPrefs.HasKey(prefKey))
 				{
 					var cached = GalmetecPrefs.GetString(prefKey);
-					_commonlocalizationText = cached;
+					_commonLocalizationText = cached;
 					Debug.LogWarning("Can't load language" + _languageCode + " from www, loading from cache");
 					return true;
 				}
