@@ -910,25 +910,25 @@ namespace Assets._Manager
 				languageSubstring = "RU";
 			}
 
-			List<dfFont> fontsA;
+			List<dfFont> fonts;
 			if (atlasName.Contains("Menu"))
 			{
-				fontsA = UIMenuLayout.instance.MenuFonts;
+				fonts = UIMenuLayout.instance.MenuFonts;
 			}
 			else
 			if (atlasName.Contains("Common"))
 			{
-				fontsA = UICommonLayout.instance.CommonFonts;
+				fonts = UICommonLayout.instance.CommonFonts;
 			}
 			else
 			if (atlasName.Contains("HUD"))
 			{
-				fontsA = UIGameLayout.instance.HUDFonts;
+				fonts = UIGameLayout.instance.HUDFonts;
 			}
 			else
 			if (atlasName.Contains("Updater"))
 			{
-				fontsA = instance.UpdaterFonts;
+				fonts = instance.UpdaterFonts;
 			}
 			else
 			{
@@ -938,7 +938,7 @@ namespace Assets._Manager
 
 			// Every candidate name is also split on '-'. Candidates need at least two segments, or
 			// indexing [1] throws.
-			var font = fontsA.FirstOrDefault(f => f.name.Contains(languageSubstring) && f.name.Split(new char[] { '-' })[1] == splits[1]);
+			var font = fonts.FirstOrDefault(f => f.name.Contains(languageSubstring) && f.name.Split(new char[] { '-' })[1] == splits[1]);
 			return font ?? baseFont;
 		}
 		
