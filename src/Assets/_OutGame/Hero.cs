@@ -30,7 +30,7 @@ namespace Assets._OutGame
 		}
 
 		/// <summary>Whether the hero is in the game (some definitions only serve skills).</summary>
-		public bool IsAvilable
+		public bool IsAvailable
 		{
 			get { return HeroInitDataValues.isUsedInGame; }
 		}

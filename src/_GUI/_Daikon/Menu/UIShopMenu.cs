@@ -48,7 +48,7 @@ namespace _GUI._Daikon.Menu
             base.Show();
             if (!DontSelectHeroOnStart)
             {
-                SelectedHero = PersistentSingleton<InitDataManager>.instance.OutGameHeroes.First(hero => hero.IsAvilable);
+                SelectedHero = PersistentSingleton<InitDataManager>.instance.OutGameHeroes.First(hero => hero.IsAvailable);
             }
             DontSelectHeroOnStart = false;
             HeroLabel.Text = SelectedHero.GetEntityName();

@@ -246,7 +246,7 @@ namespace _GUI._Daikon.Menu.Profile
 		{
 			CharactersList.Clear();
 			profileCharacterListItems.Clear();
-			AllHeroes = PersistentSingleton<InitDataManager>.instance.OutGameHeroes.Where(h => h.IsAvilable).ToList();
+			AllHeroes = PersistentSingleton<InitDataManager>.instance.OutGameHeroes.Where(h => h.IsAvailable).ToList();
 
 			for (int i = 0; i < AllHeroes.Count; i++)
 			{

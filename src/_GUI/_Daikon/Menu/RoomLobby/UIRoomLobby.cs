@@ -60,7 +60,7 @@ namespace _GUI._Daikon.Menu.RoomLobby
         {
             ChampionCardsScrollList.Clear();
             ChampionCards.Clear();
-            foreach (Hero hero in PersistentSingleton<InitDataManager>.instance.OutGameHeroes.Where(h => h.IsAvilable && h.IsOwned))
+            foreach (Hero hero in PersistentSingleton<InitDataManager>.instance.OutGameHeroes.Where(h => h.IsAvailable && h.IsOwned))
             {
                 dfButton card = ChampionCardsScrollList.AddControl<dfButton>();
                 card.Text = hero.GetEntityName();
