@@ -1047,7 +1047,7 @@ namespace Assets._OutGame
 
 			// Unsubscribes from the hero set in InitWithHeroInitValues so a later hero does not
 			// call back into this menu twice.
-			hero.OnEquipemntItemAddRecieve -= OnBindDone;
+			hero.OnEquipmentItemAddRecieve -= OnBindDone;
 			hero.OnEquipmentItemRemoveRecieve -= OnUnBindDone;
 		}
 
@@ -1082,7 +1082,7 @@ namespace Assets._OutGame
 				return;
 			this.hero = hero;
 
-			hero.OnEquipemntItemAddRecieve += OnBindDone;
+			hero.OnEquipmentItemAddRecieve += OnBindDone;
 			hero.OnEquipmentItemRemoveRecieve += OnUnBindDone;
 
 			foreach (Galmetec.ServerEngine.Client.Model.Item equippedItem in hero.EquippedItems)

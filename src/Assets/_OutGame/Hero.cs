@@ -13,7 +13,7 @@ namespace Assets._OutGame
 	/// </summary>
 	public class Hero
 	{
-		public event Action<Item> OnEquipemntItemAddRecieve;
+		public event Action<Item> OnEquipmentItemAddRecieve;
 
 		public event Action<Item> OnEquipmentItemRemoveRecieve;
 
@@ -106,7 +106,7 @@ namespace Assets._OutGame
 				TaskMethod = () => PersistentSingleton<ServiceManager>.instance.UserService.EquipItem(userId, heroDefId, item.Id, equip),
 				Callback = (result, task) =>
 				{
-					Action<Item> received = equip ? OnEquipemntItemAddRecieve : OnEquipmentItemRemoveRecieve;
+					Action<Item> received = equip ? OnEquipmentItemAddRecieve : OnEquipmentItemRemoveRecieve;
 					if (result is bool && (bool)result && received != null)
 					{
 						received(item);
