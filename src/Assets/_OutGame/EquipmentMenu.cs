@@ -159,7 +159,7 @@ namespace Assets._OutGame
 				{
 					if (gridList[pageNr][i][j])
 					{
-						item = GetDragalbeItemByPosition(pageNr, new Vector2(j, i));
+						item = GetDragableItemByPosition(pageNr, new Vector2(j, i));
 
 						if (item != null)
 							return item;
@@ -180,7 +180,7 @@ namespace Assets._OutGame
 			return dragableItems.Where(dragableItem => dragableItem.Item.PageNo == pageNr && !dragableItem.IsEquipped).ToList();
 		}
 
-		public InventoryDragableItem GetDragalbeItemByPosition(int pageNr, Vector2 pos)
+		public InventoryDragableItem GetDragableItemByPosition(int pageNr, Vector2 pos)
 		{
 			var items = GetInventoryDragableItemsFromPage(pageNr);
 			foreach (var item in items)
@@ -231,7 +231,7 @@ namespace Assets._OutGame
 				{
 					if (gridList[pageNr][i][j])
 					{
-						item = GetDragalbeItemByPosition(pageNr, new Vector2(j, i));
+						item = GetDragableItemByPosition(pageNr, new Vector2(j, i));
 						if (item != null)
 							return item;
 					}
@@ -244,7 +244,7 @@ namespace Assets._OutGame
 				{
 					if (gridList[pageNr][i][j])
 					{
-						item = GetDragalbeItemByPosition(pageNr, new Vector2(j, i));
+						item = GetDragableItemByPosition(pageNr, new Vector2(j, i));
 						if (item != null)
 							return item;
 					}
@@ -253,7 +253,7 @@ namespace Assets._OutGame
 			return null;
 		}
 
-		public Vector2 FirstLefItem(int pageNr, Vector2 startPos, Vector2 size)
+		public Vector2 FirstLeftItem(int pageNr, Vector2 startPos, Vector2 size)
 		{
 			var pos = CheckPositionOnPage(pageNr, startPos);
 
@@ -1405,7 +1405,7 @@ namespace Assets._OutGame
 
 		public Vector3 GetPositionInInventoryForItem(Galmetec.ServerEngine.Client.Model.Item item)
 		{
-			Vector3 foundPositon = new Vector3(-1, -1, -1);
+			Vector3 foundPosition = new Vector3(-1, -1, -1);
 			// Stops before the last grid, so the overflow page is never offered as a free
 			// position.
 			for (int page = 0; page < gridList.Count - 1; page++)
@@ -1421,7 +1421,7 @@ namespace Assets._OutGame
 					}
 				}
 			}
-			return foundPositon;
+			return foundPosition;
 		}
 
 		private bool CanFitItem(int page, Vector2 size, Vector2 start)
