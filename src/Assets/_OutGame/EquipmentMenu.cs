@@ -1495,10 +1495,10 @@ namespace Assets._OutGame
 			item.Control.zindex = item.Control.Parent.Controls.Count - 1;
 			_pickedUpDraggableItem = item;
 			InventoryItemTooltip.Hide();
-			dfControl temp = item.Control.Parent;
-			var tempp = temp.Parent;
-			temp.RemoveControl(item.Control, false);
-			tempp.AddControl(item.Control);
+			dfControl oldParent = item.Control.Parent;
+			var newParent = oldParent.Parent;
+			oldParent.RemoveControl(item.Control, false);
+			newParent.AddControl(item.Control);
 
 			SetCurrentItem(item.Item);
 		}
@@ -1519,8 +1519,8 @@ namespace Assets._OutGame
 			if (CanPlaceItemInTheInventory(draggableItem.Control, draggableItem.Item, draggableItem.Item.Size, draggableItem.IsEquipped, out slot, out foundPosition, out newPage, true, newPosition))
 			{
 				//assign parent and add control
-				dfControl temp = draggableItem.Control.Parent;
-				temp.RemoveControl(draggableItem.Control, false);
+				dfControl oldParent = draggableItem.Control.Parent;
+				oldParent.RemoveControl(draggableItem.Control, false);
 				GridsControls[newPage].AddControl(draggableItem.Control);
 				// Re-raises the item to the top of its new page.
 				draggableItem.Control.zindex = draggableItem.Control.Parent.Controls.Count - 1;
