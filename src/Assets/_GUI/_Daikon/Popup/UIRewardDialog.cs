@@ -62,7 +62,7 @@ namespace Assets._GUI._Daikon.Popup
             accountLevel.Text = level.ToString();
         }
 
-        public void SetCharaterLevel(int level)
+        public void SetCharacterLevel(int level)
         {
             characterLevel.Text = level.ToString();
         }

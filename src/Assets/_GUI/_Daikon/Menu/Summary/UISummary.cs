@@ -192,7 +192,7 @@ namespace Assets._GUI._Daikon.Menu.Summary
 
         public void SetCharacterLevel(int level)
         {
-            this.RewardDialog.SetCharaterLevel(level);
+            this.RewardDialog.SetCharacterLevel(level);
         }
 
         public void SetRankProgress(int rank)
