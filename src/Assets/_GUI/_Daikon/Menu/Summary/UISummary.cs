@@ -50,7 +50,7 @@ namespace Assets._GUI._Daikon.Menu.Summary
         {
             // Waiting to the end of the frame lets the button's parent, just shown, become active
             // before focus is requested.
-            yield return (object)new WaitForEndOfFrame();
+            yield return new WaitForEndOfFrame();
             button.Focus();
         }
 
@@ -58,7 +58,7 @@ namespace Assets._GUI._Daikon.Menu.Summary
         {
             // The exit button's parent appears after i seconds; Show passes 2, so it shows two
             // seconds after the screen opens.
-            yield return (object)new WaitForSeconds((float)i);
+            yield return new WaitForSeconds(i);
             this.exitButton.Parent.Show();
         }
 
@@ -102,8 +102,8 @@ namespace Assets._GUI._Daikon.Menu.Summary
             // new lists.
             this.enemyTeam.Clear();
             this.playerTeam.Clear();
-            this.enemyTeam.AddRange((IEnumerable<HeroSummaryContainer>)PlayerManager.CachedLocalPlayerEnemyTeam);
-            this.playerTeam.AddRange((IEnumerable<HeroSummaryContainer>)PlayerManager.CachedLocalPlayerTeam);
+            this.enemyTeam.AddRange(PlayerManager.CachedLocalPlayerEnemyTeam);
+            this.playerTeam.AddRange(PlayerManager.CachedLocalPlayerTeam);
             Vector3 position1 = this.westTeamPanel.Position;
             Vector3 position2 = this.eastTeamPanel.Position;
             // In conquest point mode the losing team's score is forced to zero, so only the winner
@@ -127,15 +127,15 @@ namespace Assets._GUI._Daikon.Menu.Summary
             {
                 // The winner takes whichever panel position has the greater y and the loser the
                 // other, so the panels swap places when needed.
-                this.westTeamPanel.Position = (double)position1.y > (double)position2.y ? position1 : position2;
-                this.eastTeamPanel.Position = (double)position1.y > (double)position2.y ? position2 : position1;
+                this.westTeamPanel.Position = position1.y > position2.y ? position1 : position2;
+                this.eastTeamPanel.Position = position1.y > position2.y ? position2 : position1;
                 this.westTeamWinnerIcon.Show();
                 this.eastTeamLoserIcon.Show();
             }
             else
             {
-                this.eastTeamPanel.Position = (double)position1.y > (double)position2.y ? position1 : position2;
-                this.westTeamPanel.Position = (double)position1.y > (double)position2.y ? position2 : position1;
+                this.eastTeamPanel.Position = position1.y > position2.y ? position1 : position2;
+                this.westTeamPanel.Position = position1.y > position2.y ? position2 : position1;
                 this.eastTeamWinnerIcon.Show();
                 this.westTeamLoserIcon.Show();
             }
@@ -159,10 +159,10 @@ namespace Assets._GUI._Daikon.Menu.Summary
 
         private void OnDestroy()
         {
-            UISummary.instance = (UISummary)null;
+            UISummary.instance = null;
             // RewardDialog may already be destroyed during teardown, so the unsubscribe is skipped
             // then.
-            if (!((UnityEngine.Object)this.RewardDialog != (UnityEngine.Object)null))
+            if (this.RewardDialog == null)
                 return;
             this.RewardDialog.onRewardsClosed -= new Action(this.OnRewardsClosed);
         }
@@ -174,7 +174,7 @@ namespace Assets._GUI._Daikon.Menu.Summary
             // alone.
             if (InputManager.InputType != InputType.Pad)
                 return;
-            this.StartCoroutine(this.FocusButton((dfControl)this.exitButton));
+            this.StartCoroutine(this.FocusButton(this.exitButton));
         }
 
         public void RefreshPlayersList()
