@@ -104,8 +104,8 @@ namespace Assets._GUI._Daikon.Menu.Summary
             this.playerTeam.Clear();
             this.enemyTeam.AddRange(PlayerManager.CachedLocalPlayerEnemyTeam);
             this.playerTeam.AddRange(PlayerManager.CachedLocalPlayerTeam);
-            Vector3 position1 = this.westTeamPanel.Position;
-            Vector3 position2 = this.eastTeamPanel.Position;
+            Vector3 westPanelPosition = this.westTeamPanel.Position;
+            Vector3 eastPanelPosition = this.eastTeamPanel.Position;
             // In conquest point mode the losing team's score is forced to zero, so only the winner
             // shows points. A draw (neither team winning) keeps both scores.
             if (PlayerManager.CachedMode == GameMode.ConquestPoint)
@@ -118,24 +118,24 @@ namespace Assets._GUI._Daikon.Menu.Summary
             // Negative point totals display as 0.
             this.westTeamScoreLabel.Text = ((int)PlayerManager.CachedWestTeamPoints <= 0 ? 0 : (int)PlayerManager.CachedWestTeamPoints).ToString();
             this.eastTeamScoreLabel.Text = ((int)PlayerManager.CachedEastTeamPoints <= 0 ? 0 : (int)PlayerManager.CachedEastTeamPoints).ToString();
-            int num = (int)PlayerManager.CachedGameTime;
+            int gameSeconds = (int)PlayerManager.CachedGameTime;
             // Whole seconds split into minutes and seconds, e.g. 125 gives "02:05"; past 99
             // minutes the minutes show three digits.
-            this.timerLabel.Text = (num / 60).ToString("00") + ":" + (num - num / 60 * 60).ToString("00");
+            this.timerLabel.Text = (gameSeconds / 60).ToString("00") + ":" + (gameSeconds - gameSeconds / 60 * 60).ToString("00");
             // Any result other than a West win, including no winner, is shown as an East win.
             if (PlayerManager.CachedWinnerTeam == Team.West)
             {
                 // The winner takes whichever panel position has the greater y and the loser the
                 // other, so the panels swap places when needed.
-                this.westTeamPanel.Position = position1.y > position2.y ? position1 : position2;
-                this.eastTeamPanel.Position = position1.y > position2.y ? position2 : position1;
+                this.westTeamPanel.Position = westPanelPosition.y > eastPanelPosition.y ? westPanelPosition : eastPanelPosition;
+                this.eastTeamPanel.Position = westPanelPosition.y > eastPanelPosition.y ? eastPanelPosition : westPanelPosition;
                 this.westTeamWinnerIcon.Show();
                 this.eastTeamLoserIcon.Show();
             }
             else
             {
-                this.eastTeamPanel.Position = position1.y > position2.y ? position1 : position2;
-                this.westTeamPanel.Position = position1.y > position2.y ? position2 : position1;
+                this.eastTeamPanel.Position = westPanelPosition.y > eastPanelPosition.y ? westPanelPosition : eastPanelPosition;
+                this.westTeamPanel.Position = westPanelPosition.y > eastPanelPosition.y ? eastPanelPosition : westPanelPosition;
                 this.eastTeamWinnerIcon.Show();
                 this.westTeamLoserIcon.Show();
             }
