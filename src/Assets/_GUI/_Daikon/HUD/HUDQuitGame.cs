@@ -38,12 +38,12 @@ namespace Assets._GUI._Daikon.HUD
 			inited = IsVisible;
 			base.Show();
 			// Order must match the popup buttons: first yes, then no.
-			global::_GUI._Daikon.Popup.UIDialog.OnButtonClick[] onClicks = new global::_GUI._Daikon.Popup.UIDialog.OnButtonClick[]
+			UIDialog.OnButtonClick[] onClicks = new UIDialog.OnButtonClick[]
 			{
 				OnYesClick,
 				OnNoClick,
 			};
-			global::_GUI._Daikon.Popup.UIPopup.instance.Show(UIPopup.PopupType.DO_YOU_WANT_TO_QUIT, onClicks, false, false);
+			UIPopup.instance.Show(UIPopup.PopupType.DO_YOU_WANT_TO_QUIT, onClicks, false, false);
 		}
 	}
 }
