@@ -11,7 +11,7 @@ namespace Assets._GUI._Daikon.HUD
 	public class HUDQuitGame : global::_GUI._Daikon.HUD.HUDElement
 	{
 		
-		private bool inited;
+		private bool wasVisible;
 		public static event Action	onQuit;
 
 		protected override void Start (){
@@ -35,7 +35,7 @@ namespace Assets._GUI._Daikon.HUD
 		public override void Show()
 		{
 			// Records whether it was already visible before showing.
-			inited = IsVisible;
+			wasVisible = IsVisible;
 			base.Show();
 			// Order must match the popup buttons: first yes, then no.
 			UIDialog.OnButtonClick[] onClicks = new UIDialog.OnButtonClick[]
