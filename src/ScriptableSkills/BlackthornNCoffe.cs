@@ -15,10 +15,6 @@ namespace ScriptableSkills
 		EntityBoost		powerBoost;
 		EntityBoost		mSpeedBoost;
 
-		public BlackthornNCoffe()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

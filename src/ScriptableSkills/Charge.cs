@@ -32,10 +32,6 @@ namespace ScriptableSkills
 
         private float towerDmg;
 
-        public Charge()
-        {
-        }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

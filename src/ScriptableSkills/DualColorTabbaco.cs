@@ -15,10 +15,6 @@ namespace ScriptableSkills
 		EntityBoost		vampBoost;
 		EntityBoost		dmgBoost;
 
-		public DualColorTabbaco()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

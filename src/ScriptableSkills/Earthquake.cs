@@ -25,7 +25,6 @@ namespace ScriptableSkills
         private float customDmg;
         private float customRadius;
         private float customSlowTime;
-        public Earthquake() : base() { }
 
         public override void Initialize(string[] commands, Skill skillParent)
         {

@@ -32,11 +32,6 @@ namespace ScriptableSkills
 
         private enum UsedStack { SkullMark, RavenMark }
 
-        public FlightOfRavenLord()
-        {
-
-        }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

@@ -45,11 +45,6 @@ namespace ScriptableSkills
 
         private enum UsedFX { Cage }
 
-        public GoldenCage()
-        {
-
-        }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

@@ -15,10 +15,6 @@ namespace ScriptableSkills
 		float		healFactor;
 		PotionFlask	flask;
 
-		public GreenHealingPotion()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

@@ -14,10 +14,6 @@ namespace ScriptableSkills
 		EntityBoost		hpRegen;
 		EntityBoost		manaRegen;
 
-		public GreenRefreshingPotion()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

@@ -37,8 +37,6 @@ namespace ScriptableSkills
         }
 
 
-        public Hailstorm() : base() { }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

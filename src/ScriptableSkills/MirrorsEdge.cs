@@ -25,8 +25,6 @@ namespace ScriptableSkills
         private float customRadius;
         private float customPull;
 
-        public MirrorsEdge() : base() { }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

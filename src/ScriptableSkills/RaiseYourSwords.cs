@@ -25,10 +25,6 @@ namespace ScriptableSkills
 			InitialSelf,
 		}
 
-		public RaiseYourSwords()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

@@ -39,8 +39,6 @@ namespace ScriptableSkills
             PassiveHailstorm
         }
 
-        public ReflectionInIce() : base() { }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

@@ -27,7 +27,6 @@ namespace ScriptableSkills
         private float customDmg;
         private float customWallLen;
         private float customRange;
-        public Rupture() : base() { }
 
         public override void Initialize(string[] commands, Skill skillParent)
         {

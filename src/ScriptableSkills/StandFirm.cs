@@ -8,11 +8,6 @@ namespace ScriptableSkills
 {
     public class StandFirm : ScriptableSkill
     {
-        public StandFirm()
-        {
-
-        }
-
         public override bool Activate()
         {
             // Stance 1 is the state the passive drains mana for and ends.

@@ -12,11 +12,6 @@ namespace ScriptableSkills
     {
         private float lastNonFirmStanceTime;
 
-        public StandFirmPassive()
-        {
-
-        }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

@@ -44,8 +44,6 @@ namespace ScriptableSkills
             DustRing
         }
         
-        public StoneToss() : base() { }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);

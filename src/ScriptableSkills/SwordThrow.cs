@@ -36,10 +36,6 @@ namespace ScriptableSkills
 			PulloutBlood,
 		}
 
-		public SwordThrow()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

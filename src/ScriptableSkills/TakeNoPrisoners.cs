@@ -21,10 +21,6 @@ namespace ScriptableSkills
 		float dmg;
 		float killLimit;
 		
-		public TakeNoPrisoners()
-		{
-		}
-		
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

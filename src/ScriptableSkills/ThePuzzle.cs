@@ -33,10 +33,6 @@ namespace ScriptableSkills
 			PuzzleEntity,
 		}
 
-		public ThePuzzle()
-		{
-		}
-
 		public override void Initialize ( string[] commands, Skill skillParent )
 		{
 			base.Initialize ( commands, skillParent );

@@ -34,11 +34,6 @@ namespace ScriptableSkills
         private float earthquakeEndTime;
         private float sqrExplosionRange;
 
-        public WeddingRing()
-        {
-
-        }
-
         public override void Initialize(string[] commands, Skill skillParent)
         {
             base.Initialize(commands, skillParent);
