@@ -17,10 +17,6 @@ namespace Galmetec.ServerEngine.Client.Model
         /// </summary>
         public readonly string Version = "1.0.0";
 
-        public ShopProduct ()
-        {
-        }
-
         public StatusType Status { get; set; }
 
         public int UserId { get; set; } //App provides the user Id
