@@ -115,7 +115,7 @@ namespace ScriptableSkills
 				return;
 			}
 
-			if (!this.hero.IsStunned && !this.hero.IsWorldBaned && victim.IsTargetable && ((IEntityControllable)hero).HasInRange(victim, 2f)) {
+			if (!this.hero.IsStunned && !this.hero.IsWorldBaned && victim.IsTargetable && hero.HasInRange(victim, 2f)) {
 				hero.Trans.LookAt (victim.Position, Vector3.up);
 				victim.Controller.HandleHit (dmg2, hero, skillParent);
 				EffectManager.CreateFxEffect <Transform> ( skillParent.FXEffects[(int)UsedFX.PulloutBlood], Singleton<EffectManager>.instance.trans, victim.Position, Quaternion.identity );
@@ -136,7 +136,7 @@ namespace ScriptableSkills
 			{
 				// Counterattack only against enemy movers within 2 units. Hits of 5 or less are
 				// ignored. Next(0,100) < 25 gives a 25% chance.
-				if (attacker.EntityTeam != hero.EntityTeam && dmg > 5f && attacker.IsTargetable && attacker.IsMover && ((IEntityControllable)hero).HasInRange(attacker, 2f) && this.hero.RandomGenerator.Next(0, 100) < 25){
+				if (attacker.EntityTeam != hero.EntityTeam && dmg > 5f && attacker.IsTargetable && attacker.IsMover && hero.HasInRange(attacker, 2f) && this.hero.RandomGenerator.Next(0, 100) < 25){
 					hero.Trans.LookAt(attacker.Position, Vector3.up);
 					attacker.Controller.HandleHit(this.hero.Damage, this.hero, skillParent);
 					hero.SetTemporaryAnimationState(1000000, 1f,hero.AttackInterval);

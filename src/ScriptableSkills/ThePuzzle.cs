@@ -45,7 +45,7 @@ namespace ScriptableSkills
 				false,
 				BoostType.Stunned,
 				0f,
-				(hero as IAttackerControllable),
+				hero,
 				skillParent
 			);
 			worldBane = new EntityBoost(
@@ -53,7 +53,7 @@ namespace ScriptableSkills
 				false,
 				BoostType.WorldBane,
 				0f,
-				(hero as IAttackerControllable),
+				hero,
 				skillParent
 			);
 		}
