@@ -16,7 +16,7 @@ namespace ScriptableSkills
     {
         private string dmgStr;
         private string slowFactorStr;
-        private string dmgDecraseFactorStr;
+        private string dmgDecreaseFactorStr;
 
         private EntityBoost slow;
 
@@ -42,7 +42,7 @@ namespace ScriptableSkills
             base.Initialize(commands, skillParent);
             dmgStr = GetScriptableVal(SkillDescriptionStatisticType.Damage);
             slowFactorStr = GetScriptableVal(SkillDescriptionStatisticType.Slow);
-            dmgDecraseFactorStr = GetScriptableVal(SkillDescriptionStatisticType.DamageDecraseOnNextHit);
+            dmgDecreaseFactorStr = GetScriptableVal(SkillDescriptionStatisticType.DamageDecraseOnNextHit);
 
             
             slow = new EntityBoost(0f, false, BoostType.MSpeed, 3f, hero, skillParent);
@@ -64,7 +64,7 @@ namespace ScriptableSkills
         public override bool Activate(UnityEngine.Vector3 pos)
         {
             dmg = ScaleToAP(CalcStr(dmgStr)) * customDmg;
-            dmgDecreaseFactor = CalcStr(dmgDecraseFactorStr);
+            dmgDecreaseFactor = CalcStr(dmgDecreaseFactorStr);
             slowFactor = CalcStr(slowFactorStr);
             // The first blast uses ExplosionRange; chained blasts use SecondaryRange as both their
             // search and hit radius.
