@@ -25,7 +25,7 @@ namespace ScriptableSkills
 		EntityBoost worldBane;
 
 		float customDmgScale;
-		float customWorkitme;
+		float customWorkTime;
 		float customRange;
 
 		enum UsedFx {
@@ -67,9 +67,9 @@ namespace ScriptableSkills
 			// Customization 0 is a bonus added on top of 1, so a value of 0 leaves damage
 			// unscaled.
 			customDmgScale = CustomizationValue(0) + 1;
-			customWorkitme = CustomizationValue(1);
+			customWorkTime = CustomizationValue(1);
 			customRange = CustomizationValue(2);
-			this.skillParent.WorkTime += customWorkitme;
+			this.skillParent.WorkTime += customWorkTime;
 			this.skillParent.Range += customRange;
 		}
 
