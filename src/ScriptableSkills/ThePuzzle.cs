@@ -111,15 +111,15 @@ namespace ScriptableSkills
 		{
 			if (this.puzzleEndTime < Time.time) {
 				ICollection values = victims.Values;
-				int alliesCount = 0;
+				int enemiesCount = 0;
 				foreach (IMoverControllable entity in values) {
 					if (entity.EntityTeam != this.hero.EntityTeam) {
-						alliesCount += 1;
+						enemiesCount += 1;
 					}
 				}
 				// The coefficient is capped at 3. The heal below is 0.2 * MaxLife * coefficient,
 				// so the most it can be is 60% of max life.
-				float allyHealCoef = Mathf.Min (3, alliesCount);
+				float allyHealCoef = Mathf.Min (3, enemiesCount);
 
 				foreach (IMoverControllable entity in values) {
 					entity.Controller.HandleRemoveEntityBoost (worldBane);
@@ -131,7 +131,7 @@ namespace ScriptableSkills
 							// counted again.
 							entity.Controller.HandleHit (dmg + CalcStr (dmgPerBreachStr) * breachesCount, hero, skillParent);
 							TheBreach.RemoveBreachStacks (hero, entity);
-						} else if(alliesCount > 0) {
+						} else if(enemiesCount > 0) {
 							entity.Controller.HandleSupport (
 								entity.MaxLife * 0.2f * allyHealCoef,
 								hero,
