@@ -176,7 +176,7 @@ namespace ScriptableSkills
                 vapor.transform.LookAt(waypoints[1]);
                 vapor.gameObject.SetActive(true);
                 vapor.onHit += OnVaporBulletHit;
-                vapor.onExplode += OnVaportBulletExplode;
+                vapor.onExplode += OnVaporBulletExplode;
                 vapor.minLifeTime = 0f;
             }
             else
@@ -194,7 +194,7 @@ namespace ScriptableSkills
             }
         }
 
-        private void OnVaportBulletExplode(Vector3 pos)
+        private void OnVaporBulletExplode(Vector3 pos)
         {
             // A vapor explosion fully resets this skill's cooldown.
             skillParent.ResetCooldown();
