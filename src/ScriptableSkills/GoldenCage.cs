@@ -188,10 +188,10 @@ namespace ScriptableSkills
                 // First sample only records the position; zero is treated as no previous position.
                 if (lastMousePos != Vector2.zero)
                 {
-                    var swipeMinLenght = Screen.width * .1f;
+                    var swipeMinLength = Screen.width * .1f;
                     // A swipe needs a move over 10% of screen width between checks, e.g. 192 px at
                     // 1920 wide.
-                    if ((lastMousePos - newPos).sqrMagnitude  > swipeMinLenght * swipeMinLenght)
+                    if ((lastMousePos - newPos).sqrMagnitude  > swipeMinLength * swipeMinLength)
                     {
                         if (YenCageHits < maxSwipeCount)
                         {
