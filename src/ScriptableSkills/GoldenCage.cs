@@ -41,7 +41,7 @@ namespace ScriptableSkills
         private EntityBoost selfSilence;
         private EntityBoost selfRoot;
 
-        private bool rupted;
+        private bool interrupted;
 
         private enum UsedFX { Cage }
 
@@ -81,7 +81,7 @@ namespace ScriptableSkills
 
         public override bool Activate(Vector3 pos)
         {
-            rupted = false;
+            interrupted = false;
 
             dmg = ScaleToAP(CalcStr(dmgStr)) * customDmg;
             dmgCage = ScaleToAP(CalcStr(dmgCageStr)) * customDmg;
@@ -114,7 +114,7 @@ namespace ScriptableSkills
             // Death ends the channel at once and marks it broken.
             if(after == EntityState.Dead)
             {
-                rupted = true;
+                interrupted = true;
                 FinishSkill();
             }
         }
@@ -159,7 +159,7 @@ namespace ScriptableSkills
                 hero.IsNegativeSilenced || hero.IsStunned || hero.IsForcedToMove)
             {
                 // Counts as broken only if stopped before the end time; a timed finish is not.
-                rupted = skillEndTime >= Time.time;
+                interrupted = skillEndTime >= Time.time;
                 FinishSkill();
                 return;
             }
