@@ -239,7 +239,7 @@ namespace ScriptableSkills
             var reflection = new UnityEngine.GameObject("TrissPassiveTrigger");
             var skill = reflection.AddComponent<SkillTrigger>();
             skill.Initialize(SkillTriggerType.Area, new UnityEngine.Vector2[] { hero.QuadTreePosition }, 1f, 5f, 5f);
-            skill.onEntityTrigger += OnHeilstormTrigger;
+            skill.onEntityTrigger += OnHailstormTrigger;
             EffectManager.CreateFxEffect<UnityEngine.Transform>(skillParent.FXEffects[(int)UsedFX.PassiveHailstorm], EffectManager.instance.trans, 
                 HeightMap.CalcPositionWithHeight(hero.Position), UnityEngine.Quaternion.identity);
         }
@@ -249,7 +249,7 @@ namespace ScriptableSkills
         /// This runs each time an entity is caught by the trigger: 1% of max life as damage plus a
         /// 10% base-speed slow.
         /// </summary>
-        private void OnHeilstormTrigger(Entity victim, SkillTrigger arg2)
+        private void OnHailstormTrigger(Entity victim, SkillTrigger arg2)
         {
             if (victim.EntityTeam == hero.EntityTeam || !victim.IsTargetable || !victim.IsMover) return;
 
