@@ -123,8 +123,8 @@ namespace ScriptableSkills
 
         private void CreateReflection(object target)
         {
-            Entity target1 = (Entity)target;
-            CreateReflection(target1.Position, target1);
+            Entity targetEntity = (Entity)target;
+            CreateReflection(targetEntity.Position, targetEntity);
         }
 
 		/// <summary>
@@ -249,7 +249,7 @@ namespace ScriptableSkills
         /// This runs each time an entity is caught by the trigger: 1% of max life as damage plus a
         /// 10% base-speed slow.
         /// </summary>
-        private void OnHailstormTrigger(Entity victim, SkillTrigger arg2)
+        private void OnHailstormTrigger(Entity victim, SkillTrigger trigger)
         {
             if (victim.EntityTeam == hero.EntityTeam || !victim.IsTargetable || !victim.IsMover) return;
 
