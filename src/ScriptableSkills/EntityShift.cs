@@ -138,7 +138,7 @@ namespace ScriptableSkills
 
 
 
-        private void OnSkillHitToMark(Skill arg1, BulletEffect arg2, IEntityControllable victim)
+        private void OnSkillHitToMark(Skill skill, BulletEffect bullet, IEntityControllable victim)
         {
             Mark(victim);
         }
