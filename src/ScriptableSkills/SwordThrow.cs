@@ -95,11 +95,11 @@ namespace ScriptableSkills
 					lastBullet.ForceExplode ();
 				}
 
-				Hero hero2 = hero.LocalEntity as Hero;
+				Hero heroEntity = hero.LocalEntity as Hero;
 				// Unsubscribing first keeps the handler attached at most once across repeated
 				// throws.
-				hero2.OnAutoAttackRelease -= OnAutoAttack;
-				hero2.OnAutoAttackRelease += OnAutoAttack;
+				heroEntity.OnAutoAttackRelease -= OnAutoAttack;
+				heroEntity.OnAutoAttackRelease += OnAutoAttack;
 			}
 		}
 
