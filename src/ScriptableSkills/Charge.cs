@@ -129,7 +129,7 @@ namespace ScriptableSkills
             skillParent.RunFunAfterTime(UpdateCheck, 0.1f);
         }
 
-        private void RushToTarget(IEntityControllable target, IMovingSpawnControllable colidedSpawn)
+        private void RushToTarget(IEntityControllable target, IMovingSpawnControllable collidedSpawn)
         {
             lastTarget = target;
 
@@ -160,7 +160,7 @@ namespace ScriptableSkills
 
                     if (target.IsBuilding)
                     {
-                        if (spawn.Id == colidedSpawn.Id)
+                        if (spawn.Id == collidedSpawn.Id)
                         {
                             // The spawn that collided hits at once; the others land 0.1 to 0.3 s
                             // later so the hits look staggered.
