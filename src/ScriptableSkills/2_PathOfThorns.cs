@@ -67,9 +67,9 @@ namespace ScriptableSkills
 
             // Assumes every spawn from this skill runs a PathOfThornsBind script; any other type
             // throws here.
-            PathOfThornsBind behevor = (PathOfThornsBind)asSpawn.Skill.ScriptableSkill;
-            behevor.customDmgScale = customDmgScale;
-            behevor.customRoot = customRoot;
+            PathOfThornsBind thornsBind = (PathOfThornsBind)asSpawn.Skill.ScriptableSkill;
+            thornsBind.customDmgScale = customDmgScale;
+            thornsBind.customRoot = customRoot;
         }
     }
 
