@@ -64,7 +64,7 @@ namespace ScriptableSkills
                 }
                     
 
-                EffectManager.CreateFxEffect<UnityEngine.Transform>(skillParent.FXEffects[0], e.Trans, e.Position, UnityEngine.Quaternion.identity);
+                EffectManager.CreateFxEffect<UnityEngine.Transform>(skillParent.FXEffects[(int)UsedFX.PullTrace], e.Trans, e.Position, UnityEngine.Quaternion.identity);
             }
             
             return true;
