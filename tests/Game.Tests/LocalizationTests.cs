@@ -33,7 +33,7 @@ namespace Game.Tests
             GameServer.Reset();
             UpdateManager.baseDataUrl = ShippedData;
             NetworkManager.isOfflineMode = false;
-            foreach (string flag in new[] { "_isLanguageFileLoaded", "_isCharactersLanguageFileLoaded", "_isItemsLnaguageFileLoaded" })
+            foreach (string flag in new[] { "_isLanguageFileLoaded", "_isCharactersLanguageFileLoaded", "_isItemsLanguageFileLoaded" })
             {
                 typeof(LanguageManager).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }

@@ -55,7 +55,7 @@ namespace Assets._Manager
 		
 		private static bool _isLanguageFileLoaded;
 		private static bool _isCharactersLanguageFileLoaded;
-		private static bool _isItemsLnaguageFileLoaded;
+		private static bool _isItemsLanguageFileLoaded;
 
 		private string _commonLocalizationText = string.Empty;
 		private dfLanguageCode _languageCode;
@@ -570,7 +570,7 @@ namespace Assets._Manager
 		{
 			_isLanguageFileLoaded = true;
 			_isCharactersLanguageFileLoaded = true;
-			_isItemsLnaguageFileLoaded = true;
+			_isItemsLanguageFileLoaded = true;
 		}
 
 		/// <summary>
@@ -578,7 +578,7 @@ namespace Assets._Manager
 		/// </summary>
 		public static bool IsFilesLoaded()
 		{
-			return _isLanguageFileLoaded && _isCharactersLanguageFileLoaded && _isItemsLnaguageFileLoaded;
+			return _isLanguageFileLoaded && _isCharactersLanguageFileLoaded && _isItemsLanguageFileLoaded;
 		}
 
 		public static bool IsLanguageFileLoaded
